@@ -1,0 +1,70 @@
+using GarneLix.Data;
+using GarneLix.Data.ChildObj;
+using GarneLix.MapLayers;
+using GarneLix.MapPlaneHandle;
+using GarneLix.Root;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace GarneLix.Contrl
+{
+    /// <summary>
+    /// iFMainPlane.xaml 的交互逻辑
+    /// </summary>
+    public partial class iFMainPlane : UserControl
+    {
+        public iFMainPlane()
+        {
+            InitializeComponent();
+        }
+
+        public void init()
+        {
+            mapList.onSelectMap += MapList_onSelectMap;
+            mapList.init();
+        }
+
+        public void close()
+        {
+            mapList.close();
+            MapList_onSelectMap(null);
+        }
+
+        private void MapList_onChangeSizeMap(DMap map)
+        {
+            mapPlane.updateSize(map);
+        }
+
+        private void MapList_onSelectMap(DMap map)
+        {
+            if (map != null)
+            {
+                res.Visibility = Visibility.Visible;
+                mapPlane.Visibility = Visibility.Visible;
+                eventList.Visibility = Visibility.Visible;
+                res.init(map);
+                RV.PInfo.LAST_MAP_ID = map.id;
+                mapPlane.init(map, true);
+                xview.ScrollToEnd();
+                RV.MapCut = new System.Collections.Generic.List<byte[]>();
+            }
+            else
+            {
+                res.Visibility = Visibility.Hidden;
+                eventList.Visibility = Visibility.Hidden;
+                mapPlane.Visibility = Visibility.Hidden;
+            }
+        }
+
+        private void xview_MouseUp(object sender, MouseButtonEventArgs e)
+        {
+            mapPlane.TheMouseUp();
+        }
+
+        private void xview_MouseLeave(object sender, MouseEventArgs e)
+        {
+            mapPlane.TheMouseUp();
+        }
+    }
+}
