@@ -35,9 +35,9 @@ namespace GarneLixLaunch
             Topmost = true;
 
             FileVersionInfo info = null;
-            if (File.Exists(IVal.BasePath + "IFBattle.exe"))
+            if (File.Exists(IVal.BasePath + "garneLix.exe"))
             {
-                info = FileVersionInfo.GetVersionInfo(IVal.BasePath + "IFBattle.exe");
+                info = FileVersionInfo.GetVersionInfo(IVal.BasePath + "garneLix.exe");
             }
             else
             {
@@ -68,7 +68,7 @@ namespace GarneLixLaunch
             bw.RunWorkerCompleted += delegate (object o, RunWorkerCompletedEventArgs ea)
             {
                 ApiResponse dj = ea.Result as ApiResponse;
-                if (dj.code == 1)
+                if (dj.Code == 1)
                 {
                     server_ver = dj.json.Value<int>("ver");
                     server_info = dj.json.Value<string>("info");
@@ -178,7 +178,7 @@ namespace GarneLixLaunch
 
                                         foreach (DFile df in dfi.ReadFile())
                                         {
-                                            IRWFile.WriteFile(df.name, df.bytes);
+                                            IRWFile.WriteFile(df.Name, df.bytes);
                                         }
 
                                         m_timer.Abort();
@@ -311,7 +311,7 @@ namespace GarneLixLaunch
                 p.StartInfo.Arguments = " start " + IVal.StartPath;
             }
             p.StartInfo.UseShellExecute = true;
-            p.StartInfo.FileName = IVal.BasePath + "IFBattle.exe";
+            p.StartInfo.FileName = IVal.BasePath + "garneLix.exe";
             p.Start();
             timer2.Stop();
             Application.Current.Shutdown();

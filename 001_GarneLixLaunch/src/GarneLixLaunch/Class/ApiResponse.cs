@@ -7,13 +7,13 @@ namespace GarneLixLaunch
         public int Code;
         public string msg;
         public int time;
-        public JObject Json2;
+        public JObject json;
         public ApiResponse(JObject json)
         {
             this.Code = json.Value<int>("code");
             this.msg = json.Value<string>("msg");
             this.time = json.Value<int>("time");
-            this.Json2 = json.Value<JObject>("data");
+            this.json = json.Value<JObject>("data");
         }
 
         public ApiResponse()
@@ -21,7 +21,7 @@ namespace GarneLixLaunch
             this.Code = -1;
             this.msg = "网络请求失败";
             this.time = 0;
-            this.Json2 = null;
+            this.json = null;
         }
     }
 }

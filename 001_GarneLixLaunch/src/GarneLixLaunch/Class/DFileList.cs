@@ -29,7 +29,7 @@ namespace GarneLixLaunch
 
         public IEnumerable<DFile> ReadFile()
         {
-            FileStream fs = new FileStream(IVal.BasePath + "EXE/Track.dat", FileMode.Open, FileAccess.Read, FileShare.Read);
+            FileStream fs = new FileStream(IVal.BasePath + "update.dat", FileMode.Open, FileAccess.Read, FileShare.Read);
             BinaryReader br = new BinaryReader(fs);
 
             for (int i = 0; i < this.list.Count; i++)

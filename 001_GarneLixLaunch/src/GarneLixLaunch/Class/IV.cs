@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -15,7 +16,7 @@ namespace GarneLixLaunch
 
     public class ApiClient
     {
-        public static string baseUrl = "https://server.example/";
+        public static string baseUrl = ConfigurationManager.AppSettings["baseUrl"] ?? "https://server.example/";
 
         public static ApiResponse Send(string url, params string[] map)
         {
@@ -76,7 +77,7 @@ namespace GarneLixLaunch
             ApiResponse djo = Send("Control/MacServices.php", "function", mac);
             if (djo.Code == 1)
             {
-                return "" + djo.Json2.Value<int>("time");
+                return "" + djo.json.Value<int>("time");
             }
             else
             {
