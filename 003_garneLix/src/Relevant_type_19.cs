@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using GarneLix.Contrl;
 using GarneLix.Data;
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
     using Root = GarneLix.Root;
     using window = GarneLix.window;

@@ -9,7 +9,7 @@ using System.Windows.Threading;
 using GarneLix.Contrl;
 using GarneLix.Data;
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
     using Root = GarneLix.Root;
     using window = GarneLix.window;
@@ -200,7 +200,7 @@ namespace garneLix.Contrl
             showimage = in11;
             if (Root.RV.PreviewWin == null)
             {
-                Root.RV.PreviewWin = new garneLix.window.WPreview();
+                Root.RV.PreviewWin = new GarneLix.window.WPreview();
                 Root.RV.PreviewWin.Show();
             }
 

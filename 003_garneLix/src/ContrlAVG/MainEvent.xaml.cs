@@ -1,5 +1,5 @@
 using GarneLix.Data;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// MainEvent.xaml 的互動邏輯

@@ -1,12 +1,12 @@
 using GarneLix.Data;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.Game;
 using GarneLix.Root;
-using garneLix.WindowAVG;
+using GarneLix.WindowAVG;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// MainPlane.xaml 的互動邏輯

@@ -1,5 +1,5 @@
 using GarneLix.Data;
-using garneLix.Game;
+using GarneLix.Game;
 using GarneLix.Game;
 using GarneLix.Root;
 using System.Threading;
@@ -9,7 +9,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// PreviewPic.xaml 的互動邏輯

@@ -8,7 +8,7 @@ using GarneLix.Trigger._5;
 using GarneLix.Trigger._6;
 using GarneLix.Trigger.avg;
 using GarneLix.window;
-using garneLix.Trigger;
+using GarneLix.Trigger;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -16,7 +16,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// EventPlane.xaml 的交互逻辑
@@ -24,13 +24,13 @@ namespace garneLix.ContrlAVG
     public partial class EventPlane : UserControl
     {
         public Popup pop;
-        public garneLix.DataAvg.DRegion data;
+        public GarneLix.DataAvg.DRegion data;
         public EventPlane()
         {
             InitializeComponent();
         }
 
-        public void setData(garneLix.DataAvg.DRegion data)
+        public void setData(GarneLix.DataAvg.DRegion data)
         {
             this.data = data;
             initEventList(data.events);

@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Media.Imaging;
 
-namespace garneLix.DataAvg
+namespace GarneLix.DataAvg
 {
 	[System.Serializable]
 	public class DColor

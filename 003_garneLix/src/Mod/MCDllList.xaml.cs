@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     public partial class MCDllList : ListBox
     {

@@ -1,9 +1,9 @@
-using garneLix.Data.DMods;
+using GarneLix.Data.DMods;
 using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     /// <summary>
     /// MUMakerP0.xaml 的交互逻辑

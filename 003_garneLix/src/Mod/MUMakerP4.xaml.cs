@@ -1,11 +1,11 @@
-using garneLix.Data.DMods;
+using GarneLix.Data.DMods;
 using GarneLix.Root;
 using GarneLix.Trigger;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     /// <summary>
     /// MUMakerP4.xaml 的交互逻辑

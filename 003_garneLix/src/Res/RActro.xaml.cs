@@ -11,11 +11,11 @@ using System.Windows.Shapes;
 using GarneLix.Data;
 using GarneLix.Trigger;
 using System.Threading;
-using garneLix.DataMake;
+using GarneLix.DataMake;
 using GarneLix.Contrl;
 using GarneLix.window;
 using GarneLix.Root;
-using garneLix.Res;
+using GarneLix.Res;
 using System.IO;
 
 namespace GarneLix.Res
@@ -846,11 +846,11 @@ namespace GarneLix.Res
             MoveR = sender as Rectangle;
         }
 
-        garneLix.Res.RWActorBigCanvas bigWin;
+        GarneLix.Res.RWActorBigCanvas bigWin;
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
             if (bigWin != null) return;
-                bigWin = new garneLix.Res.RWActorBigCanvas(this);
+                bigWin = new GarneLix.Res.RWActorBigCanvas(this);
             bigWin.onClose += BigWin_onClose;
             bigWin.updateEllipes += BigWin_updateEllipes;
             bigWin.Owner = Window.GetWindow(this);

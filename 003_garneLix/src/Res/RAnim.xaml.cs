@@ -6,7 +6,7 @@ namespace GarneLix.Res
 	public partial class RAnim : System.Windows.Controls.UserControl
 	{
 		GarneLix.window.WRes win;
-		garneLix.WindowAVG.WSettingAVG winAVG;
+		GarneLix.WindowAVG.WSettingAVG winAVG;
 
 		System.Collections.Generic.List<GarneLix.Data.DResAnimBase> data;//数据源
 
@@ -165,7 +165,7 @@ namespace GarneLix.Res
 		}
 
 		//初始化系统
-		public void initAVG(garneLix.WindowAVG.WSettingAVG win, System.Collections.Generic.List<GarneLix.Data.DResAnimBase> anims)
+		public void initAVG(GarneLix.WindowAVG.WSettingAVG win, System.Collections.Generic.List<GarneLix.Data.DResAnimBase> anims)
 		{
 			this.winAVG = win;
 			this.data = anims;

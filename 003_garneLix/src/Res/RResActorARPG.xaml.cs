@@ -19,7 +19,7 @@ using static GarneLix.Contrl.iFAnimContrlARPG;
 using static GarneLix.Contrl.iFAnimContrlARPGItem;
 using static GarneLix.Data.DAnimRect;
 using static GarneLix.Data.DResActorARPG;
-using garneLix.Res;
+using GarneLix.Res;
 
 
 namespace GarneLix.Res {

@@ -11,7 +11,7 @@ using System.Windows.Shapes;
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.window;
-using garneLix.other;
+using GarneLix.other;
 using GarneLix.Contrl;
 
 namespace GarneLix.Res

@@ -1,6 +1,6 @@
 using GarneLix.Root;
-using garneLix.SelfUI;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI;
+using GarneLix.SelfUI.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -14,9 +14,9 @@ using System.Drawing.Text;
 using System.IO;
 using System.Windows.Shapes;
 using System.Windows.Input;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     public class USprite : UBase
     {
@@ -1202,9 +1202,9 @@ namespace garneLix.SelfUI.ctrl
         /// <param name="ui"></param>
         /// <param name="cui"></param>
         /// <returns></returns>
-        public static Bitmap getCtrlsPic(garneLix.SelfUI.Data.DUICtrlItem ctrl, garneLix.SelfUI.Data.DUI ui, CUIUI cui)
+        public static Bitmap getCtrlsPic(GarneLix.SelfUI.Data.DUICtrlItem ctrl, GarneLix.SelfUI.Data.DUI ui, CUIUI cui)
         {
-            garneLix.SelfUI.Data.DUISelfCtrl nctrl = null;
+            GarneLix.SelfUI.Data.DUISelfCtrl nctrl = null;
 
             for (int i = 0; i < ui.ctrls.Count; i++)
             {
@@ -1253,7 +1253,7 @@ namespace garneLix.SelfUI.ctrl
         /// <param name="ctrl"></param>
         /// <param name="ui"></param>
         /// <returns></returns>
-        public static Bitmap getCtrlsPic(garneLix.SelfUI.Data.DUIGroup ctrl, garneLix.SelfUI.Data.DUI ui)
+        public static Bitmap getCtrlsPic(GarneLix.SelfUI.Data.DUIGroup ctrl, GarneLix.SelfUI.Data.DUI ui)
         {
             Bitmap sbmp = new Bitmap(ctrl.pwidth, ctrl.pheight);
             Graphics sg = Graphics.FromImage(sbmp);

@@ -1,4 +1,4 @@
-using garneLix.Trigger;
+using GarneLix.Trigger;
 using GarneLix.Trigger._1;
 using GarneLix.Trigger._2;
 using GarneLix.Trigger._3;
@@ -79,7 +79,7 @@ namespace GarneLix.Trigger
                 avg_a7.Visibility = Visibility.Visible;
                 avg_b12.Visibility = Visibility.Visible;
             }
-            if (garneLix.SelfUI.ctrl.PlaneDoBase.haveUI)
+            if (GarneLix.SelfUI.ctrl.PlaneDoBase.haveUI)
             {
                 t8.Visibility = Visibility.Visible;
             }

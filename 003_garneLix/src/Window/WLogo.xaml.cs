@@ -183,7 +183,7 @@ namespace GarneLix.window
                         RV.TInfo.password = pw;
                     }
                     RV.TInfo.save();
-                    garneLix.shop.updateLoad.SUPage0.reLoad = true;
+                    GarneLix.shop.updateLoad.SUPage0.reLoad = true;
                     RV.MainWindow.updateUser();
                     DialogResult = true;
                 }

@@ -1,9 +1,9 @@
-using garneLix.pinfo;
+using GarneLix.pinfo;
 using GarneLix.Root;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System;
 using System.IO;
-using garneLix.Data;
+using GarneLix.Data;
 using GarneLix.Data;
 using GarneLix.Data.DTools;
 using System.Windows;
@@ -126,7 +126,7 @@ namespace GarneLix.window
             if(RV.NowProject.gameType==2)
             {
                 // 启动设置播放器窗口
-                garneLix.WindowAVG.WResolution r = new garneLix.WindowAVG.WResolution();
+                GarneLix.WindowAVG.WResolution r = new GarneLix.WindowAVG.WResolution();
                 r.Owner = this;
                 var x=r.ShowDialog();
                 if (x == true)
@@ -216,7 +216,7 @@ namespace GarneLix.window
             RP.DirCop(bp + "/kit/avg/", RV.WorkPath + "/.info/", true, null);
             RP.DirCop(bp + "/kit/avg_scripts/"+ fbl, RV.WorkPath + "/scripts/", true, null);
             copyRes(@"/kit/avg", false);
-            RV.NowSettingAVG = new garneLix.DataAvg.DSetAVG(RV.WorkPath + "/setting.if");
+            RV.NowSettingAVG = new GarneLix.DataAvg.DSetAVG(RV.WorkPath + "/setting.if");
             RV.NowScript = new DScript(RV.WorkPath + "/script.lua");
             DSet.code = 18;
         }

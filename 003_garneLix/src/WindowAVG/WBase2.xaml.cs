@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using GarneLix.window;
 
-namespace garneLix.WindowAVG {
+namespace GarneLix.WindowAVG {
     /// <summary>
     /// WBase2.xaml 的交互逻辑
     /// </summary>

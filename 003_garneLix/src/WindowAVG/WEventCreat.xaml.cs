@@ -1,5 +1,5 @@
 using GarneLix.Data;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.Root;
 using GarneLix.Trigger;
 using GarneLix.Trigger._1;
@@ -11,7 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-namespace garneLix.WindowAVG {
+namespace GarneLix.WindowAVG {
     /// <summary>
     /// WEventCreat.xaml 的交互逻辑
     /// </summary>

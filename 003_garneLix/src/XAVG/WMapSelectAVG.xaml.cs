@@ -1,6 +1,6 @@
-using garneLix.ContrlAVG;
-using garneLix.Datas;
-using garneLix.DataAvg;
+using GarneLix.ContrlAVG;
+using GarneLix.Datas;
+using GarneLix.DataAvg;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -2,15 +2,15 @@ using System;
 using System.Windows.Forms;
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix;
-using garneLix.Data;
+using GarneLix;
+using GarneLix.Data;
 using GarneLix.windows;
 using System.Windows;
 using System.Windows.Controls;
 using GarneLix.DataAvg;
 using GarneLix.Contrl;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     /// <summary>
     /// MMain.xaml 的交互逻辑

@@ -1,11 +1,11 @@
 using Forms = System.Windows.Forms;
-using garneLix.mod.UControl;
+using GarneLix.mod.UControl;
 using GarneLix.Root;
-using garneLix.windows;
+using GarneLix.windows;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     /// <summary>
     /// MWMake.xaml 的交互逻辑

@@ -1,14 +1,14 @@
 using GarneLix.Root;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using GarneLix.DataAvg;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Controls;
 using System.Windows;
 using GarneLix.Data;
 
-namespace garneLix.Game
+namespace GarneLix.Game
 {
     public class UChoiceH
     {

@@ -1,6 +1,6 @@
 using ICSharpCode.AvalonEdit.Folding;
 using ICSharpCode.AvalonEdit.Indentation.CSharp;
-using garneLix.Data.DMods;
+using GarneLix.Data.DMods;
 using GarneLix.Data.DScript;
 using GarneLix.Root;
 using GarneLix.window;
@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     /// <summary>
     /// MWDef.xaml 的交互逻辑

@@ -7,10 +7,10 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using btFy13pd5uf4WC4h18;
-using garneLix.Data.DMods;
-using garneLix.DataAvg;
-using garneLix.mod;
-using garneLix.SelfUI.Data;
+using GarneLix.Data.DMods;
+using GarneLix.DataAvg;
+using GarneLix.mod;
+using GarneLix.SelfUI.Data;
 using GarneLix.Root;
 using GarneLix.Trigger;
 

@@ -1,10 +1,10 @@
-using garneLix.Data;
+using GarneLix.Data;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace garneLix.AVGMakerActor.data
+namespace GarneLix.AVGMakerActor.data
 {
     public class DShowItem
     {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Media.Imaging;
 
-namespace garneLix.AVGMakerActor.data
+namespace GarneLix.AVGMakerActor.data
 {
     public class DBody
     {
@@ -14,7 +14,7 @@ namespace garneLix.AVGMakerActor.data
 
         public class DBodyItem
         {
-            public garneLix.Data.DLString name;
+            public GarneLix.Data.DLString name;
             public byte[] image;
             public string key;
             public bool canUser;
@@ -38,7 +38,7 @@ namespace garneLix.AVGMakerActor.data
 
             public DBodyItem(int index)
             {
-                name = new garneLix.Data.DLString();
+                name = new GarneLix.Data.DLString();
                 name.set("en-US",  "角色" + index);
                 name.set("zh-CN", "角色" + index);
                 image = new byte[0];
@@ -49,7 +49,7 @@ namespace garneLix.AVGMakerActor.data
 
             public DBodyItem(ReadData read)
             {
-                name = new garneLix.Data.DLString(read);
+                name = new GarneLix.Data.DLString(read);
                 int imagelength = read.ReadInt();
                 image = read.ReadByte(imagelength);
                 key = read.ReadString();

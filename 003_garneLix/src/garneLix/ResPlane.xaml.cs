@@ -8,13 +8,13 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.IO;
 using GarneLix.Root;
-using garneLix.Root;
+using GarneLix.Root;
 using GarneLix.Data;
-using garneLix.WindowAVG;
+using GarneLix.WindowAVG;
 using GarneLix.Contrl;
 using System.Threading;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     public partial class ResPlane : UserControl
     {

@@ -7,8 +7,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using GarneLix.window;
-using garneLix.Data;
-using garneLix.pack;
+using GarneLix.Data;
+using GarneLix.pack;
 using Ionic.Zip;
 
 namespace GarneLix.pack

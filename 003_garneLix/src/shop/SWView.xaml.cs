@@ -1,4 +1,4 @@
-using garneLix.shop.data;
+using GarneLix.shop.data;
 using GarneLix;
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Newtonsoft.Json.Linq;
 
-namespace garneLix.shop
+namespace GarneLix.shop
 {
     /// <summary>
     /// SWView.xaml 的交互逻辑

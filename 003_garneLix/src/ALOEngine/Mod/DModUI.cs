@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     /// <summary>
     /// 界面模组

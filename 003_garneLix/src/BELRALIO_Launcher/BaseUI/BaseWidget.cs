@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     public partial class PlaneMain : UserControl
     {

@@ -1,7 +1,7 @@
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 
 using System.Windows;
 using System.Windows.Controls;
@@ -35,7 +35,7 @@ namespace GarneLix.Trigger._7
         {
             for (int index = 0; index < PlaneDoBase.list.Count; index++)
             {
-                if (PlaneDoBase.list[index] is garneLix.SelfUI.Data.DUIPic)
+                if (PlaneDoBase.list[index] is GarneLix.SelfUI.Data.DUIPic)
                 {
                     keys.Items.Add(PlaneDoBase.list[index].key);
                 }

@@ -1,6 +1,6 @@
 using GarneLix.Contrl;
 using GarneLix.Data;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using System.Collections.Generic;
 
 using System.Windows;
@@ -43,7 +43,7 @@ namespace GarneLix.Trigger._7
         {
             for (int index = 0; index < PlaneDoBase.list.Count; index++)
             {
-                if (PlaneDoBase.list[index] is garneLix.SelfUI.Data.DUIGroup)
+                if (PlaneDoBase.list[index] is GarneLix.SelfUI.Data.DUIGroup)
                 {
                     keys.Items.Add(PlaneDoBase.list[index].key);
                 }

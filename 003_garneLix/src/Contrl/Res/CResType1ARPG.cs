@@ -13,9 +13,9 @@ using GarneLix.M;
 using GarneLix.window;
 using GarneLix.System;
 using GarneLix.Setting;
-using garneLix.window;
+using GarneLix.window;
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
     /// <summary>
     /// CResType1ARPG.xaml 的交互逻辑

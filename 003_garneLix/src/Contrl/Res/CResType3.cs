@@ -15,7 +15,7 @@ using GarneLix.Data;
 using GarneLix.System;
 using GarneLix.Setting;
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
     /// <summary>
     /// CResType3.xaml 的交互逻辑

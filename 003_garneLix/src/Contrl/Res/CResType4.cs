@@ -14,7 +14,7 @@ using GarneLix.Data;
 using GarneLix.System;
 using GarneLix.Setting;
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
     /// <summary>
     /// CResType4.xaml 的交互逻辑

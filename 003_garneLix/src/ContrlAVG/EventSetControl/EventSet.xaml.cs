@@ -8,7 +8,7 @@ using Data = GarneLix.Data;
 using Root = GarneLix.Root;
 using Contrl = GarneLix.Contrl;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// EventSet.xaml 的交互逻辑

@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using GarneLix.Root;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
 	[System.Serializable]
 	public class DUIBar : DUICtrlBase

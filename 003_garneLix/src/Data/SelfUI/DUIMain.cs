@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 using GarneLix.Data;
 using GarneLix.Root;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
 	[System.Serializable]
 	public class DUIMain : DUIBase

@@ -1,9 +1,9 @@
 using System.Runtime.CompilerServices;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.Data;
 using GarneLix.Root;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
 	[System.Serializable]
 	public class DUIText : DUICtrlBase

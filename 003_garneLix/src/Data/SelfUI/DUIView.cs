@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using GarneLix.Root;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
 	[System.Serializable]
 	public class DUIView : DUICtrlBase

@@ -8,7 +8,7 @@ using System.Windows.Media.Imaging;
 
 using System.Linq;
 
-namespace garneLix.SelfUI.Data {
+namespace GarneLix.SelfUI.Data {
     #region basic
     [Serializable]
     public class DUIBase {

@@ -9,19 +9,19 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Drawing.Text;
-using garneLix.window;
+using GarneLix.window;
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.window;
-using garneLix.Root;
+using GarneLix.Root;
 using System.Runtime.CompilerServices;
 using System.Reflection;
 using System.Resources;
 using System.Drawing;
-using garneLix.pinfo;
-using garneLix.Data;
-using garneLix.DataAvg;
-using garneLix.SelfUI.Data;
+using GarneLix.pinfo;
+using GarneLix.Data;
+using GarneLix.DataAvg;
+using GarneLix.SelfUI.Data;
 namespace GarneLix.Root
 {
     /// <summary>
@@ -552,7 +552,7 @@ namespace GarneLix.Root
         /// <summary>工具栏资料</summary>
         public static DTools TInfo;
         /// <summary>地图信息</summary>
-        public static garneLix.pinfo.PMain PInfo;
+        public static GarneLix.pinfo.PMain PInfo;
         /// <summary>当前用户</summary>
         public static DUser TUser = null;
         /// <summary>是否已经登录</summary>
@@ -621,7 +621,7 @@ namespace GarneLix.Root
         public static String qq = "";
         public static String fb_buy_url = "";
         public static String open_self_pay = "";
-        public static Dictionary<int, garneLix.shop.data.SDItem> ShopItems = null;
+        public static Dictionary<int, GarneLix.shop.data.SDItem> ShopItems = null;
 
 
 

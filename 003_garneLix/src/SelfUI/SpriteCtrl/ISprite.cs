@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     public partial class ISprite
     {

@@ -1,10 +1,10 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix;
 using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.CompilerServices;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneCtrlCheckButton.xaml 的交互逻辑

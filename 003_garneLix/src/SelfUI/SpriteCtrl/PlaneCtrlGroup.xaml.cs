@@ -1,15 +1,15 @@
 using GarneLix;
 using GarneLix.Contrl;
 using GarneLix.Data;
-using garneLix.SelfUI.Data;
-using garneLix.SelfUI.dialog;
+using GarneLix.SelfUI.Data;
+using GarneLix.SelfUI.dialog;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Runtime.CompilerServices;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneCtrlGroup.xaml 的交互逻辑

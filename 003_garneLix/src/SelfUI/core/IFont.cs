@@ -5,7 +5,7 @@ using System.Drawing.Text;
 using System.Text.RegularExpressions;
 using GarneLix.Root;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     public class IFont
     {

@@ -1,4 +1,4 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix;
 using GarneLix.window;
 using System;
@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Contrl = GarneLix.Contrl;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneAutoPic.xaml 的交互逻辑

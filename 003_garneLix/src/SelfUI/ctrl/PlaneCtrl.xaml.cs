@@ -1,9 +1,9 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneCtrl.xaml 的交互逻辑

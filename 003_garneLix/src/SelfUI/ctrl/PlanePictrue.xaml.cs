@@ -1,4 +1,4 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlanePictrue.xaml 的交互逻辑

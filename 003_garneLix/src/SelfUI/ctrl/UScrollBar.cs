@@ -1,4 +1,4 @@
-using garneLix.SelfUI.task;
+using GarneLix.SelfUI.task;
 using System.Windows;
 using System.Windows.Controls;
 using System.Drawing;
@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Drawing.Drawing2D;
 using System.Windows.Interop;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// スクロールバー类

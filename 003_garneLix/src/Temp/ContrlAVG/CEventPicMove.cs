@@ -1,13 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.Tool;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// EventPicMove.xaml 的交互逻辑

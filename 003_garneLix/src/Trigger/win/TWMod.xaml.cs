@@ -1,6 +1,6 @@
 using GarneLix.Contrl;
 using GarneLix.Data;
-using garneLix.mod;
+using GarneLix.mod;
 using GarneLix.Root;
 using GarneLix.window;
 using System;
@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-namespace garneLix.Trigger
+namespace GarneLix.Trigger
 {
     /// <summary>
     /// TWMod.xaml 的交互逻辑

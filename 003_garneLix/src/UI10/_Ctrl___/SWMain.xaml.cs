@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 
-namespace garneLix.shop
+namespace GarneLix.shop
 {
     /// <summary>
     /// SWMain.xaml 的交互逻辑

@@ -1,14 +1,14 @@
 using GarneLix;
 using GarneLix.Data;
-using garneLix.Data;
-using garneLix.shop.data;
-using garneLix.shop.updateLoad;
+using GarneLix.Data;
+using GarneLix.shop.data;
+using GarneLix.shop.updateLoad;
 using GarneLix.window;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;
 using System.Windows;
 
-namespace garneLix.shop
+namespace GarneLix.shop
 {
     /// <summary>
     /// SWOutRes.xaml 的交互逻辑

@@ -1,11 +1,11 @@
 using GarneLix.Data;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using RV = GarneLix.Root.RV;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// eventAnim.xaml 的交互逻辑
@@ -60,9 +60,9 @@ namespace garneLix.ContrlAVG
             if (isInit) return;
             data.args[4] = isLoop.IsChecked == true ? "1" : "0";
             if (nowAnim == null) return;
-            if (nowAnim is garneLix.Game.UAnim)
+            if (nowAnim is GarneLix.Game.UAnim)
             {
-                (nowAnim as garneLix.Game.UAnim).isLoop = isLoop.IsChecked == true;
+                (nowAnim as GarneLix.Game.UAnim).isLoop = isLoop.IsChecked == true;
             }
             else if (nowAnim is GarneLix.Game.UParticle)
             {
@@ -92,9 +92,9 @@ namespace garneLix.ContrlAVG
             data.args[0] = id.Value + "";
             if (nowAnim != null)
             {
-                if (nowAnim is garneLix.Game.UAnim)
+                if (nowAnim is GarneLix.Game.UAnim)
                 {
-                    (nowAnim as garneLix.Game.UAnim).Tag = "anim" + id.Value;
+                    (nowAnim as GarneLix.Game.UAnim).Tag = "anim" + id.Value;
                 }
                 else if (nowAnim is GarneLix.Game.UParticle)
                 {

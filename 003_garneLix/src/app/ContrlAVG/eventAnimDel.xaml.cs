@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using RV = GarneLix.Root.RV;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// eventAnimDel.xaml 的交互逻辑

@@ -1,11 +1,11 @@
 using GarneLix.Data;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using RV = GarneLix.Root.RV;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// eventPicSet.xaml 的交互逻辑

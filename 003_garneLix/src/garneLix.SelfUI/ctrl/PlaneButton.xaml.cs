@@ -1,14 +1,14 @@
 using CUIUI;
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix.window;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.SelfUI.ctrl {
+namespace GarneLix.SelfUI.ctrl {
 	/// <summary>
 	/// PlaneButton.xaml 的交互逻辑
 	/// </summary>

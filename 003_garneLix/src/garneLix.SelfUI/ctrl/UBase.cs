@@ -1,10 +1,10 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 
-namespace garneLix.SelfUI.ctrl {
+namespace GarneLix.SelfUI.ctrl {
 	public class UBase {
 		public delegate void iFDelegate(UBase uCtrl, MouseButtonEventArgs e);
 		public virtual event iFDelegate onDown;

@@ -1,13 +1,13 @@
 using GarneLix.Root;
 using GarneLix.window;
-using garneLix.AVGMakerActor.data;
-using garneLix.AVGMakerActor.data.DBody;
-using garneLix.Data;
+using GarneLix.AVGMakerActor.data;
+using GarneLix.AVGMakerActor.data.DBody;
+using GarneLix.Data;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.AVGMakerActor
+namespace GarneLix.AVGMakerActor
 {
     /// <summary>
     /// WActorMEditro.xaml 的交互逻辑

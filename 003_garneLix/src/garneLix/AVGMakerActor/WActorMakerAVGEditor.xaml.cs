@@ -1,8 +1,8 @@
-using garneLix.AVGMakerActor.data;
-using garneLix.AVGMakerActor.data.DBody;
+using GarneLix.AVGMakerActor.data;
+using GarneLix.AVGMakerActor.data.DBody;
 using GarneLix.Root;
 using GarneLix.window;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 
-namespace garneLix.AVGMakerActor
+namespace GarneLix.AVGMakerActor
 {
     /// <summary>
     /// WActorMakerAVGEditor.xaml 的交互逻辑

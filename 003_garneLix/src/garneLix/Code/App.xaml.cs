@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using GarneLix.Root;
 using Steamworks;
-using garneLix.window;
+using GarneLix.window;
 
 namespace GarneLix
 {

@@ -1,10 +1,10 @@
-using garneLix.Data;
-using garneLix.Root;
+using GarneLix.Data;
+using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;
 
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
 	public partial class CResList : UserControl
 	{

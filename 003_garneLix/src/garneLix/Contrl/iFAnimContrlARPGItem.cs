@@ -166,7 +166,7 @@ namespace GarneLix.Contrl {
 
         private void makerAddItem()
         {
-            Root.RF.SetCacahe(new garneLix.Root.RC("pack://application:,,,/garneLix;component/Image/Add.png"), "AddPNG");
+            Root.RF.SetCacahe(new GarneLix.Root.RC("pack://application:,,,/garneLix;component/Image/Add.png"), "AddPNG");
             Rectangle r = new Rectangle();
             ImageBrush bs = new ImageBrush();
             bs.ImageSource = (ImageSource)Root.RF.CacheGet("AddPNG", false);

@@ -63,8 +63,8 @@ namespace GarneLix.Contrl
         {
             if (RV.IsSteam)
             {
-                garneLix.window.WSteamLogin w = new garneLix.window.WSteamLogin();
-                w = new garneLix.window.WSteamLogin();
+                GarneLix.window.WSteamLogin w = new GarneLix.window.WSteamLogin();
+                w = new GarneLix.window.WSteamLogin();
                 w.Owner = RV.MainWindow;
                 if (w.ShowDialog() == true)
                 {

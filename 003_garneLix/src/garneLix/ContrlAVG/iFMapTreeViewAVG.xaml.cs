@@ -1,6 +1,6 @@
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.Trigger;
-using garneLix.WindowAVG;
+using GarneLix.WindowAVG;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// iFMapTreeViewAVG.xaml 的交互逻辑

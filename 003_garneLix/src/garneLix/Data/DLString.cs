@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace garneLix.Data
+namespace GarneLix.Data
 {
     /// <summary>
     /// 翻译文本节点

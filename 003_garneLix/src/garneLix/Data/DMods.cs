@@ -1,13 +1,13 @@
-using garneLix.mod;
+using GarneLix.mod;
 using GarneLix.Root;
 using GarneLix.Data;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-namespace garneLix.Data
+namespace GarneLix.Data
 {
     /// <summary>
     /// 模组列表

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 
-namespace garneLix.Data
+namespace GarneLix.Data
 {
     /// <summary>
     /// 用来输出资源的类

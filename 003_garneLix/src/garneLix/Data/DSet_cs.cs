@@ -240,7 +240,7 @@ namespace GarneLix.Data
                 copyRes(bp, "Res/sce_2d_2006_a102");
             }
             RV.NowScript = new DScript(RV.WorkPath + "script/Main.json");
-            RV.UIs = new garneLix.SelfUI.Data.DUI(new ReadData(RV.WorkPath + "UI/Datas.bin"));
+            RV.UIs = new GarneLix.SelfUI.Data.DUI(new ReadData(RV.WorkPath + "UI/Datas.bin"));
             RV.UIs.key = RV.NowProject.key;
             RV.UIs.save();
         }

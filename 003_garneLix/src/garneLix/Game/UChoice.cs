@@ -1,6 +1,6 @@
-using garneLix.DataAvg;
-using garneLix.SelfUI.ctrl;
-using garneLix.SelfUI.Data;
+using GarneLix.DataAvg;
+using GarneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.Data;
 using GarneLix;
 
 using System.Collections.Generic;
@@ -9,14 +9,14 @@ using System.Windows;
 using System.Windows.Controls;
 
 
-namespace garneLix.Game
+namespace GarneLix.Game
 {
     /// <summary>
     /// 选择器类
     /// </summary> 
     public class UChoice
     {
-        public garneLix.SelfUI.Data.DUIMain data;
+        public GarneLix.SelfUI.Data.DUIMain data;
         DUICheck checkData;
         public DUIMText textData;
         Bitmap image1, image2;

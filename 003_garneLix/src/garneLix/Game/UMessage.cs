@@ -4,16 +4,16 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.Data;
 using Root = GarneLix.Root;
-using garneLix.SelfUI;
-using garneLix.SelfUI.Data;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI;
+using GarneLix.SelfUI.Data;
+using GarneLix.SelfUI.ctrl;
 using ZoomableCanvas = System.Windows.Controls.ZoomableCanvas;
 using System.Windows.Threading;
 
-namespace garneLix.Game
+namespace GarneLix.Game
 {
 	public class UMessage
 	{

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 
 namespace GarneLix.Game
 {

@@ -19,10 +19,10 @@ using System.Windows.Resources;
 using ZoomableCanvas;
 using System.Windows.Threading;
 using GarneLix.Data;
-using garneLix.DataAvg;
-using garneLix.Root;
-using garneLix.shop.data;
-using garneLix.window;
+using GarneLix.DataAvg;
+using GarneLix.Root;
+using GarneLix.shop.data;
+using GarneLix.window;
 namespace GarneLix.Root {
     public class RF {
         

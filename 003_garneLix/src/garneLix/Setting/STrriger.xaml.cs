@@ -1,7 +1,7 @@
 using GarneLix.Data;
 using GarneLix.Data.DSet;
 using GarneLix.Root;
-using garneLix.WindowAVG;
+using GarneLix.WindowAVG;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -86,7 +86,7 @@ namespace GarneLix.Trigger {
         /// <param name="evt">指定的节点</param>
         /// <param name="updateNow">是否直接进行刷新</param>
         /// <returns></returns>
-        public garneLix.DataAvg.DShowData makeShowNow(DEvent evt, bool updateNow = true) {
+        public GarneLix.DataAvg.DShowData makeShowNow(DEvent evt, bool updateNow = true) {
             if (evt == null) return null;
             List<DEvent> parents = new List<DEvent>();
             List<DEvent> now = new List<DEvent>();
@@ -102,7 +102,7 @@ namespace GarneLix.Trigger {
                 }
                 exe.AddRange(now);
                 exe.AddRange(parents);
-                garneLix.DataAvg.DShowData dsd = new garneLix.DataAvg.DShowData(exe);
+                GarneLix.DataAvg.DShowData dsd = new GarneLix.DataAvg.DShowData(exe);
                 if (updateNow) {
                     RV.MainWindow.mainPlaneAVG.canvas.updateDrawEvent(dsd, evt);
                 }
@@ -872,7 +872,7 @@ namespace GarneLix.Trigger {
                 if (mods != null) {
                     var trigger = mods.project.FindTrigger(ars[1]);
                     if (trigger != null) {
-                        var win = new garneLix.Trigger.TWMod(mods.key, trigger, evt) { Owner = rwin };
+                        var win = new GarneLix.Trigger.TWMod(mods.key, trigger, evt) { Owner = rwin };
                         if (win.ShowDialog() == true) {
                             evt.updateArgs(win.data);
                         }

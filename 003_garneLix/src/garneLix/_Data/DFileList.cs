@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace garneLix.Data
+namespace GarneLix.Data
 {
     /// <summary>
     /// 文件列表

@@ -23,7 +23,7 @@ using WExpValue = GarneLix.window.WExpValue;
 using WMusicSelect = GarneLix.window.WMusicSelect;
 using RV = GarneLix.Root.RV;
 using RF = GarneLix.Root.RF;
-using DLString = garneLix.Data.DLString;
+using DLString = GarneLix.Data.DLString;
 using WSLanguage = GarneLix.window.WSLanguage;
 
 namespace GarneLix.Contrl

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     [Serializable]
     public class DModDllItem : INotifyPropertyChanged

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     [Serializable]
     public class DModJs

@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.IO;
 using GarneLix.Root;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     public class DModOut
     {
         public DModProject project;
-        public garneLix.Data.DFileList files;
-        public garneLix.SelfUI.Data.DUI uis;
+        public GarneLix.Data.DFileList files;
+        public GarneLix.SelfUI.Data.DUI uis;
         public GarneLix.Data.DScript script;
         public byte[] pack;
 
@@ -18,27 +18,27 @@ namespace garneLix.mod
         public DModOut(DModProject mp)
         {
             project = new DModProject();
-            files = new garneLix.Data.DFileList();
+            files = new GarneLix.Data.DFileList();
             project = mp;
             script = new GarneLix.Data.DScript();
-            uis = new garneLix.SelfUI.Data.DUI("");
+            uis = new GarneLix.SelfUI.Data.DUI("");
         }
 
         public DModOut(string path)
         {
             project = new DModProject();
-            files = new garneLix.Data.DFileList();
+            files = new GarneLix.Data.DFileList();
             ReadData rd = new ReadData(path);
             project = new DModProject();
             project.load(rd);
 
             script = new GarneLix.Data.DScript(rd);
             if (!(project.codeNow < 101))
-                uis = new garneLix.SelfUI.Data.DUI(rd);
+                uis = new GarneLix.SelfUI.Data.DUI(rd);
             else
-                uis = new garneLix.SelfUI.Data.DUI("");
+                uis = new GarneLix.SelfUI.Data.DUI("");
 
-            files = new garneLix.Data.DFileList(rd);
+            files = new GarneLix.Data.DFileList(rd);
 
             pack = rd.ReadByteToEnd();
         }
@@ -57,7 +57,7 @@ namespace garneLix.mod
 
             wd.aByte(script.write(), -1);
 
-            uis = new garneLix.SelfUI.Data.DUI("");
+            uis = new GarneLix.SelfUI.Data.DUI("");
             project.uis.addUI(uis);
             wd.aByte(uis.write(), -1);
 
@@ -104,7 +104,7 @@ namespace garneLix.mod
             {
                 ReadData r = new ReadData(path);
 
-                garneLix.Data.DFileList.DFile it = new garneLix.Data.DFileList.DFile();
+                GarneLix.Data.DFileList.DFile it = new GarneLix.Data.DFileList.DFile();
                 it.path = path;
                 it.name = savePath;
 

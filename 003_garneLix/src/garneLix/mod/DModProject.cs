@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using GarneLix.Root;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     //模块项目类
     [Serializable]

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GarneLix.Root;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     [Serializable]
     public class DModTrigger

@@ -1,8 +1,8 @@
-using garneLix.plug.csharp;
+using GarneLix.plug.csharp;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.shop.ctrl
+namespace GarneLix.shop.ctrl
 {
     /// <summary>
     /// SCPage.xaml 的交互逻辑

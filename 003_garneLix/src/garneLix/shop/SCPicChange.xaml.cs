@@ -1,5 +1,5 @@
-using garneLix.plug.csharp;
-using garneLix.shop.data;
+using GarneLix.plug.csharp;
+using GarneLix.shop.data;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-namespace garneLix.shop.ctrl
+namespace GarneLix.shop.ctrl
 {
     /// <summary>
     /// SCPicChange.xaml 的交互逻辑

@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using GarneLix;
 
-namespace garneLix.shop.updateLoad
+namespace GarneLix.shop.updateLoad
 {
     /// <summary>
     /// SUAdd.xaml 的交互逻辑

@@ -40,14 +40,14 @@ namespace GarneLix.window
     public partial class WInResAVG : WToolsBase
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public WInResAVG(garneLix.Data.DOutRes res, garneLix.DataAvg.DSetAVG main)
+        public WInResAVG(GarneLix.Data.DOutRes res, GarneLix.DataAvg.DSetAVG main)
         {
             InitializeComponent();
             this.res = res;
             mainRes = main;
         }
-        garneLix.Data.DOutRes res;
-        garneLix.DataAvg.DSetAVG mainRes;
+        GarneLix.Data.DOutRes res;
+        GarneLix.DataAvg.DSetAVG mainRes;
 
         static string[] basePath = new string[] { "./res/animation/", "./res/avg/", "./res/code/", "./res/effect/", "./res/face/", "./res/icon/", "./res/picture/", "./res/audio/bGM/", "./res/audio/voice/" };
 
@@ -131,7 +131,7 @@ namespace GarneLix.window
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void InResPack(garneLix.Data.DOutRes data, bool newdir, garneLix.DataAvg.DSetAVG main)
+        public static void InResPack(GarneLix.Data.DOutRes data, bool newdir, GarneLix.DataAvg.DSetAVG main)
         {
             isNewDir = newdir;
             Root.ReadData rd = new Root.ReadData(data.pack);
@@ -203,7 +203,7 @@ namespace GarneLix.window
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void writeFile(garneLix.Data.DFileList fileList, string path, string name, Root.ReadData rd, string newfile)
+        private static void writeFile(GarneLix.Data.DFileList fileList, string path, string name, Root.ReadData rd, string newfile)
         {
             if (!isInWorkPath(newfile))
             {
@@ -217,7 +217,7 @@ namespace GarneLix.window
 
             for (int i = fileList.list.Count - 1; i >= 0; i--)
             {
-                garneLix.Data.DFileList.DFile file = fileList.list[i];
+                GarneLix.Data.DFileList.DFile file = fileList.list[i];
                 if (file.path == path && file.name == name)
                 {
                     Root.WriteData.writeFile(file.readFile(rd), newfile);
@@ -243,7 +243,7 @@ namespace GarneLix.window
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void eachTreeBase(garneLix.Data.DOutRes data, garneLix.Data.DTreeBase tb, int index, bool copyFile, Root.ReadData rd, bool rCop)
+        private static void eachTreeBase(GarneLix.Data.DOutRes data, GarneLix.Data.DTreeBase tb, int index, bool copyFile, Root.ReadData rd, bool rCop)
         {
             var path = tb.path;
             if (isNewDir && !rCop)
@@ -264,7 +264,7 @@ namespace GarneLix.window
             {
                 for (int i = data.fileList.list.Count - 1; i >= 0; i--)
                 {
-                    garneLix.Data.DFileList.DFile file = data.fileList.list[i];
+                    GarneLix.Data.DFileList.DFile file = data.fileList.list[i];
                     if (file.path == tb.path)
                     {
                         string fp = "";
@@ -304,12 +304,12 @@ namespace GarneLix.window
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void writeFile(string file, ref long pos, List<byte> list, garneLix.Data.DFileList files)
+        private void writeFile(string file, ref long pos, List<byte> list, GarneLix.Data.DFileList files)
         {
             if (File.Exists(file))
             {
                 Root.ReadData rd = new Root.ReadData(file);
-                garneLix.Data.DFileList.DFile fi = new garneLix.Data.DFileList.DFile();
+                GarneLix.Data.DFileList.DFile fi = new GarneLix.Data.DFileList.DFile();
                 fi.point = (int)pos;
                 fi.path = Path.GetDirectoryName(file).Replace(Root.RV.WorkPath, "") + '/';
                 fi.name = Path.GetFileName(file);
@@ -321,12 +321,12 @@ namespace GarneLix.window
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private IEnumerable eachTree(Trigger.TTreeData data, garneLix.Data.DTreeBase dir)
+        private IEnumerable eachTree(Trigger.TTreeData data, GarneLix.Data.DTreeBase dir)
         {
-            garneLix.Data.DTreeBase subs = dir;
+            GarneLix.Data.DTreeBase subs = dir;
             if (data.tag == null && data.IsCheckSelect)
             {
-                subs = new garneLix.Data.DTreeBase(data.Name.Replace(Root.RV.WorkPath, ""));
+                subs = new GarneLix.Data.DTreeBase(data.Name.Replace(Root.RV.WorkPath, ""));
                 if (dir != null)
                 {
                     dir.children.Add(subs);

@@ -1,5 +1,5 @@
 using GarneLix.Contrl;
-using GarneLix.data;
+using GarneLix.Data;
 using System;
 using System.Linq;
 using System.Windows;

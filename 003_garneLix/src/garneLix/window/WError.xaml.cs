@@ -5,7 +5,7 @@ using GarneLix;
 
 
 
-namespace garneLix.window
+namespace GarneLix.window
 {
     /// <summary>
     /// WError.xaml 的交互逻辑

@@ -1,5 +1,5 @@
 using GarneLix.Data;
-using garneLix.shop;
+using GarneLix.shop;
 using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 using GarneLix.Data;
-using garneLix.shop;
-using garneLix.window;
+using GarneLix.shop;
+using GarneLix.window;
 using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;

@@ -11,7 +11,7 @@ using GarneLix;
 using GarneLix.Data;
 using System.Windows.Shapes;
 
-namespace garneLix.window
+namespace GarneLix.window
 {
     /// <summary>
     /// WPreview.xaml 的交互逻辑

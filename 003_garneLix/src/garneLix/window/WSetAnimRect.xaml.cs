@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace garneLix.window
+namespace GarneLix.window
 {
     /// <summary>
     /// WSetAnimRect.xaml 的交互逻辑

@@ -1,8 +1,8 @@
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix.SelfUI.ctrl;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.Data;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -17,7 +17,7 @@ using Point = System.Windows.Point;
 using Size = System.Windows.Size;
 using MessageBox = System.Windows.MessageBox;
 
-namespace garneLix.SelfUI
+namespace GarneLix.SelfUI
 {
     /// <summary>
     /// CUIUI.xaml 的交互逻辑
@@ -74,11 +74,11 @@ namespace garneLix.SelfUI
             InitializeComponent();
             if (errorImage == null)
             {
-                errorImage = garneLix.Properties.Resources.ui_error_pic;
+                errorImage = GarneLix.Properties.Resources.ui_error_pic;
             }
             if (scriptImage == null)
             {
-                scriptImage = garneLix.Properties.Resources.ui_script_pic;
+                scriptImage = GarneLix.Properties.Resources.ui_script_pic;
             }
             var mi = new System.Windows.Controls.MenuItem();
             mi.Header = RF.T("恢复上次存储的状态");

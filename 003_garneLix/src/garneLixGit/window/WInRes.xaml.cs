@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Windows;
-using garneLix.Data;
+using GarneLix.Data;
 using GarneLix.Data;
 using GarneLix.Contrl;
 using GarneLix.Trigger;

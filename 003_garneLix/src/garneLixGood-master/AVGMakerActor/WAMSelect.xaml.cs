@@ -1,4 +1,4 @@
-using garneLix.AVGMakerActor.data;
+using GarneLix.AVGMakerActor.data;
 using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;
@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-namespace garneLix.AVGMakerActor
+namespace GarneLix.AVGMakerActor
 {
     /// <summary>
     /// WAMSelect.xaml 的交互逻辑

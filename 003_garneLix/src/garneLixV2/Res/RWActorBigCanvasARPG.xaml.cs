@@ -11,7 +11,7 @@ using GarneLix.Root;
 using GarneLix.Data;
 using GarneLix.window;
 
-namespace garneLix.Res
+namespace GarneLix.Res
 {
     /// <summary>
     /// RWActorBigCanvasARPG.xaml 的交互逻辑

@@ -1,7 +1,7 @@
 using GarneLix.Root;
 using System.Windows.Media.Imaging;
 
-namespace garneLix.Root
+namespace GarneLix.Root
 {
     //资源容器 Resource Container
     public class RC

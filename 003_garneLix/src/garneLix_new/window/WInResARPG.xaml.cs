@@ -3,7 +3,7 @@ using ICSharpCode.AvalonEdit.Document;
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.Trigger;
-using garneLix.Data;
+using GarneLix.Data;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,9 +7,9 @@ using GarneLix.Data;
 using GarneLix.Contrl;
 using GarneLix.window;
 
-using garneLix;
+using GarneLix;
 
-namespace garneLix.WindowAVG
+namespace GarneLix.WindowAVG
 {
 	/// <summary>
 	/// 查找结果

@@ -11,7 +11,7 @@ using GarneLix.window;
 using GarneLix.Root;
 using GarneLix.Contrl;
 using GarneLix.Data;
-using garneLix.Game;
+using GarneLix.Game;
 using GarneLix.Game;
 using System.Windows.Media.Imaging;
 

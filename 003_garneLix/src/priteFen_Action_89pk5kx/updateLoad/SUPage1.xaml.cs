@@ -4,13 +4,13 @@ using System.Web;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using garneLix.window;
+using GarneLix.window;
 using System.IO.Compression;
 using Newtonsoft.Json;
 using Ionic.Zip;
 using GarneLix.Root;
 
-namespace garneLix.shop.updateLoad
+namespace GarneLix.shop.updateLoad
 {
     public partial class SUPage1 : UserControl
     {

@@ -1,8 +1,8 @@
 using GarneLix;
 using GarneLix.Contrl;
-using garneLix.Data;
-using garneLix.shop.ctrl;
-using garneLix.shop.data;
+using GarneLix.Data;
+using GarneLix.shop.ctrl;
+using GarneLix.shop.data;
 using GarneLix.Data;
 using GarneLix.Root;
 using Newtonsoft.Json.Linq;
@@ -15,7 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media.Imaging;
 
-namespace garneLix.shop
+namespace GarneLix.shop
 {
     /// <summary>
     /// SWIndex.xaml 的交互逻辑

@@ -1,8 +1,8 @@
 using ICSharpCode.AvalonEdit;
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix.shop.data;
-using garneLix.window;
+using GarneLix.shop.data;
+using GarneLix.window;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 
-namespace garneLix.shop.updateLoad
+namespace GarneLix.shop.updateLoad
 {
     /// <summary>
     /// SUPage0.xaml 的交互逻辑

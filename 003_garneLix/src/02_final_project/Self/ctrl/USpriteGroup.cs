@@ -1,4 +1,4 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Size = System.Windows.Size;
 
-namespace garneLix.SelfUI.ctrl {
+namespace GarneLix.SelfUI.ctrl {
     public class USpriteGroup : UBase {
         public override event iFDelegate onDown;
         List<USprite> list;

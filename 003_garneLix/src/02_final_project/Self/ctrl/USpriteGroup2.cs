@@ -1,10 +1,10 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace garneLix.SelfUI.ctrl {
+namespace GarneLix.SelfUI.ctrl {
     public class USpriteGroup2 : UBase {
         public override event iFDelegate onDown;
         List<UViewport> list;

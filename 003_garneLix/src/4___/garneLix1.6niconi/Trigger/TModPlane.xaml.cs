@@ -1,10 +1,10 @@
-using garneLix.Data;
-using garneLix.mod;
+using GarneLix.Data;
+using GarneLix.mod;
 using GarneLix.Data;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.Trigger
+namespace GarneLix.Trigger
 {
     /// <summary>
     /// TModPlane.xaml 的交互逻辑

@@ -2,13 +2,13 @@ using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Data.DTools;
 using GarneLix.Root;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.WindowAVG
+namespace GarneLix.WindowAVG
 {
     /// <summary>
     /// WSettingAVG.xaml 的交互逻辑
@@ -122,7 +122,7 @@ namespace garneLix.WindowAVG
                 if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     string path = ofd.FileName;
-                    garneLix.Data.DOutRes outRes = new garneLix.Data.DOutRes(path);
+                    GarneLix.Data.DOutRes outRes = new GarneLix.Data.DOutRes(path);
                     if (outRes.pack.Length != 0)
                     {
                         GarneLix.window.WInResAVG win = new GarneLix.window.WInResAVG(outRes, ESet);

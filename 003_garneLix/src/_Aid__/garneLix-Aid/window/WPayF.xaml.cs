@@ -1,7 +1,7 @@
 using GarneLix.Data;
 using GarneLix.pack;
 using GarneLix.Root;
-using garneLix.shop;
+using GarneLix.shop;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Windows;
@@ -15,8 +15,8 @@ namespace GarneLix.window
     public partial class WPayF : WToolsBase
     {
         private int index = 0;
-        private garneLix.shop.SWMain main;
-        public WPayF(garneLix.shop.SWMain win):base()
+        private GarneLix.shop.SWMain main;
+        public WPayF(GarneLix.shop.SWMain win):base()
         {
             InitializeComponent();
             main = win;
@@ -41,7 +41,7 @@ namespace GarneLix.window
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            garneLix.window.WWeb wb = new garneLix.window.WWeb("https://www.pay-portal.example/pay/accelerate.html",
+            GarneLix.window.WWeb wb = new GarneLix.window.WWeb("https://www.pay-portal.example/pay/accelerate.html",
                 "uid="+ RV.TUser.uid.ToString()+
                 "&type="+index.ToString()+
                 "&oden="+this.makerOrder());

@@ -1,13 +1,13 @@
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 
-namespace garneLix.SelfUI.ctrl {
+namespace GarneLix.SelfUI.ctrl {
     /// <summary>
     /// PlaneBase.xaml 的交互逻辑
     /// </summary>

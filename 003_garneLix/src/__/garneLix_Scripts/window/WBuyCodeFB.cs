@@ -99,7 +99,7 @@ namespace GarneLix.window
 
         private void cancelBtn_Click(object sender, RoutedEventArgs e)
         {
-            garneLix.window.WWeb web = new garneLix.window.WWeb(RF.T("购买激活码"), "https://mp.weixin.qq.com/cgi-bin/showqrcode?ticket=" + System.Web.HttpUtility.UrlEncode(RV.TUser.token));
+            GarneLix.window.WWeb web = new GarneLix.window.WWeb(RF.T("购买激活码"), "https://mp.weixin.qq.com/cgi-bin/showqrcode?ticket=" + System.Web.HttpUtility.UrlEncode(RV.TUser.token));
             web.Show();
         }
 

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.IO;
 using System.Collections;
 using GarneLix.Data;
-using garneLix.Data;
+using GarneLix.Data;
 using GarneLix.Contrl;
 using System.Collections.ObjectModel;
 using GarneLix.Trigger;

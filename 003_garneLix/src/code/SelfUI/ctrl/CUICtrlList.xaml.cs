@@ -1,10 +1,10 @@
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix.Root;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// CUICtrlList.xaml 的交互逻辑

@@ -1,7 +1,7 @@
 using GarneLix.Data;
 using GarneLix.Root;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
     [System.Serializable]
     public class DUIGroup : DUICtrlBase

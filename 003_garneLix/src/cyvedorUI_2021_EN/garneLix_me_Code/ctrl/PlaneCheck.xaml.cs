@@ -7,9 +7,9 @@ using System.Windows.Media;
 using GarneLix;
 using GarneLix.Root;
 using GarneLix.Contrl;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix.window;
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneCheck.xaml 的交互逻辑

@@ -5,9 +5,9 @@ using System.Windows.Documents;
 using GarneLix;
 using GarneLix.Root;
 using GarneLix.Contrl;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneView.xaml 的交互逻辑

@@ -140,7 +140,7 @@ namespace GarneLix.window
 
                 if (dd is Data.DResAnimFrame)
                 {
-                    nowAnim = new garneLix.Game.GAnim(canvas, dd as Data.DResAnimFrame);
+                    nowAnim = new GarneLix.Game.GAnim(canvas, dd as Data.DResAnimFrame);
                     nowAnim.X = x;
                     nowAnim.Y = y;
                 }
@@ -204,7 +204,7 @@ namespace GarneLix.window
 
         //播放动画线程
         private Thread m_timer;
-        private garneLix.Game.GAnim nowAnim;
+        private GarneLix.Game.GAnim nowAnim;
         private Game.GParticle nowParticle;
 
         public delegate void iFDel();

@@ -1,11 +1,11 @@
-using garneLix.DataAvg;
-using garneLix.SelfUI.ctrl;
+using GarneLix.DataAvg;
+using GarneLix.SelfUI.ctrl;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// EventPic.xaml 的交互逻辑

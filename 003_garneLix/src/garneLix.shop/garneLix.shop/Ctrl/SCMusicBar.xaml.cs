@@ -3,7 +3,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.shop.ctrl
+namespace GarneLix.shop.ctrl
 {
     /// <summary>
     /// SCMusicBar.xaml 的交互逻辑

@@ -7,7 +7,7 @@ using System.Windows.Media.Imaging;
 
 using GarneLix.Root;
 
-namespace garneLix.shop.data
+namespace GarneLix.shop.data
 {
     /// <summary>
     /// 商品数据

@@ -1,5 +1,5 @@
 using GarneLix.Root;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using GarneLix.Data;
 using GarneLix.Game;
 using System;
@@ -9,7 +9,7 @@ using System.Windows.Resources;
 using System.Windows;
 using System.Windows.Media.Effects;
 
-namespace garneLix.Game
+namespace GarneLix.Game
 {
     /// <summary>
     /// 用UI来做动画

@@ -1,5 +1,5 @@
 using GarneLix.Root;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using GarneLix.Data;
 using System;
 using System.Linq;
@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Media.Effects;
 using System.Windows.Input;
 
-namespace garneLix.Game
+namespace GarneLix.Game
 {
     /// <summary>
     /// 用UI来做动画

@@ -271,7 +271,7 @@ namespace GarneLix.Contrl
         private void setRect_Click(object sender, RoutedEventArgs e)
         {
             ImageBrush imgb = imageRect.Fill as ImageBrush;
-            garneLix.window.WSetAnimRect window = new garneLix.window.WSetAnimRect(data, nowIndex <=0 ?null:list[nowIndex - 1], imgb.ImageSource,list,main);
+            GarneLix.window.WSetAnimRect window = new GarneLix.window.WSetAnimRect(data, nowIndex <=0 ?null:list[nowIndex - 1], imgb.ImageSource,list,main);
             window.Owner = Window.GetWindow(this);
             window.ShowDialog();
             setRect.Content = data.collisionRect.auto ? "自动" : "自定义";

@@ -5,10 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using GarneLix.Contrl;
 
-namespace garneLix.SelfUI
+namespace GarneLix.SelfUI
 {
     /// <summary>
     /// UIMain.xaml 的交互逻辑

@@ -4,9 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 
-namespace garneLix.SelfUI
+namespace GarneLix.SelfUI
 {
     public partial class WUITextMin : GarneLix.window.WToolsBase
     {

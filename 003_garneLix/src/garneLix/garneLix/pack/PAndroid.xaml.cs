@@ -1,5 +1,5 @@
-using garneLix.pack;
-using garneLix.pinfo;
+using GarneLix.pack;
+using GarneLix.pinfo;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,8 @@
 using Ionic.Zip;
 using GarneLix;
-using garneLix.AVGMakerActor.data;
-using garneLix.Data;
-using garneLix.mod;
+using GarneLix.AVGMakerActor.data;
+using GarneLix.Data;
+using GarneLix.mod;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,7 +16,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-namespace garneLix.shop
+namespace GarneLix.shop
 {
     /// <summary>
     /// SWDetails.xaml 的交互逻辑

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using GarneLix;
 
-namespace garneLix.shop.updateLoad
+namespace GarneLix.shop.updateLoad
 {
     /// <summary>
     /// SRError.xaml 的交互逻辑

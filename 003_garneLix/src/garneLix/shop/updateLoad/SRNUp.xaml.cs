@@ -11,9 +11,9 @@ using System.Windows.Threading;
 using Forms = System.Windows.Forms;
 using DrawingColor = System.Drawing.Color;
 using GarneLix;
-using garneLix.window;
+using GarneLix.window;
 
-namespace garneLix.shop.updateLoad
+namespace GarneLix.shop.updateLoad
 {
     /// <summary>
     /// SRNUp.xaml 的交互逻辑

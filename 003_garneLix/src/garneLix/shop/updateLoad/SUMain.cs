@@ -3,7 +3,7 @@ using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.shop.updateLoad
+namespace GarneLix.shop.updateLoad
 {
     /// <summary>
     /// SUMain.xaml 的交互逻辑

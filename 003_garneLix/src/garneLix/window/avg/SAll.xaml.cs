@@ -2,7 +2,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.WindowAVG
+namespace GarneLix.WindowAVG
 {
 #pragma warning disable CS1591 // 缺少对公共可见类型或成员的 XML 注释
     public partial class SAllAVG : UserControl

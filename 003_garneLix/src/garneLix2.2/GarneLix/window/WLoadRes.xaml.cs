@@ -1,6 +1,6 @@
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix.Root;
+using GarneLix.Root;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

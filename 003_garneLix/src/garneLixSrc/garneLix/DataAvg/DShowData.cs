@@ -4,11 +4,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 
-using garneLix.Root;
+using GarneLix.Root;
 
-using garneLix.Data;
+using GarneLix.Data;
 
-namespace garneLix.DataAvg
+namespace GarneLix.DataAvg
 {
 	public class DShowData
 	{

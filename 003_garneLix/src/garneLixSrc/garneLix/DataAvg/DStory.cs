@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using garneLix.Root;
-using garneLix.Data;
+using GarneLix.Root;
+using GarneLix.Data;
 
-namespace garneLix.DataAvg
+namespace GarneLix.DataAvg
 {
 	// AVG 的一个章节实体
 	[Serializable]

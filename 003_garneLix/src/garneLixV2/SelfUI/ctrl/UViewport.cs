@@ -1,15 +1,15 @@
-using garneLix.LObject;
-using garneLix.Root;
-using garneLix.SelfUI.Data;
-using garneLix.SelfUI.svg;
-using garneLix.Window;
+using GarneLix.LObject;
+using GarneLix.Root;
+using GarneLix.SelfUI.Data;
+using GarneLix.SelfUI.svg;
+using GarneLix.window;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     public class UViewport : UBase
     {

@@ -3,12 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GarneLix.Data;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.window;
 using GarneLix.Root;
 using GarneLix.Contrl;
 
-namespace garneLix.WindowAVG
+namespace GarneLix.WindowAVG
 {
 	/// <summary>
 	/// 常驻GUI设置

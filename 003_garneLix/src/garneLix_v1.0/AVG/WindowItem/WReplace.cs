@@ -9,10 +9,10 @@ using GarneLix.window;
 
 using GarneLix;
 
-using garneLix.WindowAVG;
-using garneLix;
+using GarneLix.WindowAVG;
+using GarneLix;
 
-namespace garneLix.WindowAVG
+namespace GarneLix.WindowAVG
 {
 	/// <summary>
 	/// 查找替换

@@ -4,7 +4,7 @@ using System.Windows;
 using GarneLix.window;
 using GarneLix.Root;
 
-namespace garneLix.WindowAVG
+namespace GarneLix.WindowAVG
 {
 	/// <summary>
 	/// 文件导入

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using garneLix.pinfo;
+using GarneLix.pinfo;
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;
-using garneLix.SelfUI.ctrl;
+using GarneLix.SelfUI.ctrl;
 using GarneLix.window;
 
-namespace garneLix.ContrlAVG {
+namespace GarneLix.ContrlAVG {
     /// <summary>
     /// EventText.xaml 的交互逻辑
     /// </summary>

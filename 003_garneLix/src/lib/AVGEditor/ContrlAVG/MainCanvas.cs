@@ -1,22 +1,22 @@
-using garneLix.DataAvg;
-using garneLix.SelfUI;
-using garneLix.SelfUI.ctrl;
+using GarneLix.DataAvg;
+using GarneLix.SelfUI;
+using GarneLix.SelfUI.ctrl;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using garneLix.Game;
+using GarneLix.Game;
 using GarneLix.Game;
 using System.Windows.Shapes;
 using System.Windows.Input;
-using garneLix.WindowAVG;
+using GarneLix.WindowAVG;
 using GarneLix;
 using GarneLix.Data;
 using System.Windows.Media;
 using Bitmap = System.Drawing.Bitmap;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     public partial class MainCanvas : ZoomableCanvas
     {

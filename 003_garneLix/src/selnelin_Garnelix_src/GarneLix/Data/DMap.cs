@@ -1,4 +1,4 @@
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;

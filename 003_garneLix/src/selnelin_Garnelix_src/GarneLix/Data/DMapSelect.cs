@@ -1,5 +1,5 @@
 using GarneLix.Root;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 
 namespace GarneLix.Data
 {

@@ -1,5 +1,5 @@
 using GarneLix.Root;
-using garneLix.DataAvg;
+using GarneLix.DataAvg;
 using System;
 using System.Collections.Generic;
 using System.Linq;

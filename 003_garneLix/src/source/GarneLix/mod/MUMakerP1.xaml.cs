@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using GarneLix.Contrl;
 using GarneLix.Root;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     public partial class MUMakerP1 : UserControl
     {

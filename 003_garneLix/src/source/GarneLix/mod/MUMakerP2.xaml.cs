@@ -3,11 +3,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using garneLix.Trigger;
+using GarneLix.Trigger;
 using GarneLix.Root;
 using GarneLix.window;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     public partial class MUMakerP2 : UserControl
     {

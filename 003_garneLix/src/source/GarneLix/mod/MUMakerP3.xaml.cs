@@ -3,7 +3,7 @@ using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.mod
+namespace GarneLix.mod
 {
     public partial class MUMakerP3 : UserControl
     {

@@ -1,4 +1,4 @@
-namespace garneLix.window {
+namespace GarneLix.window {
     using GarneLix;
     using GarneLix.Data;
     using Newtonsoft.Json.Linq;

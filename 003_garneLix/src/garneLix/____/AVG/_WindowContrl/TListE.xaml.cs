@@ -8,14 +8,14 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using GarneLix.Root;
-using garneLix.DataAvg;
-using garneLix.QFramework;
-using garneLix.WindowAVG;
+using GarneLix.DataAvg;
+using GarneLix.QFramework;
+using GarneLix.WindowAVG;
 using GarneLix.Source;
-using garneLix.QWindow;
+using GarneLix.QWindow;
 using GarneLix.Data;
 using GarneLix.Trigger._1;
-using garneLix.pinfo;
+using GarneLix.pinfo;
 using GarneLix.Trigger;
 using GarneLix.Trigger.avg;
 using System.Windows.Interop;
@@ -25,7 +25,7 @@ using GarneLix.Source.Runtime;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// TListE.xaml 的交互逻辑

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
     [Serializable]
     public class DUI

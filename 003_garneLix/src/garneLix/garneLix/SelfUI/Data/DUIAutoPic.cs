@@ -1,7 +1,7 @@
 using GarneLix.Root;
 using System;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
     [Serializable]
     public class DUIAutoPic : DUICtrlBase

@@ -2,7 +2,7 @@ using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.Trigger;
-using garneLix.Data;
+using GarneLix.Data;
 using System;
 using System.Collections;
 using System.Collections.Generic;

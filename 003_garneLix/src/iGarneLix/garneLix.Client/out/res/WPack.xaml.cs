@@ -1,4 +1,4 @@
-using garneLix.pack;
+using GarneLix.pack;
 using System.Windows;
 using System.Windows.Controls;
 using static GarneLix.Root.RF;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 
-namespace garneLix.DataAvg
+namespace GarneLix.DataAvg
 {
     /// <summary>
     /// 数据档-AVG设置

@@ -24,7 +24,7 @@ namespace GarneLix.Contrl
         private object data;
         private int type;
         private ObservableCollection<TTreeData> itemList;
-        public garneLix.Data.DTreeBase selfDir;
+        public GarneLix.Data.DTreeBase selfDir;
         private short initId;
         private string initFile;
         private string[] root;
@@ -47,7 +47,7 @@ namespace GarneLix.Contrl
         private iFDelegate2 selectCheckHandler;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         private iFDelegate menusHandler;
-        public garneLix.Data.DFileList files;
+        public GarneLix.Data.DFileList files;
 
         public bool isInit;
 
@@ -95,7 +95,7 @@ namespace GarneLix.Contrl
             isInit = false;
         }
 
-        public void init(int type, GarneLix.Data.DRes res, garneLix.Data.DTreeBase dir = null)
+        public void init(int type, GarneLix.Data.DRes res, GarneLix.Data.DTreeBase dir = null)
         {
             this.type = type;
             data = null;
@@ -277,7 +277,7 @@ namespace GarneLix.Contrl
             ItemsSource = itemList;
         }
 
-        private void eachDir(garneLix.Data.DTreeBase tbs, TTreeData ttd)
+        private void eachDir(GarneLix.Data.DTreeBase tbs, TTreeData ttd)
         {
             ttd.Visible = System.Windows.Visibility.Collapsed;
             if (type == 10 || type == 12)
@@ -285,7 +285,7 @@ namespace GarneLix.Contrl
             }
             else
             {
-                foreach (garneLix.Data.DTreeBase DTree in tbs.children)
+                foreach (GarneLix.Data.DTreeBase DTree in tbs.children)
                 {
                     TTreeData ttd2 = makeTreeDataRoot(GarneLix.Root.RV.WorkPath + DTree.path);
                     ttd.add(ttd2);
@@ -346,7 +346,7 @@ namespace GarneLix.Contrl
             }
             if (type == 3)
             {
-                foreach (garneLix.Data.DFileList.DFile dfile in files.list)
+                foreach (GarneLix.Data.DFileList.DFile dfile in files.list)
                 {
                     if (dfile.path == tbs.path)
                     {
@@ -363,7 +363,7 @@ namespace GarneLix.Contrl
             }
             if (type == 4)
             {
-                foreach (garneLix.Data.DFileList.DFile dfile in files.list)
+                foreach (GarneLix.Data.DFileList.DFile dfile in files.list)
                 {
                     string temp = GarneLix.Root.RP.FileExtensionName(dfile.name);
                     if (temp == "txt" || temp == "js" || temp == "json" || temp == "html")
@@ -395,7 +395,7 @@ namespace GarneLix.Contrl
             }
             if (type == 6)
             {
-                foreach (garneLix.Data.DFileList.DFile dfile in files.list)
+                foreach (GarneLix.Data.DFileList.DFile dfile in files.list)
                 {
                     string temp = GarneLix.Root.RP.FileExtensionName(dfile.name);
                     if (temp == "txt" || temp == "js" || temp == "json" || temp == "html")
@@ -409,7 +409,7 @@ namespace GarneLix.Contrl
             }
             if (type == 7)
             {
-                foreach (garneLix.Data.DFileList.DFile dfile in files.list)
+                foreach (GarneLix.Data.DFileList.DFile dfile in files.list)
                 {
                     string temp = GarneLix.Root.RP.FileExtensionName(dfile.name);
                     if (temp == "txt" || temp == "js" || temp == "json" || temp == "html")
@@ -423,7 +423,7 @@ namespace GarneLix.Contrl
             }
             if (type == 8)
             {
-                foreach (garneLix.Data.DFileList.DFile dfile in files.list)
+                foreach (GarneLix.Data.DFileList.DFile dfile in files.list)
                 {
                     if (dfile.path == tbs.path)
                     {
@@ -440,7 +440,7 @@ namespace GarneLix.Contrl
             }
             if (type == 9)
             {
-                foreach (garneLix.Data.DFileList.DFile dfile in files.list)
+                foreach (GarneLix.Data.DFileList.DFile dfile in files.list)
                 {
                     if (dfile.path == tbs.path)
                     {
@@ -477,7 +477,7 @@ namespace GarneLix.Contrl
             }
             if (type == 11)
             {
-                foreach (garneLix.Data.DFileList.DFile dfile in files.list)
+                foreach (GarneLix.Data.DFileList.DFile dfile in files.list)
                 {
                     string temp = GarneLix.Root.RP.FileExtensionName(dfile.name);
                     if (temp == "txt" || temp == "js" || temp == "json" || temp == "html")

@@ -6,7 +6,7 @@ using GarneLix.Contrl;
 using GarneLix.Root;
 using GarneLix.window;
 
-namespace garneLix.AVGMakerActor
+namespace GarneLix.AVGMakerActor
 {
     /// <summary>
     /// WActorMakerAVGBody.xaml 的交互逻辑

@@ -1,5 +1,5 @@
 using GarneLix.Data;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -10,7 +10,7 @@ using Root = GarneLix.Root;
 using Contrl = GarneLix.Contrl;
 using window = GarneLix.window;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneBar.xaml 的交互逻辑
@@ -22,8 +22,8 @@ namespace garneLix.SelfUI.ctrl
         List<DUICtrlBase> ctrls;
         bool isInit;
         bool isCtrl;
-        garneLix.Forms.ctrl.UBase ubase = null;
-        public PlaneBar(DUIBar data, WUIMain win, List<DUICtrlBase> ctrls, garneLix.Forms.ctrl.UBase ubase, bool isCtrl = false)
+        GarneLix.SelfUI.ctrl.UBase ubase = null;
+        public PlaneBar(DUIBar data, WUIMain win, List<DUICtrlBase> ctrls, GarneLix.SelfUI.ctrl.UBase ubase, bool isCtrl = false)
         {
             InitializeComponent();
             this.data = data;
@@ -115,9 +115,9 @@ namespace garneLix.SelfUI.ctrl
                 }
             }
 
-            if (ubase is Forms.ctrl.UScrollBar)
+            if (ubase is SelfUI.ctrl.UScrollBar)
             {
-                Forms.ctrl.UScrollBar u = ubase as Forms.ctrl.UScrollBar;
+                SelfUI.ctrl.UScrollBar u = ubase as SelfUI.ctrl.UScrollBar;
                 System.Drawing.Bitmap rs_b = Root.RF.LoadBitmap(Root.RV.WorkPath + "/" + data.pic1);
                 u.setBitamp1(rs_b);
             }
@@ -146,9 +146,9 @@ namespace garneLix.SelfUI.ctrl
                 }
             }
 
-            if (ubase is Forms.ctrl.UScrollBar)
+            if (ubase is SelfUI.ctrl.UScrollBar)
             {
-                Forms.ctrl.UScrollBar u = ubase as Forms.ctrl.UScrollBar;
+                SelfUI.ctrl.UScrollBar u = ubase as SelfUI.ctrl.UScrollBar;
                 System.Drawing.Bitmap rs_b = Root.RF.LoadBitmap(Root.RV.WorkPath + "/" + data.pic2);
                 u.setBitamp2(rs_b);
             }
@@ -209,9 +209,9 @@ namespace garneLix.SelfUI.ctrl
             if (!isInit || moveDir.SelectedIndex < 0) return;
             data.dir = (short)moveDir.SelectedIndex;
 
-            if (ubase is Forms.ctrl.UScrollBar)
+            if (ubase is SelfUI.ctrl.UScrollBar)
             {
-                Forms.ctrl.UScrollBar u = ubase as Forms.ctrl.UScrollBar;
+                SelfUI.ctrl.UScrollBar u = ubase as SelfUI.ctrl.UScrollBar;
                 u.setType(data.dir);
             }
 
@@ -223,9 +223,9 @@ namespace garneLix.SelfUI.ctrl
             if (!isInit) return;
             data.previewValue = (short)p_num.Value;
 
-            if (ubase is Forms.ctrl.UScrollBar)
+            if (ubase is SelfUI.ctrl.UScrollBar)
             {
-                Forms.ctrl.UScrollBar u = ubase as Forms.ctrl.UScrollBar;
+                SelfUI.ctrl.UScrollBar u = ubase as SelfUI.ctrl.UScrollBar;
                 u.setNum(data.previewValue);
             }
         }

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 using Root = GarneLix.Root;
 using Contrl = GarneLix.Contrl;
 
-namespace garneLix.SelfUI.ctrl
+namespace GarneLix.SelfUI.ctrl
 {
     /// <summary>
     /// PlaneCtrlItem.xaml 的交互逻辑
@@ -18,8 +18,8 @@ namespace garneLix.SelfUI.ctrl
         List<DUICtrlBase> ctrls;
         bool isInit;
         bool isCtrl;
-        garneLix.Forms.ctrl.UBase ubase = null;
-        public PlaneCtrlItem( DUICtrlItem data, WUIMain win, List<DUICtrlBase> ctrls, garneLix.Forms.ctrl.UBase ubase, bool isCtrl = false)
+        GarneLix.SelfUI.ctrl.UBase ubase = null;
+        public PlaneCtrlItem( DUICtrlItem data, WUIMain win, List<DUICtrlBase> ctrls, GarneLix.SelfUI.ctrl.UBase ubase, bool isCtrl = false)
         {
             InitializeComponent();
             this.data = data;
@@ -91,9 +91,9 @@ namespace garneLix.SelfUI.ctrl
             if (!isInit) return;
             this.data.pwidth = (int)w_num.Value;
 
-            if (ubase is Forms.ctrl.UViewport)
+            if (ubase is SelfUI.ctrl.UViewport)
             {
-                Forms.ctrl.UViewport u = ubase as Forms.ctrl.UViewport;
+                SelfUI.ctrl.UViewport u = ubase as SelfUI.ctrl.UViewport;
 
                 u.Width = data.pwidth;
             }
@@ -106,9 +106,9 @@ namespace garneLix.SelfUI.ctrl
             if (!isInit) return;
             this.data.pheight = (int)h_num.Value;
 
-            if (ubase is Forms.ctrl.UViewport)
+            if (ubase is SelfUI.ctrl.UViewport)
             {
-                Forms.ctrl.UViewport u = ubase as Forms.ctrl.UViewport;
+                SelfUI.ctrl.UViewport u = ubase as SelfUI.ctrl.UViewport;
 
                 u.Height = data.pheight;
             }

@@ -18,7 +18,7 @@ using GarneLix.Root;
 using GarneLix.Block;
 using GarneLix.Things;
 using GarneLix.Data.DMap;
-using garneLix.Contrl;
+using GarneLix.Contrl;
 using POINT = GarneLix.Root.RW.POINT;
 
 namespace GarneLix.Contrl
