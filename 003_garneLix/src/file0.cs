@@ -7,7 +7,6 @@ using System.Windows.Input;
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;
-using GarneLix.WorkSpace;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 

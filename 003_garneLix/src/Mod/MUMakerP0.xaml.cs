@@ -1,4 +1,4 @@
-using GarneLix.Data.DMods;
+using static GarneLix.Data.DMods;
 using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;

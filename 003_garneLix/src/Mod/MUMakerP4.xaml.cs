@@ -1,4 +1,4 @@
-using GarneLix.Data.DMods;
+using static GarneLix.Data.DMods;
 using GarneLix.Root;
 using GarneLix.Trigger;
 using System.Collections.ObjectModel;

@@ -11,7 +11,6 @@ using System.Windows.Shapes;
 using GarneLix.Data;
 using GarneLix.Trigger;
 using System.Threading;
-using GarneLix.DataMake;
 using GarneLix.Contrl;
 using GarneLix.window;
 using GarneLix.Root;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using GarneLix.Resources;
 using GarneLix.Data;
 using GarneLix.window;
 

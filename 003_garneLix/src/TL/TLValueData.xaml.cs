@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using GarneLix.Data;
 using GarneLix.window;
 
-using GarneLix.Gobj;
 using GarneLix.Root;
 
 namespace GarneLix.Trigger._2

@@ -1,6 +1,6 @@
 using GarneLix.Contrl;
 using GarneLix.Data;
-using GarneLix.Data.DSet;
+using static GarneLix.Data.DSet;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;

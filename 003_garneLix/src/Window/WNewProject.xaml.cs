@@ -5,7 +5,7 @@ using System;
 using System.IO;
 using GarneLix.Data;
 using GarneLix.Data;
-using GarneLix.Data.DTools;
+using static GarneLix.Data.DTools;
 using System.Windows;
 using System.Windows.Controls;
 

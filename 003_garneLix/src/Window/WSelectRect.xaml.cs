@@ -1,4 +1,3 @@
-using GarneLix.struc;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,5 +1,4 @@
 using GarneLix.ContrlAVG;
-using GarneLix.Datas;
 using GarneLix.DataAvg;
 using System.Windows;
 using System.Windows.Controls;

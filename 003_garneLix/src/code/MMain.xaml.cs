@@ -4,7 +4,6 @@ using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix;
 using GarneLix.Data;
-using GarneLix.windows;
 using System.Windows;
 using System.Windows.Controls;
 using GarneLix.DataAvg;

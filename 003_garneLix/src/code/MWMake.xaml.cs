@@ -1,7 +1,5 @@
 using Forms = System.Windows.Forms;
-using GarneLix.mod.UControl;
 using GarneLix.Root;
-using GarneLix.windows;
 using System.Windows;
 using System.Windows.Controls;
 

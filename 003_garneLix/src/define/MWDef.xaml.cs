@@ -1,7 +1,7 @@
 using ICSharpCode.AvalonEdit.Folding;
 using ICSharpCode.AvalonEdit.Indentation.CSharp;
-using GarneLix.Data.DMods;
-using GarneLix.Data.DScript;
+using static GarneLix.Data.DMods;
+using static GarneLix.Data.DScript;
 using GarneLix.Root;
 using GarneLix.window;
 using System;

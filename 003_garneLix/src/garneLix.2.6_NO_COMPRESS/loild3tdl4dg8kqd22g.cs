@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using btFy13pd5uf4WC4h18;
-using GarneLix.Data.DMods;
+using static GarneLix.Data.DMods;
 using GarneLix.DataAvg;
 using GarneLix.mod;
 using GarneLix.SelfUI.Data;

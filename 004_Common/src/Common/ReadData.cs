@@ -2,12 +2,12 @@ using System;
 using System.IO;
 using System.Text;
 
-namespace iFActorEditor
+namespace GarneLix.Root
 {
     public class ReadData
     {
         private byte[] data;
-        private int pos;
+        public int pos;
 
         // 读取文件
         public ReadData(string fileName)
@@ -43,6 +43,12 @@ namespace iFActorEditor
             return returnByt;
         }
 
+        // 读取 short 数据
+        public short ReadShort()
+        {
+            return BitConverter.ToInt16(Read(2), 0);
+        }
+
         // 读取 int 数据
         public int ReadInt()
         {
@@ -66,7 +72,7 @@ namespace iFActorEditor
         public bool ReadBool()
         {
             //ToBoolean将指定的只占一个字节（byte）中的数字参数转换为等效的布尔值。
-            return BitConverter.ToBoolean(Read(4), 0);
+            return BitConverter.ToBoolean(Read(1), 0);
         }
 
         // 读取 string 数据
@@ -88,6 +94,24 @@ namespace iFActorEditor
             Array.Copy(data, pos, data1, 0, length);
             pos += length;
             return data1;
+        }
+
+        // 读取剩余的 byte[] 数据
+        public byte[] ReadByteToEnd()
+        {
+            return Read(data.Length - pos);
+        }
+
+        // 数据长度
+        public long getLength()
+        {
+            return data.Length;
+        }
+
+        // 全部数据
+        public byte[] getData()
+        {
+            return data;
         }
     }
 }

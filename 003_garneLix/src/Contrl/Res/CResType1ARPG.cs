@@ -5,13 +5,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using GarneLix.Contrl;
 using GarneLix.Res;
-using GarneLix.DB;
 using GarneLix.Data;
 using GarneLix.Root;
-using GarneLix.Event;
-using GarneLix.M;
 using GarneLix.window;
-using GarneLix.System;
 using GarneLix.Setting;
 using GarneLix.window;
 

@@ -7,12 +7,8 @@ using System.Windows.Media.Imaging;
 using GarneLix.Contrl;
 using GarneLix.Res;
 using GarneLix.Root;
-using GarneLix.Event;
-using GarneLix.M;
 using GarneLix.window;
-using GarneLix.DB;
 using GarneLix.Data;
-using GarneLix.System;
 using GarneLix.Setting;
 
 namespace GarneLix.Contrl

@@ -1,7 +1,6 @@
 using GarneLix.Contrl;
 using GarneLix.Data;
-using GarneLix.Data.DSet;
-using GarneLix.lib;
+using static GarneLix.Data.DSet;
 using GarneLix.Root;
 using GarneLix.window;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using GarneLix;
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.SelfUI.Data;
-using GarneLix.SelfUI.dialog;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

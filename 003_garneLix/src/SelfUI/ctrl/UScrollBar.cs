@@ -1,4 +1,3 @@
-using GarneLix.SelfUI.task;
 using System.Windows;
 using System.Windows.Controls;
 using System.Drawing;

@@ -5,7 +5,6 @@ using GarneLix.SelfUI.ctrl;
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;
-using GarneLix.Tool;
 
 namespace GarneLix.ContrlAVG
 {

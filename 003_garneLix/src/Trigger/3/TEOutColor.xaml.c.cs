@@ -1,5 +1,4 @@
 using GarneLix.Data;
-using GarneLix.sundry;
 using GarneLix.window;
 using System.Windows;
 

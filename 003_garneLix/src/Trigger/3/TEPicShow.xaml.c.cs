@@ -1,6 +1,5 @@
 using GarneLix.Data;
 using GarneLix.Root;
-using GarneLix.sundry;
 using GarneLix.window;
 using System.Windows;
 

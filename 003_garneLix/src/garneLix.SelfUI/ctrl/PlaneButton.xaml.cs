@@ -1,4 +1,4 @@
-using CUIUI;
+using static GarneLix.SelfUI.CUIUI;
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.SelfUI.Data;

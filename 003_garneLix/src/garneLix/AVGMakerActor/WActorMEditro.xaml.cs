@@ -1,7 +1,7 @@
 using GarneLix.Root;
 using GarneLix.window;
 using GarneLix.AVGMakerActor.data;
-using GarneLix.AVGMakerActor.data.DBody;
+using static GarneLix.AVGMakerActor.data.DBody;
 using GarneLix.Data;
 using System;
 using System.Windows;

@@ -1,5 +1,5 @@
 using GarneLix.AVGMakerActor.data;
-using GarneLix.AVGMakerActor.data.DBody;
+using static GarneLix.AVGMakerActor.data.DBody;
 using GarneLix.Root;
 using GarneLix.window;
 using GarneLix.SelfUI.ctrl;

@@ -1,6 +1,4 @@
-using GarneLix.Core;
 using GarneLix.Data;
-using GarneLix.Resource;
 using GarneLix.Root;
 using Steamworks;
 using System.Collections.Generic;

@@ -1,6 +1,3 @@
-using GarneLix.Dialog;
-using GarneLix.Events;
-using GarneLix.Param;
 using System;
 using System.Collections.Generic;
 using System.Linq;

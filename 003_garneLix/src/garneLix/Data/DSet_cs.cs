@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using GarneLix.Root;
-using GarneLix.Data.DActions;
+using GarneLix.DataAvg;
 using System.IO;
 
 namespace GarneLix.Data

@@ -16,7 +16,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Resources;
-using ZoomableCanvas;
 using System.Windows.Threading;
 using GarneLix.Data;
 using GarneLix.DataAvg;

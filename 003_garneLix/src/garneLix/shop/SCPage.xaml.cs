@@ -1,4 +1,3 @@
-using GarneLix.plug.csharp;
 using System.Windows;
 using System.Windows.Controls;
 

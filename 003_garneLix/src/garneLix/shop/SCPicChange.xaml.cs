@@ -1,4 +1,3 @@
-using GarneLix.plug.csharp;
 using GarneLix.shop.data;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using GarneLix.Animate;
 using GarneLix.Contrl;
 using GarneLix.Data;
 using GarneLix.Root;

@@ -1,4 +1,3 @@
-using Aliyun.OSS.Util;
 using ICSharpCode.AvalonEdit.Document;
 using GarneLix.Data;
 using GarneLix.Root;

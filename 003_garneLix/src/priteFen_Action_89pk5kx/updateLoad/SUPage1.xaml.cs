@@ -1,4 +1,3 @@
-using Aliyun.OSS;
 using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Windows;

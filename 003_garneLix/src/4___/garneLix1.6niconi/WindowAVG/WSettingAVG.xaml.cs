@@ -1,6 +1,6 @@
 using GarneLix.Contrl;
 using GarneLix.Data;
-using GarneLix.Data.DTools;
+using static GarneLix.Data.DTools;
 using GarneLix.Root;
 using GarneLix.DataAvg;
 using System;

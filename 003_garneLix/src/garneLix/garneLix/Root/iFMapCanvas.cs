@@ -1,4 +1,3 @@
-using GarneLix.Scene;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;

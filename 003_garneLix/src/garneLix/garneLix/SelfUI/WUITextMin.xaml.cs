@@ -1,4 +1,3 @@
-using GarneLix.Action;
 using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Aliyun.OSS;
 using System.IO;
 using System.Web;
 using System.Windows.Threading;

@@ -1,7 +1,5 @@
-using GarneLix.LObject;
 using GarneLix.Root;
 using GarneLix.SelfUI.Data;
-using GarneLix.SelfUI.svg;
 using GarneLix.window;
 using System.Collections.Generic;
 using System.Windows;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 using GarneLix.Data;
-using GarneLix.CodeDiy;
 using GarneLix.Trigger;
 using GarneLix.window;
 

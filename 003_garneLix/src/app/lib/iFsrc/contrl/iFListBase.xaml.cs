@@ -1,5 +1,4 @@
 using GarneLix.Data;
-using GarneLix.ResMap;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,4 @@
 using GarneLix.Data;
-using GarneLix.Data.ChildObj;
-using GarneLix.MapLayers;
-using GarneLix.MapPlaneHandle;
 using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;

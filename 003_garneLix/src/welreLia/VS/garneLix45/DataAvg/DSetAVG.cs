@@ -1,5 +1,5 @@
 using GarneLix.Data;
-using GarneLix.Data.DSet;
+using static GarneLix.Data.DSet;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using GarneLix.Data.DMap;
+using static GarneLix.Data.DMap;
 using GarneLix.Root;
 using System.Dynamic;
 using System.Windows;

@@ -9,15 +9,13 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using ZoomableCanvas;
 
 using System.ComponentModel;
 
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.Block;
-using GarneLix.Things;
-using GarneLix.Data.DMap;
+using static GarneLix.Data.DMap;
 using GarneLix.Contrl;
 using POINT = GarneLix.Root.RW.POINT;
 
