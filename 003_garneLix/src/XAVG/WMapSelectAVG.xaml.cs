@@ -1,6 +1,5 @@
-using garneLix.ContrlAVG;
-using garneLix.Datas;
-using garneLix.DataAvg;
+using GarneLix.ContrlAVG;
+using GarneLix.DataAvg;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,12 +1,11 @@
-using GarneLix.Action;
 using GarneLix.Root;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using garneLix.SelfUI.Data;
+using GarneLix.SelfUI.Data;
 
-namespace garneLix.SelfUI
+namespace GarneLix.SelfUI
 {
     public partial class WUITextMin : GarneLix.window.WToolsBase
     {
