@@ -5,17 +5,13 @@ using System.Windows.Input;
 using System.Windows.Media;
 using GarneLix.Contrl;
 using GarneLix.Res;
-using GarneLix.DB;
 using GarneLix.Data;
 using GarneLix.Root;
-using GarneLix.Event;
-using GarneLix.M;
 using GarneLix.window;
-using GarneLix.System;
 using GarneLix.Setting;
-using garneLix.window;
+using GarneLix.window;
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
     /// <summary>
     /// CResType1ARPG.xaml 的交互逻辑

@@ -1,8 +1,7 @@
-using garneLix.plug.csharp;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace garneLix.shop.ctrl
+namespace GarneLix.shop.ctrl
 {
     /// <summary>
     /// SCPage.xaml 的交互逻辑

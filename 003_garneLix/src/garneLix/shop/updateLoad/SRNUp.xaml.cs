@@ -4,16 +4,15 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Aliyun.OSS;
 using System.IO;
 using System.Web;
 using System.Windows.Threading;
 using Forms = System.Windows.Forms;
 using DrawingColor = System.Drawing.Color;
 using GarneLix;
-using garneLix.window;
+using GarneLix.window;
 
-namespace garneLix.shop.updateLoad
+namespace GarneLix.shop.updateLoad
 {
     /// <summary>
     /// SRNUp.xaml 的交互逻辑
