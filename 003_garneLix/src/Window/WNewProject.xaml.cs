@@ -179,7 +179,7 @@ namespace GarneLix.window
             m.Name = nameMain;
             m.setTime();
             m.projectKey = RV.NowProject.key;
-            m.workPath = pathMain;
+            m.workPath = RV.WorkPath;
             RV.TInfo.oldpj.Insert(0, m);
             RV.TInfo.save();
             RV.NowProject.write();

@@ -253,10 +253,10 @@ namespace GarneLix.pack
 
         private void modToJs()
         {
-            if (System.IO.File.Exists(Root.RV.WorkPath + "_mod.mod"))
+            if (System.IO.File.Exists(Root.RV.WorkPath + "mod.mods"))
             {
                 mods = new DMods();
-                mods.load(Root.RV.WorkPath + "_mod.mod");
+                mods.load(Root.RV.WorkPath + "mod.mods");
             }
         }
 

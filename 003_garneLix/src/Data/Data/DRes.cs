@@ -239,7 +239,7 @@ namespace GarneLix.Data
 
         public void write()
         {
-            WriteData.writeFile(writeForByte(), RV.WorkPath + "res.bytes");
+            WriteData.writeFile(writeForByte(), RV.WorkPath + "edit.res");
         }
 
         public short getMaxActorId()

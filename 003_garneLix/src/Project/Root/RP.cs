@@ -43,7 +43,7 @@ namespace GarneLix.Root
                 OpenFileDialog dlg = new OpenFileDialog();
 
                 //设定文件过滤器
-                dlg.Filter = RF.T("arc文件") + "|*.garnelix2";
+                dlg.Filter = RF.T("arc文件") + "|*.pj";
 
                 //如果取消，则返回
                 if (dlg.ShowDialog() == DialogResult.OK)
@@ -72,11 +72,11 @@ namespace GarneLix.Root
                 if (RV.NowProject.gameType < 2)
                 {
                     //读取资源列表
-                    RV.NowRes = new DRes(RV.WorkPath + "project/ifres.ifres");
+                    RV.NowRes = new DRes(RV.WorkPath + "edit.res");
                     //读取相关配置
-                    RV.NowSetting = new DSet(RV.WorkPath + "project/ifset.ifset");
+                    RV.NowSetting = new DSet(RV.WorkPath + "setting.if");
                     //读取脚本包
-                    RV.NowScript = new DScript(RV.WorkPath + "project/init.ifpack");
+                    RV.NowScript = new DScript(RV.WorkPath + "script.lua");
                     //如果没有设置封面目录，则创建一个
                     if (!Directory.Exists(RV.WorkPath + "project/playImg"))
                     {
@@ -86,9 +86,9 @@ namespace GarneLix.Root
                 else
                 {
                     //读取相关配置
-                    RV.NowSettingAVG = new DSetAVG(RV.WorkPath + "project/ifset.ifset");
+                    RV.NowSettingAVG = new DSetAVG(RV.WorkPath + "setting.if");
                     //读取脚本包
-                    RV.NowScript = new DScript(RV.WorkPath + "project/init.ifpack");
+                    RV.NowScript = new DScript(RV.WorkPath + "script.lua");
 
                     DSet.code = 18;
                 }
@@ -98,9 +98,9 @@ namespace GarneLix.Root
 
                 //读取Mods
                 RV.Mods = new DMods();
-                if (File.Exists(RV.WorkPath + "project/mods.garnelix"))
+                if (File.Exists(RV.WorkPath + "mod.mods"))
                 {
-                    RV.Mods.load(RV.WorkPath + "project/mods.garnelix");
+                    RV.Mods.load(RV.WorkPath + "mod.mods");
                 }
                 else
                 {
@@ -112,9 +112,9 @@ namespace GarneLix.Root
 
                 //读取UI数据
                 RV.UIs = null;
-                if (File.Exists(RV.WorkPath + "project/ifui.ifturn"))
+                if (File.Exists(RV.WorkPath + "uis.if"))
                 {
-                    RV.UIs = new DUI(new ReadData(RV.WorkPath + "project/ifui.ifturn"));
+                    RV.UIs = new DUI(new ReadData(RV.WorkPath + "uis.if"));
                     if (RV.UIs.key == "default-ui-key" || RV.UIs.key == "default-ui-key-old" || RV.NowProject.gameType == 2)
                     {
                         RV.UIs.key = RV.NowProject.key;

@@ -202,7 +202,7 @@ namespace GarneLix.Data
         }
         public void save()
         {
-            WriteData.writeFile(write(), RV.WorkPath + "Data/Set.bin");
+            WriteData.writeFile(write(), RV.WorkPath + "setting.if");
         }
         public void To17()
         {

@@ -312,7 +312,7 @@ namespace garneLix.shop
                             if (MessageBox.Show(Window.GetWindow(this), Root.RF.T("该MOD中包含素材包，在安装该MOD后将无法使用该素材包。是否继续安装该MOD。安装后，需重启该软件。"), Root.RF.T("提示"), MessageBoxButton.OKCancel, MessageBoxImage.Exclamation) == MessageBoxResult.OK)
                             {
                                 Root.RV.Mods.addMod(outs, path);
-                                Root.RV.Mods.save(Root.RV.WorkPath + @"resources\mods\mods.data");
+                                Root.RV.Mods.save(Root.RV.WorkPath + "mod.mods");
                                 MessageBox.Show(main, Root.RF.T("已成功安装该MOD。现在需要重启该程序才能生效。"), Root.RF.T("提示"));
                                 buy.IsEnabled = false;
                                 buy.Content = Root.RF.T("已添加");
@@ -321,7 +321,7 @@ namespace garneLix.shop
                         else
                         {
                             Root.RV.Mods.addMod(outs, path);
-                            Root.RV.Mods.save(Root.RV.WorkPath + @"resources\mods\mods.data");
+                            Root.RV.Mods.save(Root.RV.WorkPath + "mod.mods");
                             MessageBox.Show(main, Root.RF.T("已成功安装该MOD。现在需要重启该程序才能生效。"), Root.RF.T("提示"));
                             buy.IsEnabled = false;
                             buy.Content = Root.RF.T("已添加");
@@ -333,7 +333,7 @@ namespace garneLix.shop
                         {
                             Root.RV.Mods.mods.Remove(mod);
                             Root.RV.Mods.addMod(outs, path);
-                            Root.RV.Mods.save(Root.RV.WorkPath + @"resources\mods\mods.data");
+                            Root.RV.Mods.save(Root.RV.WorkPath + "mod.mods");
                             MessageBox.Show(main, Root.RF.T("已成功安装该MOD。现在需要重启该程序才能生效。"), Root.RF.T("提示"));
                             buy.IsEnabled = false;
                             buy.Content = Root.RF.T("已添加");

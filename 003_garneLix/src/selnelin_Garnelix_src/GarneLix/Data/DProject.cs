@@ -66,7 +66,7 @@ namespace GarneLix.Data
             else
             {
                 ReadData rd = new ReadData(file);
-                string mstring = rd.ReadMs(8);
+                string mstring = rd.ReadMs(7);
                 if (mstring == "IFActPJ")
                 {
                     name = rd.ReadString();
@@ -210,7 +210,7 @@ namespace GarneLix.Data
             {
                 bts.AddRange(values[i].write());
             }
-            WriteData.writeFile(bts.ToArray(), RV.WorkPath + "game.dati");
+            WriteData.writeFile(bts.ToArray(), RV.WorkPath + "ifa.pj");
         }
         public DMap findMap(int id)
         {

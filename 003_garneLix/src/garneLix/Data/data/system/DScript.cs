@@ -83,7 +83,7 @@ namespace GarneLix.Data
 
         public void save()
         {
-            Root.WriteData.writeFile(write(), Root.RV.WorkPath + "/system/dscript");
+            Root.WriteData.writeFile(write(), Root.RV.WorkPath + "/script.lua");
         }
     }
 }

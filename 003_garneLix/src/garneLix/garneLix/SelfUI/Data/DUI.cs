@@ -108,7 +108,7 @@ namespace garneLix.SelfUI.Data
         }
         public void save()
         {
-            GarneLix.Root.WriteData.writeFile(write(), RV.WorkPath + "/resource/UI.ifu");
+            GarneLix.Root.WriteData.writeFile(write(), RV.WorkPath + "/uis.if");
         }
     }
 }

@@ -396,7 +396,7 @@ namespace garneLix.DataAvg
         /// </summary>
         public void save()
         {
-            WriteData.writeFile(write(), RV.WorkPath + "DSetAVG.dat");
+            WriteData.writeFile(write(), RV.WorkPath + "setting.if");
         }
     };
     /// <summary>
