@@ -11,7 +11,7 @@ namespace GarneLix.Trigger._1
     {
         public DEvent data;
         DMapBase map;
-        public TMBox(DMapBase map, DEvent data = null)
+        public TMBox(DMapBase map = null, DEvent data = null)
         {
             InitializeComponent();
             this.map = map;

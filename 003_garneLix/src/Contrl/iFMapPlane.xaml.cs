@@ -745,7 +745,7 @@ namespace GarneLix.Contrl {
 			if(Clipboard.ContainsData("DMap")) {
 				IDataObject a = Clipboard.GetDataObject();
 				DMap nowLoad = a.GetData("DMap") as DMap;
-				map.PasteRectMap(nowLoad,(int)NSR.X,(int)NSR.Y);
+				map.PasteRectMap(nowLoad,(int)NSR.X,(int)NSR.Y,false);
 				init(map);
 			}
 		}

@@ -224,7 +224,7 @@ namespace garneLix.ContrlAVG
             if(MessageBox.Show(RF.T("1205")
                 ,RF.T("1011"),MessageBoxButton.YesNo,MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
             {
-                data.events = DRegion.regionsToEvents(data.regions);
+                data.events = DRegion.regionsToEvents(data.regions, false);
                 data.isHard = true;
                 init(data, true);
             }

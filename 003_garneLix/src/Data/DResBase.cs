@@ -373,7 +373,7 @@ namespace GarneLix.Data
                 get
                 {
                     if (type >= 0)
-                        return Root.RI.GAME_BLOCK_TYPE_ARPG[(int)type];
+                        return Root.RI.GAME_BLOCK_TYPE_ARPG[type];
                     else return "";
                 }
             }
@@ -653,7 +653,7 @@ namespace GarneLix.Data
                 get
                 {
                     if(type >= 0)
-                        return Root.RI.GAME_BLOCK_TYPE_ACT[(int)type];
+                        return Root.RI.GAME_BLOCK_TYPE_ACT[type];
                     else if(type == -1)
                     {
                         return Root.RV.NowRes.FindResDecorate(id).name;

@@ -661,7 +661,7 @@ namespace GarneLix.Res {
         /// <param name="bmp"></param>
         public void initAnimBitmap(iFAnimContrlARPG ctrl, List<DAnimRect>[] list, System.Drawing.Bitmap bmp, string name, bool isEff = false, bool isShowSound = false) {
             ctrl.init(list, isNullBitmap(list) ? bmp : null, 0, true, isEff, isShowSound, true);
-            this.anim.setSelect(0);
+            this.anim.setSelect(0, 0);
         }
 
         /// <summary>

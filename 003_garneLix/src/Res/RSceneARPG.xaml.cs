@@ -174,7 +174,7 @@ namespace GarneLix.Res
             }
             else
             {
-                WResSelect win = new WResSelect(10);
+                WResSelect win = new WResSelect(10, false);
                 win.Owner = Window.GetWindow(this);
                 if(win.ShowDialog()==true)
                 {

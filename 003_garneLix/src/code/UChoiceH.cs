@@ -94,7 +94,7 @@ namespace garneLix.Game
                 s.ZoomY = checkData.zoomY / 100;
                 s.Opacity = checkData.opacity / 255;
 
-                s.drawText(textData.fontColor.TColor() + ":" + textData.fontSize.ToString() + "’" + text, (int)x1, (int)y1);
+                s.drawText(textData.fontColor.TColor() + ":" + textData.fontSize.ToString() + "’" + text, (int)x1, (int)y1, 0, new DColor(), false, 0);
 
                 s.Z = data.level + checkData.level;
                 if (cData.args[2] == "自动")

@@ -27,6 +27,8 @@ namespace GarneLix.Data
 
 		public DEvent parent;
 
+		public const string po_right = "right", po_left = "left", po_bottom = "bottom";
+
 		public int Deep
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]

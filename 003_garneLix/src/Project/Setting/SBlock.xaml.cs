@@ -313,7 +313,7 @@ namespace GarneLix.Setting {
         }
 
         private void list_onPast(int index){
-            var get = RF.LoadForClipboard<DSetInteractionBlock>();
+            var get = RF.LoadForClipboard<DSetInteractionBlock>("DSetInteractionBlock");
             if (get != null) {
                 get.id = win.ESet.MakerBlockId();
                 data.Add(get);

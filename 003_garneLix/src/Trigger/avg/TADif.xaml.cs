@@ -29,7 +29,7 @@ namespace GarneLix.Trigger.avg
 
         private Data.DEvent nowEvt;
 
-        public TADif(Data.DMapBase map, Data.DEvent data = null)
+        public TADif(Data.DMapBase map = null, Data.DEvent data = null)
         {
             InitializeComponent();
             list.setMenuType(0);

@@ -23,7 +23,7 @@ namespace garneLix.SelfUI.ctrl {
 		public virtual Size Size { get { return new Size(); } }
 		public virtual Rect Rect { get { return new Rect(); } set { } }
 		public bool isCanMove = true;
-		public virtual void setEnable(bool enable) { }
+		public virtual void setEnable(bool enable = true) { }
 		public virtual void dispose() { }
 	}
 }

@@ -123,7 +123,7 @@ namespace GarneLix.Contrl
             }
         }
 
-        public void initBackground(BitmapImage image, int background, int w = -1, int h = -1)
+        public void initBackground(BitmapImage image, int background = 10, int w = -1, int h = -1)
         {
             if (imageRect.Fill != null)
             {

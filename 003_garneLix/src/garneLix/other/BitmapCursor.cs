@@ -13,6 +13,11 @@ namespace GarneLix.other
         [DllImport("user32", EntryPoint = "DestroyIcon")]
         private static extern bool DestroyIcon(IntPtr hIcon);
 
+        private BitmapCursor(Bitmap cursorBitmap) : base(new IntPtr(-1), true)
+        {
+            handle = cursorBitmap.GetHicon();
+        }
+
         public static Cursor CreateBmpCursor(Bitmap cursorBitmap)
         {
             BitmapCursor bmpCursor = new BitmapCursor(cursorBitmap);

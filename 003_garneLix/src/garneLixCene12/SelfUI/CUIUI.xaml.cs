@@ -401,7 +401,7 @@ namespace garneLix.SelfUI
         /// 初始化画布中的控件
         /// </summary>
         /// <param name="list">数据</param>
-        public void ctrlInit(List<DUICtrlBase> list, List<UBase> ccs, ZoomableCanvas zc,bool isDown)
+        public void ctrlInit(List<DUICtrlBase> list, List<UBase> ccs, ZoomableCanvas zc,bool isDown = false)
         {
             zc.Children.Clear();                                        
             ccs.Clear();

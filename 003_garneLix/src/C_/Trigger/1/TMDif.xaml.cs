@@ -19,7 +19,7 @@ namespace GarneLix.Trigger._1
         DMapBase map;
         List<string> args;
         string copyText;
-        public TMDif(DMapBase map, DEvent data = null)
+        public TMDif(DMapBase map = null, DEvent data = null)
         {
             InitializeComponent();
             list.ContextMenu = null;

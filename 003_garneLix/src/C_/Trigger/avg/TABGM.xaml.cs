@@ -15,7 +15,7 @@ namespace GarneLix.Trigger.avg
 
         DMapBase map;
 
-        public TABGM(DMapBase map, DEvent data = null)
+        public TABGM(DMapBase map = null, DEvent data = null)
         {
             InitializeComponent();
             this.map = map;

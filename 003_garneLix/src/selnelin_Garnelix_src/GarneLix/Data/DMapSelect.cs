@@ -20,7 +20,7 @@ namespace GarneLix.Data
             x = 0;
             y = 0;
         }
-        public DMapSelect(int id, int x, int y)
+        public DMapSelect(int id, int x = 0, int y = 0)
         {
             this.id = id;
             this.x = x;

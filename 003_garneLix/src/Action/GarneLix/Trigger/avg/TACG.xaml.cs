@@ -12,7 +12,7 @@ namespace GarneLix.Trigger.avg
 
         public Data.DEvent data;
         Data.DMapBase map;
-        public TACG(Data.DMapBase map,Data.DEvent data = null)
+        public TACG(Data.DMapBase map = null,Data.DEvent data = null)
         {
             InitializeComponent();
             this.map = map;    

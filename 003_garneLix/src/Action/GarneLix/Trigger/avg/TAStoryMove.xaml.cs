@@ -11,7 +11,7 @@ namespace GarneLix.Trigger.avg
     {
         public Data.DEvent data;
         Data.DMapBase map;
-        public TAStoryMove(Data.DMapBase map, Data.DEvent data = null)
+        public TAStoryMove(Data.DMapBase map = null, Data.DEvent data = null)
         {
             InitializeComponent();
             this.map = map;
