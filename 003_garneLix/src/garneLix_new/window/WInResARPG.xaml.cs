@@ -1,9 +1,8 @@
-using Aliyun.OSS.Util;
 using ICSharpCode.AvalonEdit.Document;
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.Trigger;
-using garneLix.Data;
+using GarneLix.Data;
 using System;
 using System.Collections;
 using System.Collections.Generic;
