@@ -310,7 +310,7 @@ namespace GarneLix.Trigger
             visible = Visibility.Visible;
             children = new System.Collections.ObjectModel.ObservableCollection<TTreeData>();
         }
-        public IEnumerable eachThis()
+        public IEnumerable<TTreeData> eachThis()
         {
             yield return this;
             for (int i = 0; i < Children.Count; i++)

@@ -216,9 +216,9 @@ namespace GarneLix.window
             RP.DirCop(bp + "/kit/avg/", RV.WorkPath + "/.info/", true, null);
             RP.DirCop(bp + "/kit/avg_scripts/"+ fbl, RV.WorkPath + "/scripts/", true, null);
             copyRes(@"/kit/avg", false);
+            DSet.code = 18;
             RV.NowSettingAVG = new GarneLix.DataAvg.DSetAVG(RV.WorkPath + "/setting.if");
             RV.NowScript = new DScript(RV.WorkPath + "/script.lua");
-            DSet.code = 18;
         }
         private void copyRes(string b,bool isRes=true)
         {

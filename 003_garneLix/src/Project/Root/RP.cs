@@ -86,11 +86,11 @@ namespace GarneLix.Root
                 else
                 {
                     //读取相关配置
+                    DSet.code = 18;
                     RV.NowSettingAVG = new DSetAVG(RV.WorkPath + "setting.if");
                     //读取脚本包
                     RV.NowScript = new DScript(RV.WorkPath + "script.lua");
 
-                    DSet.code = 18;
                 }
 
                 //改变标题

@@ -27,7 +27,7 @@ namespace GarneLix.AVGMakerActor
 
             this.item = item;
 
-            this.oldName = item.name.Copy();
+            this.oldName = RP.Copy(item.name);
 
             this.path = "";
         }

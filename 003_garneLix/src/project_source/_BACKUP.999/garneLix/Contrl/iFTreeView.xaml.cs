@@ -21,6 +21,8 @@ namespace GarneLix.Contrl
     public partial class iFTreeView : TreeView
     {
         private string basePath;
+        public string imgPath = "<Image Source=\"pack://*,*,/Img/";
+        public string DocumentString = "\" Width=\"16\" Height=\"16\"> ";
         private object data;
         private short initId = -1;
         private string initFile = "";

@@ -514,6 +514,10 @@ namespace GarneLix.DataAvg
         public int MsgUIid;//系统消息UI ID
         public int MsgIfid;//系统消息IF ID
         public int MenuId;//选择菜单UI ID
+        public List<string> parts;//装备部位（17版起）
+        public short maxItems;//快捷道具数
+        public short maxSkills;//快捷技能数
+        public short[] newKey;//新操作键
         /// <summary>
         /// 方法：生成序列化数据
         /// </summary>
@@ -549,6 +553,10 @@ namespace GarneLix.DataAvg
             MsgUIid = 1;
             MsgIfid = 1;
             MenuId = 1;
+            parts = new List<string>();
+            maxItems = 4;
+            maxSkills = 5;
+            newKey = new short[30];
         }
         /// <summary>
         /// 方法：生成序列化数据
@@ -590,6 +598,22 @@ namespace GarneLix.DataAvg
             MsgUIid = rd.ReadInt();
             MsgIfid = rd.ReadInt();
             MenuId = rd.ReadInt();
+            parts = new List<string>();
+            newKey = new short[30];
+            if (DSet.code >= 17)
+            {
+                int size = rd.ReadInt();
+                for (int i = 0; i < size; i++)
+                {
+                    parts.Add(rd.ReadString());
+                }
+                maxItems = rd.ReadShort();
+                maxSkills = rd.ReadShort();
+                for (int i = 0; i < 30; i++)
+                {
+                    newKey[i] = rd.ReadShort();
+                }
+            }
         }
         /// <summary>
         /// 方法：输出序列化数据
@@ -632,6 +656,20 @@ namespace GarneLix.DataAvg
             wd.aInt(this.MsgUIid);
             wd.aInt(this.MsgIfid);
             wd.aInt(this.MenuId);
+            if (DSet.code >= 17)
+            {
+                wd.aInt(parts.Count);
+                for (int i = 0; i < parts.Count; i++)
+                {
+                    wd.aString(parts[i]);
+                }
+                wd.aShort(maxItems);
+                wd.aShort(maxSkills);
+                for (int i = 0; i < 30; i++)
+                {
+                    wd.aShort(newKey[i]);
+                }
+            }
             return wd.getByts();
         }
     }

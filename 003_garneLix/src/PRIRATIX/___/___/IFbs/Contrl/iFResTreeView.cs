@@ -30,6 +30,13 @@ namespace GarneLix.Contrl
         private string[] root;
         private string[] nextPath;
         private string[] icon;
+        /// <summary>
+        /// 树类型（ARPG资源，与init的type相同）
+        /// </summary>
+        public static class TreeType
+        {
+            public const int BLOCK = 0, AUDIO = 3, ANIMATION = 5, ICON = 8, PIC = 9, SCENE = 12, ACTOR = 13;
+        }
 
         public delegate void iFDelegate(string path, TTreeData ttd);
 
