@@ -57,7 +57,7 @@ namespace GarneLix.WindowAVG {
         }
         //if (){} else{}
         private void Button_Click_5(object sender, RoutedEventArgs e) {
-            TIf win = new TIf();
+            TIf win = new TIf((DEvent)null, null);
             win.Owner = this;
             var dR = win.ShowDialog();
             if (dR == true) {
