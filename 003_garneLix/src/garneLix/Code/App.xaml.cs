@@ -51,6 +51,10 @@ namespace GarneLix
                     RV.startPath = "";
                 }
             }
+            else if (array[0] == "start" && array.Length > 1)
+            {
+                RV.startPath = string.Join(" ", array, 1, array.Length - 1);
+            }
             if (RV.IsSteam)
             {
                 try
@@ -87,6 +91,7 @@ namespace GarneLix
                     RW.CloseMainWin(null);
                 }
             }
+            new MainWindow().Show();
         }
 
 
