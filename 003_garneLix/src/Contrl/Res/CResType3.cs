@@ -7,15 +7,11 @@ using System.Windows.Media.Imaging;
 using GarneLix.Contrl;
 using GarneLix.Res;
 using GarneLix.Root;
-using GarneLix.Event;
-using GarneLix.M;
 using GarneLix.window;
-using GarneLix.DB;
 using GarneLix.Data;
-using GarneLix.System;
 using GarneLix.Setting;
 
-namespace garneLix.Contrl
+namespace GarneLix.Contrl
 {
     /// <summary>
     /// CResType3.xaml 的交互逻辑

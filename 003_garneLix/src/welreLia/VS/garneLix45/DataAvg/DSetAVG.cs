@@ -1,12 +1,12 @@
 using GarneLix.Data;
-using GarneLix.Data.DSet;
+using static GarneLix.Data.DSet;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 
-namespace garneLix.DataAvg
+namespace GarneLix.DataAvg
 {
     /// <summary>
     /// 数据档-AVG设置
