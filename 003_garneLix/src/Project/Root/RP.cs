@@ -573,6 +573,14 @@ namespace GarneLix.Root
         public static DSetAVG NowSettingAVG = null;
         /// <summary>当前脚本</summary>
         public static DScript NowScript = null;
+        /// <summary>参数：常量 / 变量</summary>
+        public static string A = "0", I = "1";
+        /// <summary>开关值：开 / 关</summary>
+        public static string TIME_SWITCH = "1", TIME_SWITCH_EMPTY = "0";
+        /// <summary>路径分隔</summary>
+        public static string pathSign = "/";
+        /// <summary>键分隔（模组key Φ 触发器key）</summary>
+        public static class RR { public const string br = "Φ"; }
 
 
         //---------------------// 立绘用 //-----------------------/

@@ -62,6 +62,26 @@ namespace GarneLix.Root {
             }
         }
 
+        private static readonly Dictionary<int, string> TI = new Dictionary<int, string> {
+            {748, "1"}, {5137, "删除图片"}, {8033, "对话"}, {8051, "显示图片"}, {8075, "移动图片"}, {8089, "删除动画"}, {9202, "警告"},
+            {18014, "-1"}, {18078, "请先选择变量！"}, {18287, "20"}, {48500, "未选择"}, {49808, "其他动作..."}, {81698, "确定要删除吗？"},
+            {112549, "等于"}, {112569, "大于"}, {112589, "小于"}, {112609, "大于等于"}, {112629, "小于等于"}, {112649, "不等于"},
+            {112669, "按键："}, {112689, "请先选择变量！"}
+        };
+
+        public static string T( int id ) { //按编号取文字
+            return TI[id];
+        }
+
+        public static string CP() { return "："; }
+        public static string BSQ() { return ","; }
+        public static string BST() { return "("; }
+        public static string KHY() { return ")"; }
+        public static string NM() { return "\n"; }
+        public static string BF() { return "res/actors/"; }
+        public static string INC( string name ) { return "/garneLix;component/Resources/" + name; }
+        public static string GetCanUseRPicTypes() { return "*.png;*.jpg;*.jpeg;*.bmp"; }
+
         public static System.Windows.Point Point2Size( System.Windows.Point p ) {
             Window win = Application.Current.MainWindow;
             PresentationSource compositionTarget = PresentationSource.FromVisual(win);
