@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GarneLix.Root;
+using btFy13pd5uf4WC4h18;
 
 namespace GarneLix.Data
 {
@@ -42,7 +43,7 @@ namespace GarneLix.Data
 
         public string getShowText()
         {
-            string space = "<108>";
+            string space = kgbOBx7BanbFa22Hp9.ol99ukmDA(108);
             string text = "";
             if (items.Count > 0)
             {
@@ -51,13 +52,13 @@ namespace GarneLix.Data
                     text += items[i].getShowText();
                     if (i != items.Count - 1)
                     {
-                        text += space + RF.T(type == 0 ? "<46872>" : "<46890>") + space;
+                        text += space + RF.T(type == 0 ? kgbOBx7BanbFa22Hp9.ol99ukmDA(46872) : kgbOBx7BanbFa22Hp9.ol99ukmDA(46890)) + space;
                     }
                 }
             }
             else
             {
-                text += space + RF.T("<18866>") + space;
+                text += space + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(18866)) + space;
             }
             return text;
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using GarneLix.Root;
+using btFy13pd5uf4WC4h18;
 
 namespace GarneLix.Data
 {
@@ -47,7 +48,7 @@ namespace GarneLix.Data
 
         public static string if2s(DIfItem difi)
         {
-            string sep = "<16142>";
+            string sep = kgbOBx7BanbFa22Hp9.ol99ukmDA(16142);
             return difi.type.ToString() + sep + difi.num1Index.ToString() + sep + difi.fuc.ToString() + sep
                 + difi.type2.ToString() + sep + difi.num2 + sep + difi.num2Index.ToString();
         }
@@ -81,10 +82,10 @@ namespace GarneLix.Data
                 dirs = RI.GAME_DIR_RPG;
             }
 
-            string space = "<108>";
-            string colon = "<13374>";
+            string space = kgbOBx7BanbFa22Hp9.ol99ukmDA(108);
+            string colon = kgbOBx7BanbFa22Hp9.ol99ukmDA(13374);
             string text = "";
-            string[] compares = { "<23714>", "<46906>", "<37832>", "<37826>", "<46912>", "<46920>" };
+            string[] compares = { kgbOBx7BanbFa22Hp9.ol99ukmDA(23714), kgbOBx7BanbFa22Hp9.ol99ukmDA(46906), kgbOBx7BanbFa22Hp9.ol99ukmDA(37832), kgbOBx7BanbFa22Hp9.ol99ukmDA(37826), kgbOBx7BanbFa22Hp9.ol99ukmDA(46912), kgbOBx7BanbFa22Hp9.ol99ukmDA(46920) };
 
             switch (type)
             {
@@ -93,14 +94,14 @@ namespace GarneLix.Data
                     DValue left = RF.FindValue(num1Index);
                     if (left == null)
                     {
-                        return RF.T("<46928>");
+                        return RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46928));
                     }
                     text += left.name + space + compares[fuc] + space;
                     if (type2 == 0)
                     {
                         if (left.type == 0)
                         {
-                            text += num2 == "<12582>" ? "<28060>" : "<28052>";
+                            text += num2 == kgbOBx7BanbFa22Hp9.ol99ukmDA(12582) ? kgbOBx7BanbFa22Hp9.ol99ukmDA(28060) : kgbOBx7BanbFa22Hp9.ol99ukmDA(28052);
                         }
                         else
                         {
@@ -112,50 +113,50 @@ namespace GarneLix.Data
                         DValue right = RF.FindValue(num2Index);
                         if (right == null)
                         {
-                            return RF.T("<46928>");
+                            return RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46928));
                         }
                         text += right.name;
                     }
                     break;
                 }
                 case 1:
-                    text += RF.T("<43384>") + "<32056>" + num1Index.ToString() + space;
+                    text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(43384)) + kgbOBx7BanbFa22Hp9.ol99ukmDA(32056) + num1Index.ToString() + space;
                     switch (fuc)
                     {
                         case 0:
-                            text += RF.T("<23996>") + colon + dirs[num2Index];
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(23996)) + colon + dirs[num2Index];
                             break;
                         case 1:
-                            text += "<46950>" + num2Index.ToString() + (type2 == 0 ? RF.T("<46980>") : RF.T("<46960>"));
+                            text += kgbOBx7BanbFa22Hp9.ol99ukmDA(46950) + num2Index.ToString() + (type2 == 0 ? RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46980)) : RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46960)));
                             break;
                         case 2:
-                            text += RF.T("<46996>") + colon + num2Index.ToString() + RF.T("<47018>");
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46996)) + colon + num2Index.ToString() + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47018));
                             break;
                         case 3:
-                            text += RF.T("<47050>");
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47050));
                             break;
                     }
                     break;
                 case 2:
-                    text += RF.T("<6552>") + "<32056>";
+                    text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(6552)) + kgbOBx7BanbFa22Hp9.ol99ukmDA(32056);
                     switch (fuc)
                     {
                         case 0:
-                            text += RF.T("<47078>") + colon + num1Index.ToString();
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47078)) + colon + num1Index.ToString();
                             break;
                         case 1:
-                            text += RF.T("<47108>") + colon + num2;
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47108)) + colon + num2;
                             break;
                         case 2:
                         {
                             DSetSkill skill = RV.NowSetting.FindSkillId((short)num1Index);
                             if (skill != null)
                             {
-                                text += RF.T("<47138>") + colon + skill.name + space + RF.T("<47162>");
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47138)) + colon + skill.name + space + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47162));
                             }
                             else
                             {
-                                text += RF.T("<47184>") + num1Index.ToString();
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47184)) + num1Index.ToString();
                             }
                             break;
                         }
@@ -164,11 +165,11 @@ namespace GarneLix.Data
                             DSetArms arms = RV.NowSetting.FindArmsId((short)num1Index);
                             if (arms != null)
                             {
-                                text += RF.T("<27062>") + colon + arms.name + RF.T("<47214>");
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(27062)) + colon + arms.name + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47214));
                             }
                             else
                             {
-                                text += RF.T("<47236>") + num1Index.ToString();
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47236)) + num1Index.ToString();
                             }
                             break;
                         }
@@ -177,25 +178,25 @@ namespace GarneLix.Data
                             DSetArmor armor = RV.NowSetting.FindArmorId((short)num1Index);
                             if (armor != null)
                             {
-                                text += RF.T("<44848>") + colon + armor.name + RF.T("<47214>");
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(44848)) + colon + armor.name + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47214));
                             }
                             else
                             {
-                                text += RF.T("<47264>") + num1Index.ToString();
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47264)) + num1Index.ToString();
                             }
                             break;
                         }
                         case 5:
-                            text += RF.T("<23996>") + colon + dirs[num1Index];
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(23996)) + colon + dirs[num1Index];
                             break;
                         case 6:
-                            text += "<46950>" + num1Index.ToString() + (num2Index == 0 ? RF.T("<46980>") : RF.T("<46960>"));
+                            text += kgbOBx7BanbFa22Hp9.ol99ukmDA(46950) + num1Index.ToString() + (num2Index == 0 ? RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46980)) : RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46960)));
                             break;
                         case 7:
-                            text += RF.T("<46996>") + colon + num1Index.ToString() + RF.T("<47018>");
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46996)) + colon + num1Index.ToString() + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47018));
                             break;
                         case 8:
-                            text += RF.T("<47294>");
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47294));
                             break;
                     }
                     break;
@@ -203,18 +204,18 @@ namespace GarneLix.Data
                     switch (fuc)
                     {
                         case 0:
-                            text += RF.T("<24056>") + num1Index.ToString() + (num2Index == 0 ? RF.T("<46980>") : RF.T("<46960>"));
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(24056)) + num1Index.ToString() + (num2Index == 0 ? RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46980)) : RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(46960)));
                             break;
                         case 1:
                         {
                             DSetItem item = RV.NowSetting.FindItemId((short)num1Index);
                             if (item != null)
                             {
-                                text += RF.T("<47316>") + colon + item.name + RF.T("<47338>");
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47316)) + colon + item.name + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47338));
                             }
                             else
                             {
-                                text += RF.T("<47358>") + num1Index.ToString();
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47358)) + num1Index.ToString();
                             }
                             break;
                         }
@@ -223,11 +224,11 @@ namespace GarneLix.Data
                             DSetArms arms = RV.NowSetting.FindArmsId((short)num1Index);
                             if (arms != null)
                             {
-                                text += RF.T("<27062>") + colon + arms.name + RF.T("<47338>");
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(27062)) + colon + arms.name + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47338));
                             }
                             else
                             {
-                                text += RF.T("<47236>") + num1Index.ToString();
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47236)) + num1Index.ToString();
                             }
                             break;
                         }
@@ -236,35 +237,35 @@ namespace GarneLix.Data
                             DSetArmor armor = RV.NowSetting.FindArmorId((short)num1Index);
                             if (armor != null)
                             {
-                                text += RF.T("<44848>") + colon + armor.name + RF.T("<47338>");
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(44848)) + colon + armor.name + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47338));
                             }
                             else
                             {
-                                text += RF.T("<47264>") + num1Index.ToString();
+                                text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47264)) + num1Index.ToString();
                             }
                             break;
                         }
                         case 4:
-                            text += RF.T("<15136>") + space + num1Index.ToString() + space
-                                + RF.T(num2Index == 0 ? "<47386>" : "<47412>");
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(15136)) + space + num1Index.ToString() + space
+                                + RF.T(num2Index == 0 ? kgbOBx7BanbFa22Hp9.ol99ukmDA(47386) : kgbOBx7BanbFa22Hp9.ol99ukmDA(47412));
                             break;
                         case 5:
-                            text += RF.T("<47438>") + space + num2 + space
-                                + RF.T(num2Index == 0 ? "<47386>" : "<47412>");
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47438)) + space + num2 + space
+                                + RF.T(num2Index == 0 ? kgbOBx7BanbFa22Hp9.ol99ukmDA(47386) : kgbOBx7BanbFa22Hp9.ol99ukmDA(47412));
                             break;
                         case 6:
                         {
-                            string[] states = { "<47460>", "<47478>", "<47488>", "<47506>", RF.T("<47516>") };
-                            text += RF.T("<47544>") + colon + states[num1Index];
+                            string[] states = { kgbOBx7BanbFa22Hp9.ol99ukmDA(47460), kgbOBx7BanbFa22Hp9.ol99ukmDA(47478), kgbOBx7BanbFa22Hp9.ol99ukmDA(47488), kgbOBx7BanbFa22Hp9.ol99ukmDA(47506), RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47516)) };
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47544)) + colon + states[num1Index];
                             break;
                         }
                         case 7:
-                            text += RF.T("<47566>") + colon + num2;
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(47566)) + colon + num2;
                             break;
                         case 8:
                         {
-                            string[] keys = { "<12630>", "<12636>", "<12642>", "<12648>", "<12654>", "<12660>", "<12666>", "<12672>", "<12678>" };
-                            text += RF.T("<42392>") + colon + keys[num1Index] + space + RF.T("<41956>") + "<41990>";
+                            string[] keys = { kgbOBx7BanbFa22Hp9.ol99ukmDA(12630), kgbOBx7BanbFa22Hp9.ol99ukmDA(12636), kgbOBx7BanbFa22Hp9.ol99ukmDA(12642), kgbOBx7BanbFa22Hp9.ol99ukmDA(12648), kgbOBx7BanbFa22Hp9.ol99ukmDA(12654), kgbOBx7BanbFa22Hp9.ol99ukmDA(12660), kgbOBx7BanbFa22Hp9.ol99ukmDA(12666), kgbOBx7BanbFa22Hp9.ol99ukmDA(12672), kgbOBx7BanbFa22Hp9.ol99ukmDA(12678) };
+                            text += RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(42392)) + colon + keys[num1Index] + space + RF.T(kgbOBx7BanbFa22Hp9.ol99ukmDA(41956)) + kgbOBx7BanbFa22Hp9.ol99ukmDA(41990);
                             break;
                         }
                     }
