@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._6
 {
     /// <summary>
-    /// TEAddItem.xaml 的交互逻辑：发放物品（607），参数：种类（0 道具、1 武器、2 防具）、编号、数量
+    /// TEAddItem.xaml 的交互逻辑：增减物品（607），参数：种类（0 道具、1 武器、2 防具）、编号、数量
     /// </summary>
     public partial class TEAddItem : WToolsBase
     {

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 namespace GarneLix.Trigger._6
 {
     /// <summary>
-    /// TEMainUI.xaml 的交互逻辑：打开系统界面（608），参数：九个菜单项各一（0 选中、1 不选）
+    /// TEMainUI.xaml 的交互逻辑：主界面显示（608），参数：九个部件各一（0 显示、1 不显示）
     /// </summary>
     public partial class TEMainUI : WToolsBase
     {

@@ -3,12 +3,11 @@ using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.window;
 using System.Windows.Controls;
-using btFy13pd5uf4WC4h18;
 
 namespace GarneLix.Trigger._6
 {
     /// <summary>
-    /// TESelfUI.xaml 的交互逻辑：打开个人菜单（609），参数：界面编号（MOD 的界面为 MOD 标识 + 分隔符 + 编号）
+    /// TESelfUI.xaml 的交互逻辑：打开个人菜单（609），参数：界面编号（MOD 的界面为 MOD 标识 + “|” + 编号）
     /// </summary>
     public partial class TESelfUI : WToolsBase
     {
@@ -40,7 +39,7 @@ namespace GarneLix.Trigger._6
                 var uis = RV.Mods.mods[l].uis;
                 for (int m = 0; m < uis.uis.Count; m++)
                 {
-                    ui.Items.Add(new ComboBoxItem { Content = uis.uis[m].name + "(" + RV.Mods.mods[l].project.name + ")", Tag = RV.Mods.mods[l].key + kgbOBx7BanbFa22Hp9.ol99ukmDA(3604) + uis.uis[m].id });
+                    ui.Items.Add(new ComboBoxItem { Content = uis.uis[m].name + "(" + RV.Mods.mods[l].project.name + ")", Tag = RV.Mods.mods[l].key + "|" + uis.uis[m].id });
                 }
             }
             ui.SelectedIndex = 0;

@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._6
 {
     /// <summary>
-    /// TEUI.xaml 的交互逻辑：打开界面（602），参数：界面序号
+    /// TEUI.xaml 的交互逻辑：打开系统界面（602），参数：界面序号
     /// </summary>
     public partial class TEUI : WToolsBase
     {

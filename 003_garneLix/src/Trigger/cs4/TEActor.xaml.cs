@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TEActor.xaml 的交互逻辑：修改角色（406），参数：角色、初始化（1）
+    /// TEActor.xaml 的交互逻辑：更换角色（406），参数：角色、恢复全部状态（1）
     /// </summary>
     public partial class TEActor : WToolsBase
     {

@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TEBossBar.xaml 的交互逻辑：敌人状态（413），参数：显示血条的敌人序号
+    /// TEBossBar.xaml 的交互逻辑：首领血条（413），参数：显示血条的敌人序号
     /// </summary>
     public partial class TEBossBar : WToolsBase
     {

@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TEEnemy.xaml 的交互逻辑：修改敌人（412），参数：敌人序号、隐藏（1）、无敌（1）
+    /// TEEnemy.xaml 的交互逻辑：敌人设置（412），参数：敌人序号、启用AI（1）、无敌（1）
     /// </summary>
     public partial class TEEnemy : WToolsBase
     {
@@ -22,7 +22,7 @@ namespace GarneLix.Trigger._4
             {
                 data = new DEvent(null, false);
                 data.code = 412;
-                data.args = new string[] { "0", "0", "0" };
+                data.args = new string[] { "0", "1", "0" };
             }
             else
             {

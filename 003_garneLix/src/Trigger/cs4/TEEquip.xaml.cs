@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TEEquip.xaml 的交互逻辑：修改装备（407），参数：武器/防具（0/1）、装备
+    /// TEEquip.xaml 的交互逻辑：更换装备（407），参数：武器/防具（0/1）、装备
     /// </summary>
     public partial class TEEquip : WToolsBase
     {

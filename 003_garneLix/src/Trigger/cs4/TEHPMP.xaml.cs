@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TEHPMP.xaml 的交互逻辑：修改生命（403），参数：对象（0 敌人、1 玩家）、敌人序号、HP/MP（0/1）、数值
+    /// TEHPMP.xaml 的交互逻辑：增减生命魔法（403），参数：对象（0 触发器、1 主角）、触发器编号、HP/MP（0/1）、数值
     /// </summary>
     public partial class TEHPMP : WToolsBase
     {
@@ -32,11 +32,11 @@ namespace GarneLix.Trigger._4
 
         private void WToolsBase_Loaded(object sender, RoutedEventArgs e)
         {
-            map.EnemyForCtrl(enemy);
-            enemy.SelectedIndex = 0;
+            map.TirggerForCtrl(trigger, false);
+            trigger.SelectedIndex = 0;
             r1.IsChecked = data.args[0] != "0";
             r2.IsChecked = data.args[0] == "0";
-            if (data.args[0] == "0") RV.NowSetting.setForCtrl(enemy, short.Parse(data.args[1]));
+            if (data.args[0] == "0") RV.NowSetting.setForCtrl(trigger, short.Parse(data.args[1]));
             hp.IsChecked = data.args[2] == "0";
             mp.IsChecked = data.args[2] != "0";
             num.Value = int.Parse(data.args[3]);
@@ -45,7 +45,7 @@ namespace GarneLix.Trigger._4
         private void okBtn_Click(object sender, RoutedEventArgs e)
         {
             data.args[0] = r2.IsChecked == true ? "0" : "1";
-            data.args[1] = RV.NowSetting.selelctForCtrl(enemy).ToString();
+            data.args[1] = RV.NowSetting.selelctForCtrl(trigger).ToString();
             data.args[2] = hp.IsChecked == true ? "0" : "1";
             data.args[3] = num.Value.ToString();
             DialogResult = true;

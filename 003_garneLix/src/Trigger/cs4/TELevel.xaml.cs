@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TELevel.xaml 的交互逻辑：层级（415），参数：对象（玩家/本事件/触发器编号）、层级（0 上层、1 中层、2 下层）
+    /// TELevel.xaml 的交互逻辑：等级操作（415），参数：对象（-10 主角、-20 本触发器、触发器编号）、方式（0 提升一级、1 降低一级、2 恢复初始等级）
     /// </summary>
     public partial class TELevel : WToolsBase
     {
@@ -22,7 +22,7 @@ namespace GarneLix.Trigger._4
             {
                 data = new DEvent(null, false);
                 data.code = 415;
-                data.args = new string[] { btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(20592), "0" };
+                data.args = new string[] { "-10", "0" };
             }
             else
             {

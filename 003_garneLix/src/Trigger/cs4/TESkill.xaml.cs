@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TESkill.xaml 的交互逻辑：修改技能（404），参数：学习/遗忘（0/1）、技能
+    /// TESkill.xaml 的交互逻辑：技能（404），参数：学会/遗忘（0/1）、技能
     /// </summary>
     public partial class TESkill : WToolsBase
     {

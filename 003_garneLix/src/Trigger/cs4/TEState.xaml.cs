@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TEState.xaml 的交互逻辑：修改状态（405），参数：对象（0 敌人、1 玩家）、敌人序号、附加/解除（0/1）、状态
+    /// TEState.xaml 的交互逻辑：状态（405），参数：对象（0 触发器、1 主角）、触发器编号、附加/解除（0/1）、状态
     /// </summary>
     public partial class TEState : WToolsBase
     {
@@ -32,13 +32,13 @@ namespace GarneLix.Trigger._4
 
         private void WToolsBase_Loaded(object sender, RoutedEventArgs e)
         {
-            map.EnemyForCtrl(enemy);
-            enemy.SelectedIndex = 0;
+            map.TirggerForCtrl(trigger, false);
+            trigger.SelectedIndex = 0;
             RV.NowSetting.stateForCtlr(state);
             state.SelectedIndex = 0;
             r1.IsChecked = data.args[0] != "0";
             r2.IsChecked = data.args[0] == "0";
-            if (data.args[0] == "0") RV.NowSetting.setForCtrl(enemy, short.Parse(data.args[1]));
+            if (data.args[0] == "0") RV.NowSetting.setForCtrl(trigger, short.Parse(data.args[1]));
             add.IsChecked = data.args[2] == "0";
             del.IsChecked = data.args[2] != "0";
             RV.NowSetting.setForCtrl(state, short.Parse(data.args[3]));
@@ -47,7 +47,7 @@ namespace GarneLix.Trigger._4
         private void okBtn_Click(object sender, RoutedEventArgs e)
         {
             data.args[0] = r2.IsChecked == true ? "0" : "1";
-            data.args[1] = RV.NowSetting.selelctForCtrl(enemy).ToString();
+            data.args[1] = RV.NowSetting.selelctForCtrl(trigger).ToString();
             data.args[2] = add.IsChecked == true ? "0" : "1";
             data.args[3] = RV.NowSetting.selelctForCtrl(state).ToString();
             DialogResult = true;

@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._4
 {
     /// <summary>
-    /// TEValue.xaml 的交互逻辑：修改属性（402），参数：属性序号、数值
+    /// TEValue.xaml 的交互逻辑：增减属性（402），参数：属性序号、数值
     /// </summary>
     public partial class TEValue : WToolsBase
     {

@@ -5,7 +5,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._3
 {
     /// <summary>
-    /// TEPicDel.xaml 的交互逻辑：图片删除（308），参数：编号
+    /// TEPicDel.xaml 的交互逻辑：删除图片（308），参数：编号
     /// </summary>
     public partial class TEPicDel : WToolsBase
     {
