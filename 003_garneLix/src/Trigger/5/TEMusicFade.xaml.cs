@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._5
 {
     /// <summary>
-    /// TEMusicFade.xaml 的交互逻辑：音乐淡入（504）/淡出（505），参数：时间（帧）
+    /// TEMusicFade.xaml 的交互逻辑：淡出背景音乐（504）/背景音效（505），参数：时间（帧）
     /// </summary>
     public partial class TEMusicFade : WToolsBase
     {
@@ -15,7 +15,7 @@ namespace GarneLix.Trigger._5
         public TEMusicFade(short code, DEvent evt = null)
         {
             InitializeComponent();
-            Title = code == 504 ? RF.T("淡入") : RF.T("淡出");
+            Title = code == 504 ? RF.T("淡出背景音乐") : RF.T("淡出背景音效");
             if (evt == null)
             {
                 data = new DEvent(null, false);

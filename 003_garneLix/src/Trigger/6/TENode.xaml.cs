@@ -6,7 +6,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._6
 {
     /// <summary>
-    /// TENode.xaml 的交互逻辑：提示节点（600），参数：节点文字
+    /// TENode.xaml 的交互逻辑：记录（600），参数：文字
     /// </summary>
     public partial class TENode : WToolsBase
     {

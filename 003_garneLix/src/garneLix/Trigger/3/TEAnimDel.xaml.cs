@@ -5,7 +5,7 @@ using GarneLix.window;
 namespace GarneLix.Trigger._3
 {
     /// <summary>
-    /// TEAnimDel.xaml 的交互逻辑：动画清除（312），参数：编号
+    /// TEAnimDel.xaml 的交互逻辑：删除动画（312），参数：编号
     /// </summary>
     public partial class TEAnimDel : WToolsBase
     {
