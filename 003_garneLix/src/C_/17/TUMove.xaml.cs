@@ -18,6 +18,8 @@ namespace GarneLix.Trigger._7
         public TUMove(DEvent data = null)
         {
             InitializeComponent();
+            xv.listType = 1;
+            yv.listType = 1;
 
             if (data == null)
             {

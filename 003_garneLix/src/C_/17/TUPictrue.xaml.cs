@@ -18,6 +18,7 @@ namespace GarneLix.Trigger._7
         public TUPictrue(DEvent data = null)
         {
             InitializeComponent();
+            value.listType = 2;
 
             if (data == null)
             {
