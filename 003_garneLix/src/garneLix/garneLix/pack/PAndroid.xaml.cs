@@ -288,7 +288,7 @@ public partial class PAndroid : GarneLix.window.WToolsBase
                             num++;
                         }
                     }
-                    else if (RP.FileExtensionName(text7) != "PInfo")
+                    else if (RP.FileExtensionName(text7) != "pinfo")
                     {
                         dPack2.addFile(text6);
                     }
