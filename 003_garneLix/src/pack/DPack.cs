@@ -9,7 +9,7 @@ namespace GarneLix.pack
     /// </summary>
     public class DPack
     {
-        public static string MARK = "IFPACK";
+        public static string MARK = "ifpack";
 
         public int filebyteSize;
         public DFileList fileList;
