@@ -36,6 +36,7 @@ namespace GarneLix.Setting
             win.initBullet(atkBullet);
             win.initSkill(skillId);
             dropType.SelectedIndex = 0;
+            dropInit();
             listInit(oldIndex);
             list.ScrollIntoView(list.SelectedItem);
         }
@@ -293,6 +294,11 @@ namespace GarneLix.Setting
         private void dropType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (win == null) return;
+            dropInit();
+        }
+
+        private void dropInit()
+        {
             if (dropType.SelectedIndex == 0) win.ESet.itemForCtrl(dropId);
             else if (dropType.SelectedIndex == 1) win.ESet.ArmsForCtrl(dropId);
             else win.ESet.ArmorForCtlr(dropId);
