@@ -76,10 +76,10 @@ namespace belroLor {
 
             GL.PushMatrix();
             if (viewport != null && (viewport.viewport != null || viewport.showType == IViewport.Type.Round)) {
-                GL.BlendFunc(BlendingFactor.OneMinusDstAlpha, BlendingFactor.DstAlpha);
+                GL.BlendFunc(BlendingFactorSrc.OneMinusDstAlpha, BlendingFactorDest.DstAlpha);
             }
             else {
-                GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             }
 
             GL.Translate(c[0], c[1], 0);

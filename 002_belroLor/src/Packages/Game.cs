@@ -19,6 +19,15 @@ namespace belroLor
         private int wait = 0;
         private int wait2 = 0;
         double fps = 0;
+
+        public Game() : base(IVal.GWidth, IVal.GHeight)
+        {
+            this.Resize += Game_Resize;
+            this.FocusedChanged += Game_FocusedChanged;
+            this.MouseUp += Game_MouseUp;
+            this.MouseDown += Game_MouseDown;
+            this.MouseMove += Game_MouseMove;
+        }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void Game_Resize(Object sender, EventArgs e)
         {
@@ -209,6 +218,8 @@ namespace belroLor
             GL.Hint(HintTarget.PerspectiveCorrectionHint, HintMode.Nicest);
             
             initBar();
+            IFont.init();
+            IAudio.init();
             IVal.scene = new SMain();
             IVal.scene.init();
         }
@@ -232,7 +243,7 @@ namespace belroLor
                 GL.ClearDepth(1f);
                 GL.DepthMask(false);
                 GL.Enable(EnableCap.Blend);
-                GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
                 GL.AlphaFunc(AlphaFunction.Greater, 0.1f);
                 GL.DepthFunc(DepthFunction.Lequal);
                 GL.Hint(HintTarget.PerspectiveCorrectionHint, HintMode.Nicest);
@@ -284,7 +295,7 @@ namespace belroLor
             IInput.onMouseUp = false;
             GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
             GL.MatrixMode(MatrixMode.Modelview);
-            GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+            GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GL.LoadIdentity();
             IVal.BOX.update();
             if (bar1 != null) bar1.update();

@@ -145,6 +145,9 @@ namespace belroLor
 					this.STOP = true;
 				}
 			}
+			this.logic = new Thread(this.updateLogic);
+			this.logic.IsBackground = true;
+			this.logic.Start();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -71,7 +71,7 @@ namespace belroLor.js
                 IVal.VideoCapture.SetCaptureProperty(CapProp.FrameWidth, IVal.GWidth);
                 double fps = Math.Round( IVal.VideoCapture.GetCaptureProperty(CapProp.Fps));
                 double length = IVal.VideoCapture.GetCaptureProperty(CapProp.FrameCount);
-                IVal.Voideo = new ISprite(IVal.GWidth, IVal.GHeight);
+                IVal.Voideo = new ISprite(IVal.GWidth, IVal.GHeight, 0, 0, 0, 0);
                 IVal.Voideo.Z = 999999999;
                 IVal.VideoCapture.ImageGrabbed += VideoCapture_ImageGrabbed;
                 IVal.VoideoMat = new Mat();

@@ -55,6 +55,22 @@ namespace belroLor
                 "是非お教え下さいませ！"}, //15
                 {"lgt0016",
                 "背後に注意だぞ。"},
+                {"Game_OnResize_Load_Ok", "ウィンドウと OpenGL の準備ができました。"},
+                {"Game_OnResize_Load_Error", "ウィンドウで OpenGL を設定できませんでした。"},
+                {"Game_OnWindowTitle_Text_1", "belroLor  FPS {0:F0}  スプライト "},
+                {"Game_OnWindowTitle_Text_2", " / "},
+                {"Game_OnLoad_Message1", "ゲームのファイルが壊れているか、見つかりません (game.ifaccess)。"},
+                {"Game_OnLoad_Message1_Title", "belroLor"},
+                {"找不到指定文件", "ファイルが見つかりません:"},
+                {"SMain_Init_Text_1", "belroLor ゲームプレイヤー"},
+                {"SMain_Init_Text_2", "スクリプト: JavaScript (ClearScript V8)"},
+                {"SMain_Init_Text_3", "ゲームログ: スクリプトの出力とエラーを表示します。"},
+                {"Log_Info", "[INFO] "},
+                {"Log_Ok", " [OK]"},
+                {"SMain_Script_Error_Title", "スクリプトエラー"},
+                {"ISprite_Load_Error", "スプライトの画像を読み込めませんでした。"},
+                {"ISprite_Drawn", "描画されたスプライト"},
+                {"ISprite_Draw_Error", "スプライトに画像を描画できませんでした。"},
             };
         }
     }

@@ -59,6 +59,22 @@ namespace belroLor
                 "tactics that beat me!"}, //15
                 {"lgt0016",
                 "Watch your back."},
+                {"Game_OnResize_Load_Ok", "Window and OpenGL ready."},
+                {"Game_OnResize_Load_Error", "The window could not set up OpenGL."},
+                {"Game_OnWindowTitle_Text_1", "belroLor  FPS {0:F0}  sprites "},
+                {"Game_OnWindowTitle_Text_2", " / "},
+                {"Game_OnLoad_Message1", "This game's files are damaged or missing (game.ifaccess)."},
+                {"Game_OnLoad_Message1_Title", "belroLor"},
+                {"找不到指定文件", "File not found:"},
+                {"SMain_Init_Text_1", "belroLor game player"},
+                {"SMain_Init_Text_2", "Scripts: JavaScript (ClearScript V8)"},
+                {"SMain_Init_Text_3", "Game log: script output and errors follow."},
+                {"Log_Info", "[INFO] "},
+                {"Log_Ok", " [OK]"},
+                {"SMain_Script_Error_Title", "Script error"},
+                {"ISprite_Load_Error", "The sprite's image could not be loaded."},
+                {"ISprite_Drawn", "drawn sprite"},
+                {"ISprite_Draw_Error", "The image could not be drawn into the sprite."},
             };
         }
     }
