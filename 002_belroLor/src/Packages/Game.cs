@@ -22,7 +22,7 @@ namespace belroLor
 
         public Game() : base(IVal.GWidth, IVal.GHeight)
         {
-            this.Resize += Game_Resize;
+            this.WindowStateChanged += Game_Resize;
             this.FocusedChanged += Game_FocusedChanged;
             this.MouseUp += Game_MouseUp;
             this.MouseDown += Game_MouseDown;

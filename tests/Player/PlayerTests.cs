@@ -1,0 +1,99 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using belroLor;
+using Xunit;
+
+namespace GarneLix.Tests.Player
+{
+    // The player keeps its state in statics (IVal), so its tests run one after another in this class.
+    public class PlayerTests
+    {
+        static byte[] Str(string s) { var b = Encoding.UTF8.GetBytes(s); return Concat(BitConverter.GetBytes(b.Length), b); }
+        static byte[] Concat(params byte[][] parts) { var m = new MemoryStream(); foreach (var p in parts) m.Write(p, 0, p.Length); return m.ToArray(); }
+
+        static string GameFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "belroLor-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "data"));
+            return dir;
+        }
+
+        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11.so.6")] static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
+        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+
+        [Fact]
+        public void PlayerRunsTheGameScriptAndHoldsItsSprites()
+        {
+            string dir = GameFolder();
+            string js = @"var s, frames = 0;
+                function start() {
+                    s = if2dJSprite.creatISpriteSize(200, 60, 0, 0, 0, 0);
+                    if2dJSprite.drawText(s, '\\c[255,0,0]Hi', 0, 0, 0, 0, 0, 0, 255, false, 200);
+                    if2dJSprite.setX(s, 12);
+                    if2dJSprite.setY(s, 34);
+                }
+                function draw() { if (++frames == 3) if2dIVal.mainGame.Exit(); }";
+            File.WriteAllBytes(Path.Combine(dir, "data", "script"), Concat(BitConverter.GetBytes(1), Str("main"), Str(js)));
+
+            var main = typeof(Game).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            var player = new Thread(() => main.Invoke(null, new object[] { new[] { "-game", dir, "320", "180", "1" } }));
+            player.Start();
+            // Xvfb has no window manager to give the new window focus; without focus the player pauses.
+            for (int i = 0; i < 300 && !(IVal.scene != null && IVal.mainGame != null && IVal.mainGame.Visible); i++) Thread.Sleep(100);
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            XSetInputFocus(display, IVal.mainGame.WindowInfo.Handle, 2, IntPtr.Zero);
+            XCloseDisplay(display);
+            Assert.True(player.Join(TimeSpan.FromSeconds(30)), "the script's Exit() ends the game loop");
+
+            var sprites = (IDictionary)typeof(belroLor.js.JSprite).GetField("hashMap", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(((SMain)IVal.scene).jsprite);
+            var sprite = (ISprite)sprites[0L];
+            Assert.Equal(12, sprite.x);
+            Assert.Equal(34, sprite.y);
+            Assert.Equal(IVal.Text["ISprite_Drawn"], sprite.getError());
+            bool red = false;
+            for (int y = 0; y < 60 && !red; y++)
+                for (int x = 0; x < 60 && !red; x++)
+                {
+                    Color c = sprite._bitmap.GetPixel(x, y);
+                    red = c.A > 128 && c.R > 200 && c.G < 60 && c.B < 60;
+                }
+            Assert.True(red, "the colour tag draws the text in red");
+        }
+
+        [Fact]
+        public void AMissingFileIsReportedAndReadsAsZeros()
+        {
+            string dir = GameFolder();
+            byte[] blob = Encoding.UTF8.GetBytes("abc");
+            var list = Concat(BitConverter.GetBytes(1), BitConverter.GetBytes(0), BitConverter.GetBytes(blob.Length), Str("/a.txt"));
+            File.WriteAllBytes(Path.Combine(dir, "package.ifpk"), Concat(Encoding.UTF8.GetBytes("ifpack"), BitConverter.GetBytes(list.Length), list, blob));
+            IVal.BasePath = dir;
+            IVal.Text = new GLanguageEN().GetLanguage();
+            IVal.Pack = new DPack("/package.ifpk");
+            var output = new StringWriter();
+            TextWriter old = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Assert.Equal("abc", new IRWFile("\\a.txt").ReadMs(3));
+                var missing = new IRWFile("\\b.txt");
+                Assert.Null(missing.data);
+                Assert.Equal(0, missing.ReadInt());
+            }
+            finally
+            {
+                Console.SetOut(old);
+                IVal.Pack = null;
+            }
+            Assert.Contains("File not found:  \\b.txt", output.ToString());
+        }
+    }
+}
