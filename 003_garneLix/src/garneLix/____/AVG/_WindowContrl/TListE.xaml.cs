@@ -8,24 +8,18 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using GarneLix.Root;
-using garneLix.DataAvg;
-using garneLix.QFramework;
-using garneLix.WindowAVG;
-using GarneLix.Source;
-using garneLix.QWindow;
+using GarneLix.DataAvg;
+using GarneLix.WindowAVG;
 using GarneLix.Data;
 using GarneLix.Trigger._1;
-using garneLix.pinfo;
+using GarneLix.pinfo;
 using GarneLix.Trigger;
 using GarneLix.Trigger.avg;
 using System.Windows.Interop;
-using GarneLix.Source.Image;
-using GarneLix.Source.Sound;
-using GarneLix.Source.Runtime;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-namespace garneLix.ContrlAVG
+namespace GarneLix.ContrlAVG
 {
     /// <summary>
     /// TListE.xaml 的交互逻辑

@@ -1,4 +1,3 @@
-using GarneLix.Action;
 using GarneLix.Root;
 using System;
 using System.Collections.Generic;
@@ -7,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-namespace garneLix.SelfUI.Data
+namespace GarneLix.SelfUI.Data
 {
     [Serializable]
     public class DUI

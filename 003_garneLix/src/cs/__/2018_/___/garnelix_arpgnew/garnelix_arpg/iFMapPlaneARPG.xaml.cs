@@ -9,16 +9,14 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
-using ZoomableCanvas;
 
 using System.ComponentModel;
 
 using GarneLix.Data;
 using GarneLix.Root;
 using GarneLix.Block;
-using GarneLix.Things;
-using GarneLix.Data.DMap;
-using garneLix.Contrl;
+using static GarneLix.Data.DMap;
+using GarneLix.Contrl;
 using POINT = GarneLix.Root.RW.POINT;
 
 namespace GarneLix.Contrl
