@@ -43,10 +43,17 @@ namespace GarneLix.Tests.Player
             File.WriteAllBytes(Path.Combine(dir, "data", "script"), Concat(BitConverter.GetBytes(1), Str("main"), Str(js)));
 
             var main = typeof(Game).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
-            var player = new Thread(() => main.Invoke(null, new object[] { new[] { "-game", dir, "320", "180", "1" } }));
+            Exception error = null;
+            var player = new Thread(() =>
+            {
+                try { main.Invoke(null, new object[] { new[] { "-game", dir, "320", "180", "1" } }); }
+                catch (Exception e) { error = e; }
+            });
+            player.IsBackground = true;
             player.Start();
             // Xvfb has no window manager to give the new window focus; without focus the player pauses.
             for (int i = 0; i < 300 && !(IVal.scene != null && IVal.mainGame != null && IVal.mainGame.Visible); i++) Thread.Sleep(100);
+            Assert.True(error == null, error?.ToString());
             IntPtr display = XOpenDisplay(IntPtr.Zero);
             XSetInputFocus(display, IVal.mainGame.WindowInfo.Handle, 2, IntPtr.Zero);
             XCloseDisplay(display);
