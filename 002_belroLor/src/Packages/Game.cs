@@ -19,7 +19,7 @@ namespace belroLor
         private int wait = 0;
         private int wait2 = 0;
         double fps = 0;
-
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public Game() : base(IVal.GWidth, IVal.GHeight)
         {
             this.WindowStateChanged += Game_Resize;
