@@ -182,7 +182,7 @@ namespace GarneLix.Contrl
             basePath = RV.WorkPath +  nextPath[type];
             TTreeData td = new TTreeData()
             {
-                Icon = "pack://*,*,/Img/16c_folder.png",
+                Icon = "pack://application:,,,/Img/16c_folder.png",
                 DisplayName = root[type],
                 Name = basePath
             };
@@ -433,7 +433,7 @@ namespace GarneLix.Contrl
         {
             TTreeData tdd = new TTreeData()
             {
-                Icon = "pack://*,*,/Img/16c1_" + icon[type]+ ".png",
+                Icon = "pack://application:,,,/Img/16c1_" + icon[type]+ ".png",
                 DisplayName = name,
                 Name = msg
             };
@@ -462,7 +462,7 @@ namespace GarneLix.Contrl
             }
             TTreeData td = new TTreeData()
             {
-                Icon = "pack://*,*,/Img/16c_folder.png",
+                Icon = "pack://application:,,,/Img/16c_folder.png",
                 DisplayName = pathName,
                 Name = dircert
             };

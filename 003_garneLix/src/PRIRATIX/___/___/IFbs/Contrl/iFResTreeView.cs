@@ -86,7 +86,7 @@ namespace GarneLix.Contrl
         {
             root = new string[] { RF.T("基础积木"), RF.T("角色模型库"), RF.T("场景装饰物"), RF.T("音效库"), RF.T("音乐库"), RF.T("动作库"), RF.T("动作库"), RF.T("图片库"), RF.T("视频库"), RF.T("特效库"), RF.T("场景库"), "3D特效库", RF.T("场景库"), RF.T("角色模型库") };
             nextPath = new string[] { "i/b/", "i/a/", "i/d/", "s/", "m/", "mo/", "mo/", "u/", "v/", "ef/", "sc/", "u/", "scARPG/", "i/a/" };
-            icon = new string[] { "/IFbs;component/img/Picture4.png", "/IFbs;component/img/Picture5.png", "/IFbs;component/img/html.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/html.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture6.png", "/IFbs;component/img/Picture5.png" };
+            icon = new string[] { "/garneLix;component/img/Picture4.png", "/garneLix;component/img/Picture5.png", "/garneLix;component/img/html.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/html.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture6.png", "/garneLix;component/img/Picture5.png" };
             itemList = new ObservableCollection<TTreeData>();
             initId = -1;
             initFile = "";
@@ -260,7 +260,7 @@ namespace GarneLix.Contrl
             }
             TTreeData ttd = new TTreeData
             {
-                Icon = "/IFbs;component/img/open.png",
+                Icon = "/garneLix;component/img/open.png",
                 DisplayName = root[type],
                 Name = basePath
             };
@@ -800,7 +800,7 @@ namespace GarneLix.Contrl
         {
             TTreeData result = new TTreeData
             {
-                Icon = "/IFbs;component/" + icon[type],
+                Icon = icon[type],
                 DisplayName = name,
                 Name = msg
             };
@@ -831,7 +831,7 @@ namespace GarneLix.Contrl
             }
             TTreeData result = new TTreeData
             {
-                Icon = "/IFbs;component/img/open.png",
+                Icon = "/garneLix;component/img/open.png",
                 DisplayName = displayName,
                 Name = dircert
             };

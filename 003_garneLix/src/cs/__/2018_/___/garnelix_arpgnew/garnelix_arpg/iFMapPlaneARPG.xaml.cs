@@ -1300,7 +1300,7 @@ namespace GarneLix.Contrl
             {
                 showMenu = false;
                 this.Cursor = new Cursor(System.AppDomain.CurrentDomain.BaseDirectory
-                    + "/npc/mainPlane/cursor/" + setPen + ".png");
+                    + "/npc/mainPlane/cursor/" + setPen + ".cur");
                 selectPoint.Visibility = Visibility.Visible;
                 selectPoint.Stroke = new SolidColorBrush(Color.FromRgb(255, 80, 80));
                 selectPoint.StrokeThickness = 2;
