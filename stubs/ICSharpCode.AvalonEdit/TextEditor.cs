@@ -34,6 +34,11 @@ namespace ICSharpCode.AvalonEdit
             set => Document.Text = value;
         }
 
+        public void Select(int start, int length) => TextArea.Select(start, length);
+
+        // AvalonEdit counts lines from 1, the text box from 0.
+        public void ScrollToLine(int line) => TextArea.ScrollToLine(line - 1);
+
         // Held for the XAML that sets them; the plain text box draws neither line numbers nor colours.
         public bool ShowLineNumbers { get; set; }
 

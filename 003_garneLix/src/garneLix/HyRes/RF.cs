@@ -626,6 +626,7 @@ namespace GarneLix.Root {
 
             } catch {
                 WTextBox win = new WTextBox(T("mc.026"), T("mc.027"), new string[0], url);
+                win.ShowDialog();
             }
         }
 #region RF

@@ -90,7 +90,7 @@ namespace GarneLix.ContrlAVG
                 Timer.Start();
             }
         }
-        public void updateImage(int index)
+        public void updateImage(int index = 0)
         {
             for (int i = index; i < evets.Count; i++)
             {
