@@ -119,8 +119,8 @@ namespace GarneLix
             projectMenu.IsEnabled = gameMenu.IsEnabled = mShop.IsEnabled = type >= 0;
             mapTools.Visibility = type == 0 || type == 1 ? Visibility.Visible : Visibility.Collapsed;
             penPass.Visibility = type == 1 ? Visibility.Visible : Visibility.Collapsed;
-            mSetting.Visibility = type == 0 || type == 1 ? Visibility.Visible : Visibility.Collapsed;
-            mSettingAVG.Visibility = mReplace.Visibility = type == 2 ? Visibility.Visible : Visibility.Collapsed;
+            mSetting.Visibility = mRes.Visibility = type == 0 || type == 1 ? Visibility.Visible : Visibility.Collapsed;
+            mSettingAVG.Visibility = mReplace.Visibility = mFind.Visibility = type == 2 ? Visibility.Visible : Visibility.Collapsed;
             mOutRes.Visibility = type == 0 ? Visibility.Visible : Visibility.Collapsed;
             mOutResARPG.Visibility = type == 1 ? Visibility.Visible : Visibility.Collapsed;
             levelMode.SelectedIndex = 0;
@@ -258,6 +258,21 @@ namespace GarneLix
         private void replace_Click(object sender, RoutedEventArgs e)
         {
             showWin(new WindowAVG.WReplace());
+        }
+
+        private void res_Click(object sender, RoutedEventArgs e)
+        {
+            showWin(new WRes());
+        }
+
+        private void find_Click(object sender, RoutedEventArgs e)
+        {
+            showWin(new WindowAVG.WFind());
+        }
+
+        private void script_Click(object sender, RoutedEventArgs e)
+        {
+            showWin(new WScript());
         }
 
         private void ui_Click(object sender, RoutedEventArgs e)

@@ -13,5 +13,11 @@ namespace GarneLix.window
             get { return Title; }
             set { Title = value; }
         }
+
+        /// <summary>按 Esc 关闭窗口</summary>
+        protected void WindowCloseDef()
+        {
+            PreviewKeyDown += (s, e) => { if (e.Key == System.Windows.Input.Key.Escape) Close(); };
+        }
     }
 }
