@@ -80,3 +80,75 @@ namespace GarneLix.SelfUI.ctrl
         public const string KEND = "[", KDAT = "]", KCOOR = "[^0-9,]", KSIZ = "[^0-9]", KIMAG = "[\"<>|*?]", KOVER = "[^0-9]";
     }
 }
+
+namespace GarneLix.window
+{
+    // text pieces read from the string blob by offset (WMapSelect)
+    public static class Str
+    {
+        public static readonly Blob Txt = new Blob();
+        public class Blob { public string this[int offset] { get { return kgbOBx7BanbFa22Hp9.ol99ukmDA(offset); } } }
+    }
+
+    // the resource tree's types (iFTreeView.init): 5 = animations
+    public static class AnimTreeMode
+    {
+        public const int TREE_ANIM_PARAM = 5;
+    }
+}
+
+namespace GarneLix.Trigger._4
+{
+    // the project's game type (DProject.gameType) and the editor's language (DTools.language)
+    public enum PType { Act = 0, Rpg = 1, Avg = 2 }
+    public enum FLang { CH = 1, JPT = 2 }
+}
+
+namespace GarneLix.Res
+{
+    public static class EnumLAguage
+    {
+        public const int en = 2;
+    }
+}
+
+namespace GarneLix.DataAvg
+{
+    // the AVG event codes that DShowData plays
+    public static class DataEvent
+    {
+        public const short code_110_avgMove = 110, code_306_avgSprite = 306, code_307_avgSpriteChange = 307,
+            code_308_avgSpriteRemove = 308, code_312_avgSpriteAnimRemove = 312, code_314_avgSpriteAnim = 314;
+    }
+}
+
+namespace GarneLix.ContrlAVG
+{
+    // RF.T keys of the AVG event list
+    public static class AvgText
+    {
+        public const string titleMore50 = "非激活版本不能超过50个事件";
+    }
+
+    public static class PT
+    {
+        public const string title = "双击编辑";
+    }
+}
+
+namespace GarneLix.Game
+{
+    public static class APPConfig
+    {
+        // the project's folder of animation files
+        public const string FileDataPath = "animation/";
+    }
+}
+
+namespace GarneLix.Root
+{
+    public static class LO
+    {
+        public const string SysEorro_NoResFile = "资源文件不存在：{0}";
+    }
+}
