@@ -10,7 +10,7 @@ namespace GarneLix.Root
 {
     public class RN
     {
-        public static string baseUrl = "http://203.0.113.111/api/";
+        public static string baseUrl = System.Configuration.ConfigurationManager.AppSettings["baseUrl"];
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static DJo Send(string url, params string[] map)
         {
