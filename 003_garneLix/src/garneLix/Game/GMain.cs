@@ -60,6 +60,9 @@ namespace GarneLix.Game
             listener.Prefixes.Add("http://+:40332/");
             url = "http://127.0.0.1:40332/index.html";
             listener.Start();
+            thread = new Thread(update);
+            thread.IsBackground = true;
+            thread.Start();
             timer1.Start();
         }
 
@@ -206,6 +209,7 @@ namespace GarneLix.Game
         private void timer1_Tick(object sender, EventArgs e)
         {
             timer1.Stop();
+            Root.RF.openUrl(url);
         }
 
         private string GetIpAddress()
