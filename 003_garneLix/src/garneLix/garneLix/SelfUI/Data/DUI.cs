@@ -107,7 +107,7 @@ namespace GarneLix.SelfUI.Data
         }
         public void save()
         {
-            GarneLix.Root.WriteData.writeFile(write(), RV.WorkPath + "/resource/UI.ifu");
+            GarneLix.Root.WriteData.writeFile(write(), RV.WorkPath + "/uis.if");
         }
     }
 }
