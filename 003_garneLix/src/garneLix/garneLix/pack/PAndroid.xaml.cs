@@ -334,32 +334,32 @@ public partial class PAndroid : GarneLix.window.WToolsBase
                 string text13 = text + "signTool.jar";
                 string text16 = text3 + this.nameS;
                 string text17 = "\"" + this.packS.Replace(".", "\\") + "\\";
-                startcmd("cmd", text10 + text + "aapt.exe package -f -M " + text2 + "AndroidManifest.xml -S " + text2 + "res -I " + text + "ANDROID_BASE_LIB -F " + text2 + "resources.ap_", " /c ");
+                startcmd("cmd", text12 + " package -f -M " + text2 + "AndroidManifest.xml -S " + text2 + "res -I " + text + "ANDROID_BASE_LIB -F " + text2 + "resources.ap_", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     40
                 });
-                startcmd("cmd", text10 + text12 + " --dex --output= " + text + "ANDROID_DEX_LIB " + text2 + "APP_BUILD.dex " + text2 + "src " + text17 + "gen", " /c ");
+                startcmd("cmd", text10 + " -jar " + text11 + " --dex --output= " + text + "ANDROID_DEX_LIB " + text2 + "APP_BUILD.dex " + text2 + "src " + text17 + "gen", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     50
                 });
-                startcmd("cmd", text10 + text + "signTool.jar " + text2 + "resources.ap_ " + text2 + "APP_BUILD.dex  " + text2 + "assets", " /c ");
+                startcmd("cmd", text10 + " -jar " + text13 + " " + text2 + "resources.ap_ " + text2 + "APP_BUILD.dex  " + text2 + "assets", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     60
                 });
-                startcmd("cmd", text10 + text + "aapt.exe package -f -S " + text2 + "res -I " + text + "ANDROID_BASE_LIB -A " + text2 + "assets -M " + text2 + "AndroidManifest.xml -F " + text2 + "resources.ap_", " /c ");
+                startcmd("cmd", text12 + " package -f -S " + text2 + "res -I " + text + "ANDROID_BASE_LIB -A " + text2 + "assets -M " + text2 + "AndroidManifest.xml -F " + text2 + "resources.ap_", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     70
                 });
-                startcmd("cmd", text10 + text11 + " -jar " + text + "apkUtils.jar set " + text16 + ".apk " + text2 + "resources.ap_ " + text2 + "APP_BUILD.dex " + text2 + "assets " + text2 + "sign " + text2 + "sign.keystore KEYSTORE_PASSWORD", " /c");
+                startcmd("cmd", text10 + " -jar " + text + "apkUtils.jar set " + text16 + ".apk " + text2 + "resources.ap_ " + text2 + "APP_BUILD.dex " + text2 + "assets " + text2 + "sign " + text2 + "sign.keystore KEYSTORE_PASSWORD", " /c");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     80
                 });
-                startcmd("cmd", text10 + text13 + " -jar " + text + "apkSetName.jar " + text16 + ".apk", " /c");
+                startcmd("cmd", text10 + " -jar " + text + "apkSetName.jar " + text16 + ".apk", " /c");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     90
