@@ -1,8 +1,9 @@
 // Stand-in for the GarneLix editor's account, shop and payment service (RN.baseUrl; the real one is not here).
 // Answers every endpoint RN calls as JSON {c, m, t, j} (the editor's DJo). It keeps the accounts and shop items of a
 // data file (data.json beside it, or the file named); a login with a known account gets a token of the form the editor
-// checks ("token_<n>_<uid>" XOR "112000S"). It sells nothing: every purchase, VIP, activation code, order and withdrawal
-// is answered unpaid or refused, and every user it answers has buyTime 0 (not active), 0 F-coins and no bought items.
+// checks ("token_<n>_<uid>" XOR "112000S"; WLogo reads buy_url/teach, WSteamLogin buyUrl/teachUrl). It sells nothing:
+// every purchase, VIP, activation code, order and withdrawal is answered unpaid or refused, and every user it answers
+// has buyTime 0 (not active), 0 F-coins and no bought items.
 // Files put to oss/<key> are kept under oss/ beside the data file and served back. Listens on 127.0.0.1 only.
 // Usage: ApiServer.exe [data file=data.json] [port=8090]   (the editor's baseUrl is then http://127.0.0.1:8090/api/)
 using System;
@@ -152,7 +153,7 @@ namespace ApiServer
         JObject LoginData(JObject user) => new JObject
         {
             ["uid"] = user["uid"], ["username"] = user["username"], ["fb"] = 0, ["buyTime"] = 0, ["months"] = 0,
-            ["token"] = Token((int)user["uid"]), ["buyUrl"] = "", ["qq"] = "", ["teachUrl"] = "", ["isRN"] = user["isRN"],
+            ["token"] = Token((int)user["uid"]), ["buy_url"] = "", ["buyUrl"] = "", ["qq"] = "", ["teach"] = "", ["teachUrl"] = "", ["isRN"] = user["isRN"],
             ["fb_buy_url"] = "", ["open_self_pay"] = "0", ["buyItems"] = ""
         };
 
