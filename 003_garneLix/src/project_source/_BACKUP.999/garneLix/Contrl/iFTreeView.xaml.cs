@@ -184,7 +184,7 @@ namespace GarneLix.Contrl
             basePath = RV.WorkPath +  nextPath[type];
             TTreeData td = new TTreeData()
             {
-                Icon = "pack://*,*,/Img/16c_folder.png",
+                Icon = "pack://application:,,,/Img/16c_folder.png",
                 DisplayName = root[type],
                 Name = basePath
             };
@@ -435,7 +435,7 @@ namespace GarneLix.Contrl
         {
             TTreeData tdd = new TTreeData()
             {
-                Icon = "pack://*,*,/Img/16c1_" + icon[type]+ ".png",
+                Icon = "pack://application:,,,/Img/16c1_" + icon[type]+ ".png",
                 DisplayName = name,
                 Name = msg
             };
@@ -464,7 +464,7 @@ namespace GarneLix.Contrl
             }
             TTreeData td = new TTreeData()
             {
-                Icon = "pack://*,*,/Img/16c_folder.png",
+                Icon = "pack://application:,,,/Img/16c_folder.png",
                 DisplayName = pathName,
                 Name = dircert
             };
