@@ -45,7 +45,7 @@ namespace GarneLix.Game {
                 MessageBox.Show(ex.Message);
             }
 
-            string path = "http://" + v + ":2345/" + "phone.html?r=";
+            string path = "http://" + v + ":2345/" + "phone2.html?r=";
             string url = path;//需要生成二维码的网址
             QRCoder.QRCodeGenerator qrGenerator = new QRCoder.QRCodeGenerator();
             QRCoder.QRCodeData qrCodeData = qrGenerator.CreateQrCode(url, QRCoder.QRCodeGenerator.ECCLevel.Q);

@@ -53,12 +53,12 @@ namespace GarneLix.Game
             Root.RP.saveProject(true);
             this.Text = Root.RV.NowProject.name;
             string localIP = GetIpAddress();
-            AddAddress("http://+:40332/");
+            AddAddress("http://+:40332");
             //开启游戏服务
             listener = new HttpListener();
             listener.AuthenticationSchemes = AuthenticationSchemes.Anonymous;
             listener.Prefixes.Add("http://+:40332/");
-            url = "http://127.0.0.1:40332/index.html";
+            url = "http://127.0.0.1:40332/@html";
             listener.Start();
             thread = new Thread(update);
             thread.IsBackground = true;
