@@ -53,13 +53,16 @@ namespace GarneLix.Game
             Root.RP.saveProject(true);
             this.Text = Root.RV.NowProject.name;
             string localIP = GetIpAddress();
-            AddAddress("http://+:40332/");
+            AddAddress("http://+:40332");
             //开启游戏服务
             listener = new HttpListener();
             listener.AuthenticationSchemes = AuthenticationSchemes.Anonymous;
             listener.Prefixes.Add("http://+:40332/");
-            url = "http://127.0.0.1:40332/index.html";
+            url = "http://127.0.0.1:40332/@html";
             listener.Start();
+            thread = new Thread(update);
+            thread.IsBackground = true;
+            thread.Start();
             timer1.Start();
         }
 
@@ -206,6 +209,7 @@ namespace GarneLix.Game
         private void timer1_Tick(object sender, EventArgs e)
         {
             timer1.Stop();
+            Root.RF.openUrl(url);
         }
 
         private string GetIpAddress()
