@@ -10,8 +10,8 @@ LIT = r'@?"(?:[^"\\]|\\.|"")*"'
 def val(l):
     if l.startswith('@'): return l[2:-1].replace('""', '"')
     return json.loads(l.replace("\\'", "'")) if '\\' in l else l[1:-1]
-def args(s):
-    for m in re.finditer(r'\bRF\.T\(', s):
+def args(s, inRF=False):  # inside class RF its own calls read T(...)
+    for m in re.finditer(r'\bRF\.T\(' + (r'|(?<![\w.])T\(' if inRF else ''), s):
         i = j = m.end(); d = 1; q = None
         while d:
             c = s[j]
@@ -51,7 +51,7 @@ def ev(e):  # value of a string expression made of literals, blob calls and stri
     return CONST.get(m.group(1)) if m and not e.isdigit() else None
 keys, unresolved = {}, []
 for f, s in text.items():
-    for a in args(s):
+    for a in args(s, f.endswith('RF.cs')):
         m = re.fullmatch(r'[^?"]*\?(.*)', a)
         alts = re.split(r'\s:\s', m.group(1)) if m else [a]
         vs = [ev(x) for x in alts]
