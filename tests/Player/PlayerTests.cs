@@ -42,7 +42,7 @@ namespace GarneLix.Tests.Player
                 function draw() { if (++frames == 3) if2dIVal.mainGame.Exit(); }";
             File.WriteAllBytes(Path.Combine(dir, "data", "script"), Concat(BitConverter.GetBytes(1), Str("main"), Str(js)));
 
-            var main = typeof(Game).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            var main = typeof(belroLor.Game).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Exception error = null;
             var player = new Thread(() =>
             {
