@@ -49,7 +49,7 @@ namespace GarneLix.Tests.Editor
 
         static DScript Script(string text)
         {
-            var item = (DScript.DScriptItem)FormatterServices.GetUninitializedObject(typeof(DScript.DScriptItem)); // DScriptItem() reads RV.TUser (DScript.cs:19)
+            var item = (DScript.DScriptItem)FormatterServices.GetUninitializedObject(typeof(DScript.DScriptItem)); // DScriptItem() reads RV.TUser (DScript.cs:20)
             item.name = "main"; item.script = text;
             var s = new DScript();
             s.list.Add(item);
@@ -82,7 +82,7 @@ namespace GarneLix.Tests.Editor
         [Fact]
         public void PackWrittenByTheEditorIsReadByThePlayer()
         {
-            // DPack.addFile names a file by its place under RV.WorkPath (DPack.cs:50), so the test names the files itself.
+            // DPack.addFile names a file by its place under RV.WorkPath (DPack.cs:51), so the test names the files itself.
             var pack = new GarneLix.pack.DPack();
             foreach (var f in new[] { "/Graphics/a.png", "/data/script" })
                 pack.fileList.list.Add(new GarneLix.pack.DPack.DFileList.DFile { name = f, bytes = Encoding.UTF8.GetBytes("bytes of " + f) });

@@ -30,7 +30,7 @@ namespace GarneLix.Tests.Editor
             var script = new DScript();
             foreach (string p in paths)
             {
-                var item = (DScript.DScriptItem)FormatterServices.GetUninitializedObject(typeof(DScript.DScriptItem)); // DScriptItem() reads RV.TUser (DScript.cs:19)
+                var item = (DScript.DScriptItem)FormatterServices.GetUninitializedObject(typeof(DScript.DScriptItem)); // DScriptItem() reads RV.TUser (DScript.cs:20)
                 item.name = p == "out" ? "" : Path.GetFileName(p);
                 item.script = p == "out" || p.StartsWith("#") ? "" : File.ReadAllText(p);
                 script.list.Add(item);
