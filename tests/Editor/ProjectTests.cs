@@ -208,7 +208,7 @@ namespace GarneLix.Tests.Editor
             Assert.Equal(new object[] { 2, 1280, 720 }, new object[] { p.gameType, p.gameWidth, p.gameHeight });
             AssertSame(avg.write(), avg2.write());
             Assert.Equal("cg/1.png", Assert.Single(avg2.setCG).pic);
-            Assert.Equal(2, avg2.MakerBGMId());
+            Assert.Equal(("bgm/title.ogg", 3), (avg2.setBGM[0].music, avg2.setBGM[0].speed));
             Assert.Equal(24, avg2.setAll.fontSize);
             Assert.Equal(p.key, ui.key);
         }
