@@ -40,8 +40,7 @@ namespace GarneLix.Tests.Editor
 
         internal static DEvent Event(short code, DEvent parent, params string[] args)
         {
-            var e = new DEvent(parent, parent != null) { code = code, args = args };
-            return e;
+            return new DEvent(parent, parent != null) { code = code, args = args };
         }
 
         // DProject.write() (DProject.cs:168) ends in RV.WorkPath (DProject.cs:213), so Mono cannot compile it at all: its fields
@@ -90,8 +89,6 @@ namespace GarneLix.Tests.Editor
 
     public class ProjectTests
     {
-        static void AssertSame(byte[] saved, byte[] reopened) => Assert.Equal(saved, reopened);
-
         // copyAct: DRes(edit.res) with no kit file is empty; DRes.write() cannot run (DRes.writeForByte reads RV, DRes.cs:169), and
         // DRes(file) of an existing file neither (DRes.Load, DRes.cs:61): resources are not part of this round trip.
         [Fact]
@@ -129,7 +126,7 @@ namespace GarneLix.Tests.Editor
 
             Assert.Equal(new object[] { "无标题1", "KEY_1_呆毛省味", 0, 48, 1, "-1" }, new object[] { p.name, p.key, p.gameType, p.blockSize, p.startId, p.owner });
             DMap m = Assert.Single(p.maps);
-            AssertSame(map.save(), m.save());
+            Assert.Equal(map.save(), m.save());
             DEvent[] evs = m.FindTrigger(5, 4).pages[0].events.ToArray();
             Assert.Equal(new short[] { -77, 102 }, evs.Select(e => e.code));
             Assert.Equal(new[] { "1", "=", "5" }, evs[0].args);
@@ -138,7 +135,7 @@ namespace GarneLix.Tests.Editor
             Assert.Same(m.level2[3, 9], m.level2[3, 9].trigger.father);
             Assert.False(m.findEnemyForXY(6, 9).isVisible);
             Assert.Equal("变量_1", Assert.Single(p.values).name);
-            AssertSame(set.write(), set2.write());
+            Assert.Equal(set.write(), set2.write());
             Assert.Equal(7, set2.setAll.life);
             Assert.Equal("print(1)", Assert.Single(script2.list).script);
             Assert.Equal(script.list[0].name, script2.list[0].name);
@@ -173,7 +170,7 @@ namespace GarneLix.Tests.Editor
             Assert.Equal(new object[] { 1, 32 }, new object[] { p.gameType, p.blockSize });
             Assert.Empty(p.maps);
             DMapARPG m = Assert.Single(p.mapsARPG);
-            AssertSame(map.save(), m.save());
+            Assert.Equal(map.save(), m.save());
             Assert.True(m.current[9, 33]);
             Assert.Equal(2, m.level1[1][4, 16].width);
             Assert.Equal(new[] { "a", "b" }, m.level3[2][7, 3].trigger.pages[0].events[0].args);
@@ -206,7 +203,7 @@ namespace GarneLix.Tests.Editor
             var ui = new DUI(new ReadData(dir + "uis.if"));
 
             Assert.Equal(new object[] { 2, 1280, 720 }, new object[] { p.gameType, p.gameWidth, p.gameHeight });
-            AssertSame(avg.write(), avg2.write());
+            Assert.Equal(avg.write(), avg2.write());
             Assert.Equal("cg/1.png", Assert.Single(avg2.setCG).pic);
             Assert.Equal(("bgm/title.ogg", 3), (avg2.setBGM[0].music, avg2.setBGM[0].speed));
             Assert.Equal(24, avg2.setAll.fontSize);
@@ -214,9 +211,9 @@ namespace GarneLix.Tests.Editor
         }
 
         // RP.openProject catches a reader's exception and reports the file as damaged (RP.cs:139-144); a file without
-        // DProject's "IFActPJ" header is not read at all.
+        // DProject's "IFActPJ" header is not read at all (a blank project comes back).
         [Fact]
-        public void ProjectFileWithForeignHeaderOrCutShortIsNotTaken()
+        public void ProjectFilesWithForeignHeaderOrCutShortAreNotTaken()
         {
             string dir = ProjectKit.Folder();
             ProjectKit.WriteProject(dir, "KEY_4", 0, 48, 960, 540, new[] { new DMap(1, "マップ01").save() });
@@ -230,6 +227,14 @@ namespace GarneLix.Tests.Editor
 
             File.WriteAllBytes(dir + "ifa.pj", good.Take(good.Length / 2).ToArray());
             Assert.ThrowsAny<ArgumentException>(() => new DProject(dir + "ifa.pj", 0));
+
+            // mod.mods (RP.cs:101-103): a list under another header is not read. (Under "mods01" each Mod starts with DModProject(),
+            // named through RF.T (DModProject.cs:210), so a real list cannot be read here.)
+            var other = new WriteData(); other.aMString("mods02"); other.aInt(1);
+            WriteData.writeFile(other.getByts(), dir + "mod.mods");
+            var list = new DMods();
+            list.load(dir + "mod.mods");
+            Assert.Empty(list.mods);
         }
     }
 }
