@@ -55,6 +55,11 @@ namespace GarneLix.Tests.Editor
             set.setSkill.Add(EditorData.Fill(new DSetSkill(EditorData.Blank)));
             set.setState.Add(EditorData.Fill(new DSetState(EditorData.Blank)));
             set.setItem.Add(EditorData.Fill(new DSetItem(EditorData.Blank)));
+            set.sEnemy.Add(EditorData.Fill(new DSEnemy(EditorData.Blank)));
+            set.sActor.Add(EditorData.Fill(new DSActor(EditorData.Blank)));
+            set.setAttribute.Add(EditorData.Fill(new DSetAttribute(EditorData.Blank)));
+            set.setEvent.Add(EditorData.Fill(new DSet.DSetEvent(EditorData.Blank)));
+            EditorData.Fill(set.setAll);
             byte[] bytes = set.write(); // DSet.save() writes these bytes to RV.WorkPath (RV: WPF), so the test writes the file itself
 
             var back = new DSet(EditorData.TempFile(bytes));
