@@ -126,6 +126,7 @@ namespace GarneLix.Tests.Editor
 
             Assert.Equal(new object[] { "无标题1", "KEY_1_呆毛省味", 0, 48, 1, "-1" }, new object[] { p.name, p.key, p.gameType, p.blockSize, p.startId, p.owner });
             DMap m = Assert.Single(p.maps);
+            Assert.Equal((m, (short)2), (p.findMap(1), p.makerMapMaxId())); // iFMapTreeView's next map id
             Assert.Equal(map.save(), m.save());
             DEvent[] evs = m.FindTrigger(5, 4).pages[0].events.ToArray();
             Assert.Equal(new short[] { -77, 102 }, evs.Select(e => e.code));
@@ -170,6 +171,7 @@ namespace GarneLix.Tests.Editor
             Assert.Equal(new object[] { 1, 32 }, new object[] { p.gameType, p.blockSize });
             Assert.Empty(p.maps);
             DMapARPG m = Assert.Single(p.mapsARPG);
+            Assert.Equal((m, (short)2), (p.findMapARPG(1), p.makerMapMaxId()));
             Assert.Equal(map.save(), m.save());
             Assert.True(m.current[9, 33]);
             Assert.Equal(2, m.level1[1][4, 16].width);
