@@ -13,12 +13,11 @@ using Xunit;
 
 namespace GarneLix.Tests.Editor
 {
-    // The player's readers open files through belroLor.IVal.BasePath (a static the player tests also set).
-    [Collection("belroLor.IVal")]
     public class ModTests
     {
         static string Temp(string name) { string d = Path.Combine(Path.GetTempPath(), "mods-" + Guid.NewGuid().ToString("N")); Directory.CreateDirectory(d); return Path.Combine(d, name); }
 
+        // The player's readers open files under belroLor.IVal.BasePath, a static the player tests also set.
         static T Played<T>(Func<T> read) { string old = belroLor.IVal.BasePath; belroLor.IVal.BasePath = ""; try { return read(); } finally { belroLor.IVal.BasePath = old; } }
 
         // DModProject() names a new mod with RF.T, which reads WPF's Application.Current (DModProject.cs:210), so the test

@@ -8,7 +8,6 @@ using Xunit;
 
 namespace GarneLix.Tests.Editor
 {
-    [Collection("belroLor.IVal")]
     public class ScriptTests
     {
         // RF.GroupScript reads RV.PInfo first (RF.cs:734; RV holds WPF windows), so the test walks the folder with the
