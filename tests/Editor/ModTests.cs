@@ -68,7 +68,6 @@ namespace GarneLix.Tests.Editor
             back.load(new ReadData(Project("k1", "10").write()));
             Assert.Equal(new object[] { "mod k1", "1.2", "血条", true, "/dll/k1.dll", true, "10", "init_k1();" },
                 new object[] { back.name, back.ver, back.msg, back.pWeb, back.fromDll[0].getFile(), back.fromDll[0].IsCheck, back.data[0].data.Rows[0]["hp"], back.js.initJs });
-            Assert.Equal("k1", new DUI(new ReadData(new DUI("k1").write())).key);
 
             var player = Played(() => { var m = new belroLor.DMods(); m.load(file); return m; });
             Assert.Equal(2, player.mods.Count);
@@ -76,6 +75,28 @@ namespace GarneLix.Tests.Editor
             Assert.Equal(new object[] { "mod k2", "/mods/k2", "99", "hp", "var k2;", "/dll/k2.dll", 3, "init_k2();" },
                 new object[] { second.project.name, second.path, second.project.data[0].data.Rows[0]["hp"], second.project.data[0].data.Columns[0].ColumnName,
                     second.script.list[0].script, second.project.fromDll[0].file, second.project.fromDll[0].index, second.project.js.initJs });
+        }
+
+        [Fact]
+        public void UiDesignScreensAndControlsAreSavedAndRead()
+        {
+            // DUIMain(int) names a new screen with RF.T (DUIMain.cs:18); the test gives the screen the values that constructor gives.
+            var main = (DUIMain)FormatterServices.GetUninitializedObject(typeof(DUIMain));
+            main.id = 2; main.level = 1500; main.name = "title"; main.isEsc = true; main.isAutoStart = true; main.scrpit = "go();";
+            main.startIf = new DIf(); main.initEvent = new DUIDO(); main.initAfterEvent = new DUIDO(); main.updateEvent = new DUIDO();
+            main.closeEvent = new DUIDO { eventScript = "close();" };
+            var button = new DUIButton("start") { x = 40, pic3 = "View/UI/button/button_2.png" };
+            button.clickEvent.eventScript = "start();";
+            main.ctrls = new List<DUICtrlBase> { button, new DUIText("caption") };
+            var ui = new DUI("KEY_1");
+            ui.uis.Add(main);
+
+            var back = new DUI(new ReadData(ui.write()));
+            var read = back.findUI(2);
+            var readButton = (DUIButton)DUIMain.findCtrl("start", read.ctrls);
+            Assert.Equal(new object[] { "KEY_1", 3, "title", 1500, true, false, true, "go();", "close();", 40, "View/UI/button/button_2.png", "start();", "caption" },
+                new object[] { back.key, back.MakeUIId(), read.name, read.level, read.isEsc, read.isMouse, read.isAutoStart, read.scrpit, read.closeEvent.eventScript,
+                    readButton.x, readButton.pic3, readButton.clickEvent.eventScript, ((DUIText)read.ctrls[1]).key });
         }
 
         [Fact]
