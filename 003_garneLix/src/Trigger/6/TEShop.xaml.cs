@@ -30,7 +30,6 @@ namespace GarneLix.Trigger._6
 
         private void WToolsBase_Loaded(object sender, RoutedEventArgs e)
         {
-            type.SelectedIndex = 0;
             foreach (var arg in data.args) list.Items.Add(item(arg));
         }
 
@@ -51,21 +50,13 @@ namespace GarneLix.Trigger._6
             string[] a = arg.Split('|');
             short id = short.Parse(a[1]);
             string name = a[0] == "0" ? RV.NowSetting.FindItemId(id)?.name : a[0] == "1" ? RV.NowSetting.FindArmsId(id)?.name : RV.NowSetting.FindArmorId(id)?.name;
-            return new ListBoxItem { Content = ((ComboBoxItem)type.Items[int.Parse(a[0])]).Content + "：" + name, Tag = arg };
-        }
-
-        private void type_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (type.SelectedIndex == 0) RV.NowSetting.itemForCtrl(goods);
-            else if (type.SelectedIndex == 1) RV.NowSetting.ArmsForCtrl(goods);
-            else RV.NowSetting.ArmorForCtlr(goods);
-            goods.SelectedIndex = 0;
+            return new ListBoxItem { Content = RF.T(new[] { "道具", "武器", "防具" }[int.Parse(a[0])]) + "：" + name, Tag = arg };
         }
 
         private void add_Click(object sender, RoutedEventArgs e)
         {
-            if (goods.SelectedItem == null) return;
-            list.Items.Add(item(type.SelectedIndex + "|" + RV.NowSetting.selelctForCtrl(goods)));
+            TItemSelect w = new TItemSelect(0, 0) { Owner = this };
+            if (w.ShowDialog() == true) list.Items.Add(item(w.type + "|" + w.id));
         }
 
         private void del_Click(object sender, RoutedEventArgs e)
