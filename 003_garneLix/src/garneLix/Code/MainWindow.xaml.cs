@@ -120,7 +120,7 @@ namespace GarneLix
             mapTools.Visibility = type == 0 || type == 1 ? Visibility.Visible : Visibility.Collapsed;
             penPass.Visibility = type == 1 ? Visibility.Visible : Visibility.Collapsed;
             mSetting.Visibility = mRes.Visibility = type == 0 || type == 1 ? Visibility.Visible : Visibility.Collapsed;
-            mSettingAVG.Visibility = mReplace.Visibility = mFind.Visibility = type == 2 ? Visibility.Visible : Visibility.Collapsed;
+            mSettingAVG.Visibility = mReplace.Visibility = mFind.Visibility = mActorMaker.Visibility = type == 2 ? Visibility.Visible : Visibility.Collapsed;
             mOutRes.Visibility = type == 0 ? Visibility.Visible : Visibility.Collapsed;
             mOutResARPG.Visibility = type == 1 ? Visibility.Visible : Visibility.Collapsed;
             levelMode.SelectedIndex = 0;
@@ -268,6 +268,16 @@ namespace GarneLix
         private void find_Click(object sender, RoutedEventArgs e)
         {
             showWin(new WindowAVG.WFind());
+        }
+
+        //立绘制作：选身体，再编辑部件
+        private void actorMaker_Click(object sender, RoutedEventArgs e)
+        {
+            AVGMakerActor.data.DBody bd = new AVGMakerActor.data.DBody();
+            bd.read(System.AppDomain.CurrentDomain.BaseDirectory + @"AVGMaker\save.vnbs");
+            AVGMakerActor.WActorMakerAVGBody wb = new AVGMakerActor.WActorMakerAVGBody(bd);
+            showWin(wb);
+            if (wb.DialogResult == true) showWin(new AVGMakerActor.WActorMakerAVGEditor(wb.body, new AVGMakerActor.data.DShowProject { bodyKey = wb.body.key }));
         }
 
         private void script_Click(object sender, RoutedEventArgs e)
