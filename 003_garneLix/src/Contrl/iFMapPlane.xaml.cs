@@ -362,6 +362,16 @@ namespace GarneLix.Contrl {
 						RF.HideTalks();
 						return;
 					}
+					//光标下无物时弹出资源菜单
+					iFResMenu menu = new iFResMenu(map);
+					menu.Owner = RV.MainWindow;
+					RW.POINT p;
+					RW.GetCursorPos(out p);
+					p = RF.Point2Size(p);
+					menu.Left = p.x;
+					menu.Top = p.y;
+					menu.Closed += (s, a) => { if (menu.selectData != null) setRes(menu.selectData,menu.selectType,menu.baseType); };
+					menu.Show();
 				} else {
 					clearRes();
 				}
