@@ -94,6 +94,14 @@ namespace GarneLix.Setting
                 ComboBox cb = dp.Children[1] as ComboBox;
                 win.selectEquip(cb, getPart((int)cb.Tag));
             }
+            c1.init(now.MaxHP, Brushes.Red, 99999, RF.T("生命上限"), win);
+            c2.init(now.MaxMP, Brushes.Blue, 9999, RF.T("魔法上限"), win);
+            c3.init(now.WAttack, Brushes.Orange, 999, RF.T("物理攻击"), win);
+            c4.init(now.WDefense, Brushes.Green, 999, RF.T("物理防御"), win);
+            c5.init(now.MAttack, Brushes.Purple, 999, RF.T("魔法攻击"), win);
+            c6.init(now.MDefens, Brushes.Teal, 999, RF.T("魔法防御"), win);
+            c7.init(now.Speed, Brushes.SkyBlue, 999, RF.T("速度"), win);
+            c8.init(now.Luck, Brushes.Gold, 999, RF.T("幸运"), win);
             skillInit();
             isInit = false;
         }
@@ -246,33 +254,11 @@ namespace GarneLix.Setting
         private void curve_Click(object sender, RoutedEventArgs e)
         {
             if (now == null) return;
-            if (sender == cexp)
+            WExpValue we = new WExpValue(now.exp);
+            we.Owner = Window.GetWindow(this);
+            if (we.ShowDialog() == true)
             {
-                WExpValue we = new WExpValue(now.exp);
-                we.Owner = Window.GetWindow(this);
-                if (we.ShowDialog() == true)
-                {
-                    now.exp = we.data;
-                    win.edit();
-                }
-                return;
-            }
-            int[] values = now.MaxHP;
-            SolidColorBrush color = Brushes.Red;
-            int max = 999;
-            if (sender == c1) { max = 99999; }
-            else if (sender == c2) { values = now.MaxMP; color = Brushes.Blue; max = 9999; }
-            else if (sender == c3) { values = now.WAttack; color = Brushes.Orange; }
-            else if (sender == c4) { values = now.WDefense; color = Brushes.Green; }
-            else if (sender == c5) { values = now.MAttack; color = Brushes.Purple; }
-            else if (sender == c6) { values = now.MDefens; color = Brushes.Teal; }
-            else if (sender == c7) { values = now.Speed; color = Brushes.SkyBlue; }
-            else if (sender == c8) { values = now.Luck; color = Brushes.Gold; }
-            WFValue w = new WFValue(values, color, max);
-            w.Owner = Window.GetWindow(this);
-            if (w.ShowDialog() == true)
-            {
-                w.data.CopyTo(values, 0);
+                now.exp = we.data;
                 win.edit();
             }
         }
