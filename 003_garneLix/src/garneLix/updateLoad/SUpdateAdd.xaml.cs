@@ -31,7 +31,7 @@ namespace GarneLix.shop.updateLoad
         }
         public void setText(string text)
         {
-            if(Root.RP.FileExtensionName(text)==".lua" || Root.RP.FileExtensionName(text) == ".zip")
+            if(Root.RP.FileExtensionName(text)=="lua" || Root.RP.FileExtensionName(text) == "zip")
             {
                 if (isFileCloud(text))
                 {

@@ -58,7 +58,7 @@ namespace GarneLix.shop.updateLoad
             if (data.sort2 < rsort2.Items.Count) rsort2.SelectedIndex = data.sort2;
             tcopy.Text = data.copyright_file;
             ticon.Text = data.icon;
-            tpreview.Text = data.preview_name;
+            foreach (string p in (data.preview_file ?? "").Split(new[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries)) addPreview(p);
             tfile.Text = data.file;
         }
 
@@ -106,10 +106,23 @@ namespace GarneLix.shop.updateLoad
         {
             string[] f = pick(type == 1 ? "音频|*.mp3;*.wav;*.ogg" : "图片|*.png;*.jpg;*.jpeg", true);
             if (f == null) return;
-            previewP = f;
-            List<string> names = new List<string>();
-            foreach (string p in f) names.Add(Path.GetFileName(p));
-            tpreview.Text = string.Join("|", names);
+            foreach (string p in f) addPreview(p);
+        }
+
+        private void addPreview(string p)
+        {
+            SUAdd a = new SUAdd();
+            a.tag = p;
+            a.setText(p);
+            a.onDel += c => previews.Children.Remove(c);
+            a.onChange += c =>
+            {
+                string[] f = pick(type == 1 ? "音频|*.mp3;*.wav;*.ogg" : "图片|*.png;*.jpg;*.jpeg", false);
+                if (f == null) return;
+                c.tag = f[0];
+                c.setText(f[0]);
+            };
+            previews.Children.Add(a);
         }
 
         private void file_Click(object sender, RoutedEventArgs e)
@@ -152,6 +165,8 @@ namespace GarneLix.shop.updateLoad
             data.keywrod = rkey.Text;
             data.copyright_ascription = rcopy.SelectedIndex;
             data.disclaimer = rdis.Text;
+            previewP = new string[previews.Children.Count];
+            for (int i = 0; i < previewP.Length; i++) previewP[i] = (string)((SUAdd)previews.Children[i]).tag;
             upBtn.IsEnabled = false;
             text.Text = "上传中，请耐心等待...";
             BackgroundWorker work = new BackgroundWorker();
@@ -183,12 +198,14 @@ namespace GarneLix.shop.updateLoad
             {
                 List<string> urls = new List<string>();
                 List<string> names = new List<string>();
+                string[] oldUrls = preview.Split('|'), oldNames = previewName.Split('|');
                 foreach (string p in previewP)
                 {
-                    string u = up(p, null);
+                    string u = p.StartsWith("http") ? p : up(p, null);
                     if (u == null) return;
                     urls.Add(u);
-                    names.Add(Path.GetFileName(p));
+                    int k = System.Array.IndexOf(oldUrls, p);
+                    names.Add(k >= 0 && k < oldNames.Length ? oldNames[k] : Path.GetFileName(p));
                 }
                 preview = string.Join("|", urls);
                 previewName = string.Join("|", names);
