@@ -372,6 +372,7 @@ namespace GarneLix.Contrl {
 					menu.Top = p.y;
 					menu.Closed += (s, a) => { if (menu.selectData != null) setRes(menu.selectData,menu.selectType,menu.baseType); };
 					menu.Show();
+					return;
 				} else {
 					clearRes();
 				}
