@@ -22,7 +22,7 @@ namespace GarneLix.Trigger._2
             {
                 this.data = new Data.DEvent(null, false);
                 this.data.code = 202;
-                this.data.args = new string[] { Root.RV.NowProject.values[0].id + "", "", "", "", "", "", "" };
+                this.data.args = new string[] { Root.RV.NowProject.values[0].id + "", "0", "0", "0", "0", "0", "0" };
             }
             else
             {
@@ -37,7 +37,7 @@ namespace GarneLix.Trigger._2
         private void Value_onSelect(object obj)
         {
             Data.DValue v = obj as Data.DValue;
-            data.args = new string[] { v.id + "", "", "", "", "", "", "" };
+            data.args = new string[] { v.id + "", "0", "0", "0", "0", "0", "0" };
             if (v.type == 2) data.args[1] = "";// 文本注入特殊处理
             init();
         }
@@ -64,24 +64,24 @@ namespace GarneLix.Trigger._2
                     g2.Visibility = Visibility.Hidden;
                     g3.Visibility = Visibility.Hidden;
                     g1.Visibility = Visibility.Visible;
-                    if (data.args[1] == "")
+                    if (data.args[1] == "0")
                     {
                         g1r1.IsChecked = true;
-                        if (data.args[2] == "")
+                        if (data.args[2] == "0")
                         {
                             g1off.IsChecked = true;
                         }
-                        else if (data.args[2] == "on")
+                        else if (data.args[2] == "1")
                         {
                             g1on.IsChecked = true;
                         }
                     }
-                    else if (data.args[1] == "on")
+                    else if (data.args[1] == "1")
                     {
                         g1r2.IsChecked = true;
                         g1l1.init(Root.RF.FindValue(int.Parse(data.args[2])));
                     }
-                    else if (data.args[1] == "!on")
+                    else if (data.args[1] == "2")
                     {
                         g1r3.IsChecked = true;
                         g1l2.init(Root.RF.FindValue(int.Parse(data.args[2])));
@@ -96,23 +96,23 @@ namespace GarneLix.Trigger._2
                     g2c1.SelectedIndex = select;
                     g2t1.Text = fuc[select];
                     g2l2.setText("");
-                    if (data.args[2] == "")
+                    if (data.args[2] == "0")
                     {
                         g2r1.IsChecked = true;
                         g2t2.Value = decimal.Parse(data.args[3]);
                     }
-                    else if (data.args[2] == "on")
+                    else if (data.args[2] == "1")
                     {
                         g2r2.IsChecked = true;
                         g2l1.init(Root.RF.FindValue(int.Parse(data.args[3])));
                     }
-                    else if (data.args[2] == "!on")
+                    else if (data.args[2] == "2")
                     {
                         g2r3.IsChecked = true;
                         g2t3.Value = decimal.Parse(data.args[3]);
                         g2t4.Value = decimal.Parse(data.args[4]);
                     }
-                    else if (data.args[2] == "!!on")
+                    else if (data.args[2] == "3")
                     {
                         g2r4.IsChecked = true;
                         g2l2.setText(Data.DEvent.makeGameDataText(short.Parse(data.args[3]), 
@@ -130,7 +130,7 @@ namespace GarneLix.Trigger._2
             else
             {
                 //初始化变量选择框
-                data.args = new string[] { Root.RV.NowProject.values[0].id + "", "", "", "", "", "", "" };
+                data.args = new string[] { Root.RV.NowProject.values[0].id + "", "0", "0", "0", "0", "0", "0" };
                 init();
             }
         }
@@ -153,28 +153,28 @@ namespace GarneLix.Trigger._2
             {
                 if (g1r1.IsChecked == true)
                 {
-                    data.args[1] = "";
+                    data.args[1] = "0";
                 }
                 else if (g1r2.IsChecked == true)
                 {
-                    data.args[1] = "on";
+                    data.args[1] = "1";
                 }
                 else if (g1r3.IsChecked == true)
                 {
-                    data.args[1] = "!on";
+                    data.args[1] = "2";
                 }
 
-                if (data.args[1] == "")
+                if (data.args[1] == "0")
                 {
                     if (g1on.IsChecked == true)
                     {
-                        data.args[2] = "on";
+                        data.args[2] = "1";
                     }
                     else {
-                        data.args[2] = "";
+                        data.args[2] = "0";
                     }
                 }
-                else if (data.args[1] == "on")
+                else if (data.args[1] == "1")
                 {
                     Data.DValue v = g1l1.tag as Data.DValue;
                     if (v == null)
@@ -184,7 +184,7 @@ namespace GarneLix.Trigger._2
                     }
                     data.args[2] = v.id + "";
                 }
-                else if (data.args[1] == "!on")
+                else if (data.args[1] == "2")
                 {
                     Data.DValue v = g1l2.tag as Data.DValue;
                     if (v == null)
@@ -198,16 +198,16 @@ namespace GarneLix.Trigger._2
             else if (v1.type == 1)
             {
                 data.args[1] = g2c1.SelectedIndex + "";
-                if (data.args[1] == "5") data.args[1] = "";
+                if (data.args[1] == "5") data.args[1] = "0";
 
                 if (g2r1.IsChecked == true)
                 {
-                    data.args[2] = "";
+                    data.args[2] = "0";
                     data.args[3] = g2t2.Value + "";
                 }
                 else if (g2r2.IsChecked == true)
                 {
-                    data.args[2] = "on";
+                    data.args[2] = "1";
                     Data.DValue v = g2l1.tag as Data.DValue;
                     if (v == null)
                     {
@@ -218,13 +218,13 @@ namespace GarneLix.Trigger._2
                 }
                 else if (g2r3.IsChecked == true)
                 {
-                    data.args[2] = "!on";
+                    data.args[2] = "2";
                     data.args[3] = g2t3.Value + "";
                     data.args[4] = g2t4.Value + "";
                 }
                 else if (g2r4.IsChecked == true)
                 {
-                    data.args[2] = "!!on";
+                    data.args[2] = "3";
                 }
             }
             else if(v1.type == 2)
