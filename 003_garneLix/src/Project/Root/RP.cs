@@ -186,7 +186,7 @@ namespace GarneLix.Root
             ////////////////////一般用途的信息读取/////////////////////
             //设类型的用法
             RV.ShowBase = new Dictionary<string, DShow>();
-            String[] key = new String[] { "battle", "bossBattle", "chat", "dialog", "keypad", "map", "movie", "street", "title", "visualNovel", "webGame" };
+            String[] key = new String[] { "站立", "走动", "跑动", "跳跃", "蹲下", "攻击1", "跳跃攻击", "蹲下攻击", "投掷1", "跳跃投掷", "蹲下投掷" };
             for (int i = 0; i < key.Length; i++)
             {
                 DShow temp = new DShow();
