@@ -27,7 +27,7 @@ namespace GarneLix.Data
 
 		public DEvent parent;
 
-		public const string po_right = "right", po_left = "left", po_bottom = "bottom";
+		public const string po_right = "right", po_left = "left", po_bottom = "center";
 
 		public int Deep
 		{
