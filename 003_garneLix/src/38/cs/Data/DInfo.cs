@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GarneLix.Root;
+using btFy13pd5uf4WC4h18;
 
 namespace GarneLix.Data
 {
@@ -44,9 +45,9 @@ namespace GarneLix.Data
             string baseDir = AppDomain.CurrentDomain.BaseDirectory;
             if (isAutoback)
             {
-                return RF.CacheGet(baseDir + "<47590>" + backIndex.ToString() + "<3562>" + file, false);
+                return RF.CacheGet(baseDir + kgbOBx7BanbFa22Hp9.ol99ukmDA(47590) + backIndex.ToString() + kgbOBx7BanbFa22Hp9.ol99ukmDA(3562) + file, false);
             }
-            return RF.CacheGet(baseDir + "<47590>" + file, false);
+            return RF.CacheGet(baseDir + kgbOBx7BanbFa22Hp9.ol99ukmDA(47590) + file, false);
         }
 
         /// 加载背景缓存
@@ -57,12 +58,12 @@ namespace GarneLix.Data
             {
                 for (int i = 0; i < 7; i++)
                 {
-                    RF.CacheLoad(baseDir + "<47590>" + i.ToString() + "<3562>" + file);
+                    RF.CacheLoad(baseDir + kgbOBx7BanbFa22Hp9.ol99ukmDA(47590) + i.ToString() + kgbOBx7BanbFa22Hp9.ol99ukmDA(3562) + file);
                 }
             }
             else
             {
-                RF.CacheLoad(baseDir + "<47590>" + file);
+                RF.CacheLoad(baseDir + kgbOBx7BanbFa22Hp9.ol99ukmDA(47590) + file);
             }
         }
     }
