@@ -58,7 +58,7 @@ namespace GarneLix.Trigger
             {
                 DEvent de = new DEvent(null, false);
                 de.code = -32286;
-                de.args = new string[] { mod.key + "|" + mt.key };
+                de.args = new string[] { mod.key + "Φ" + mt.key };
                 onSelelct(de);
             }
             
