@@ -44,8 +44,6 @@ namespace ApiServer
             }) { IsBackground = true }.Start();
         }
 
-        public void Stop() => http.Close();
-
         JArray Accounts => (JArray)data["accounts"];
         JArray Items => (JArray)data["items"];
         JObject Item(int id) => Items.Cast<JObject>().FirstOrDefault(i => (int)i["id"] == id);
