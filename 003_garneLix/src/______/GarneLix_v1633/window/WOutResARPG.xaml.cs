@@ -283,7 +283,7 @@ namespace GarneLix.window
         /// <summary>
         /// 写入文件数据
         /// </summary>
-        void writeFile(string file, ref long pos, List<byte> list, DFileList files)
+        internal static void writeFile(string file, ref long pos, List<byte> list, DFileList files)
         {
             if (File.Exists(file))
             {
@@ -298,7 +298,7 @@ namespace GarneLix.window
                 files.list.Add(df);
             }
         }
-        IEnumerable eachTree(TTreeData data, DTreeBase dir)
+        internal static IEnumerable eachTree(TTreeData data, DTreeBase dir)
         {
             DTreeBase nowdir = dir;
             if (data.tag == null && data.IsCheckSelect)

@@ -61,7 +61,7 @@ namespace GarneLix.window
             dr.iconDir = new DTreeBase("");
 
             dr.animationDir = new DTreeBase(Root.RF.T("动画"));
-            foreach (TTreeData tt in eachTree(r5.getTreeData()[0], dr.animationDir))
+            foreach (TTreeData tt in WOutResARPG.eachTree(r5.getTreeData()[0], dr.animationDir))
             {
                 if (tt.tag != null && tt.IsCheckSelect)
                 {
@@ -70,78 +70,38 @@ namespace GarneLix.window
                     string dir = Root.RV.WorkPath + "./res/face/" + rs.file.Substring(0, rs.file.LastIndexOf('/') + 1);
                     if (rs is DResAnimFrame)
                     {
-                        writeFile(Root.RV.WorkPath + "./res/face/" + rs.file, ref pos, listByte, dr.fileList);
+                        WOutResARPG.writeFile(Root.RV.WorkPath + "./res/face/" + rs.file, ref pos, listByte, dr.fileList);
                     }
                     else if (rs is DResAnimParticle)
                     {
                         foreach (string f in (rs as DResAnimParticle).files)
                         {
-                            writeFile(dir + f.Substring(f.LastIndexOf('/') + 1), ref pos, listByte, dr.fileList);
+                            WOutResARPG.writeFile(dir + f.Substring(f.LastIndexOf('/') + 1), ref pos, listByte, dr.fileList);
                         }
                     }
                 }
             }
 
             dr.audioDir = new DTreeBase(Root.RF.T("音频"));
-            foreach (TTreeData tt in eachTree(r6.getTreeData()[0], dr.audioDir))
+            foreach (TTreeData tt in WOutResARPG.eachTree(r6.getTreeData()[0], dr.audioDir))
             {
                 if (tt.tag != null && tt.IsCheckSelect)
                 {
-                    writeFile(tt.tag as string, ref pos, listByte, dr.fileList);
+                    WOutResARPG.writeFile(tt.tag as string, ref pos, listByte, dr.fileList);
                 }
             }
 
             dr.picDir = new DTreeBase(Root.RF.T("图片"));
-            foreach (TTreeData tt in eachTree(r8.getTreeData()[0], dr.picDir))
+            foreach (TTreeData tt in WOutResARPG.eachTree(r8.getTreeData()[0], dr.picDir))
             {
                 if (tt.tag != null && tt.IsCheckSelect)
                 {
-                    writeFile(tt.tag as string, ref pos, listByte, dr.fileList);
+                    WOutResARPG.writeFile(tt.tag as string, ref pos, listByte, dr.fileList);
                 }
             }
 
             dr.pack = listByte.ToArray();
             return dr;
-        }
-
-        /// <summary>
-        /// 写入文件数据
-        /// </summary>
-        void writeFile(string file, ref long pos, List<byte> list, DFileList files)
-        {
-            if (File.Exists(file))
-            {
-                Root.ReadData rd = new Root.ReadData(file);
-                DFileList.DFile df = new DFileList.DFile();
-                df.point = (int)pos;
-                df.path = Path.GetDirectoryName(file).Replace(Root.RV.WorkPath, "") + "/";
-                df.name = Path.GetFileName(file);
-                df.length = (int)rd.getLength();
-                list.AddRange(rd.getData());
-                pos += df.length;
-                files.list.Add(df);
-            }
-        }
-
-        IEnumerable eachTree(TTreeData data, DTreeBase dir)
-        {
-            DTreeBase nowdir = dir;
-            if (data.tag == null && data.IsCheckSelect)
-            {
-                nowdir = new DTreeBase(data.Name.Replace(Root.RV.WorkPath, ""));
-                if (dir != null)
-                {
-                    dir.children.Add(nowdir);
-                }
-            }
-            yield return data;
-            for (int i = 0; i < data.Children.Count; i++)
-            {
-                foreach (TTreeData td in eachTree(data.Children[i], nowdir))
-                {
-                    yield return td;
-                }
-            }
         }
     }
 }
