@@ -742,7 +742,7 @@ namespace GarneLix.Contrl {
         }
         private void sCopy_Click(object sender,RoutedEventArgs e) {
 			DMap temp = map.CopyRectMap((short)NSR.X,(short)NSR.Y,(short)NSR.Width,(short)NSR.Height);
-            DataObject dataObject = new DataObject(temp);
+            DataObject dataObject = new DataObject("DMap", temp);
             Clipboard.SetDataObject(dataObject);
             RF.ShowTips(RF.T("复制成功"));
 		}

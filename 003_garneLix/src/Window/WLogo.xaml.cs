@@ -166,6 +166,8 @@ namespace GarneLix.window
                     else
                     {
                         RF.ShowTips(RF.T(Strings.Get(11546)));
+                        ebSelf(true);
+                        return;
                     }
                 }
                 else

@@ -182,6 +182,14 @@ namespace GarneLix
             RP.saveProject();
         }
 
+        //撤销：当前地图或故事
+        private void undo_Executed(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (mainPlane != null) mainPlane.mapPlane.RevokeMap();
+            else if (mainPlaneARPG != null) mainPlaneARPG.mapPlane.RevokeMap();
+            else if (mainPlaneAVG != null) mainPlaneAVG.RevokeStory();
+        }
+
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             if (RV.NowProject != null && !RV.isSave)

@@ -677,6 +677,7 @@ namespace GarneLix.Root {
                         }
                     }
                 }
+                return !RV.TUser.isActivity; //游客受限，除非登录了已激活的用户
             } else if (!RV.TUser.isActivity) {
                 WBuyTips buyTips = new WBuyTips(msg);
                 buyTips.Owner = win;

@@ -1481,7 +1481,7 @@ namespace GarneLix.Contrl
                (short)(stop.Y / RV.NowProject.blockSize),
                (short)(selectRect.Width / RV.NowProject.blockSize),
               (short)(selectRect.Height / RV.NowProject.blockSize));
-            IDataObject temp2 = new DataObject(copyNN);
+            IDataObject temp2 = new DataObject("DMapARPG", copyNN);
             Clipboard.SetDataObject(temp2);
             RF.ShowTips(RF.T("复制成功"));
         }
