@@ -21,7 +21,7 @@ namespace GarneLix.Trigger.avg
             if (evt == null)
             {
                 this.data = new DEvent(null, false) { code = 314 };
-                data.args = new string[] { "true", "0", "100", "100", "100"};
+                data.args = new string[] { "1", "0", "100", "100", "100"};
             }
             else
             {
@@ -38,7 +38,7 @@ namespace GarneLix.Trigger.avg
             setAnim(anim, animIndex);
             c1.Value = int.Parse(data.args[2]);
             c2.Value = int.Parse(data.args[3]);
-            isLoop.IsChecked = data.args[4] == "true";
+            isLoop.IsChecked = data.args[4] == "1";
         }
 
         private void okBtn_Click(object sender, RoutedEventArgs e)
@@ -47,7 +47,7 @@ namespace GarneLix.Trigger.avg
             data.args[1] = animIndex + "";
             data.args[2] = c1.Value + "";
             data.args[3] = c2.Value + "";
-            data.args[4] = isLoop.IsChecked == true ? "true" : "100";
+            data.args[4] = isLoop.IsChecked == true ? "1" : "100";
             this.DialogResult = true;
         }
 
