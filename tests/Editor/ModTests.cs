@@ -92,10 +92,12 @@ namespace GarneLix.Tests.Editor
             ui.uis.Add(main);
 
             var back = new DUI(new ReadData(ui.write()));
+            // WUIMain() reads the default UI beside the exe: resource/ (ACT), data/mobile/ (ARPG) or assets/ (AVG), EN for language 1
+            var shipped = new DUI(new ReadData(ProjectKit.Exe + "/resource/" + "EN" + "/UI.ifu"));
             var read = back.findUI(2);
             var readButton = (DUIButton)DUIMain.findCtrl("start", read.ctrls);
-            Assert.Equal(new object[] { "KEY_1", 3, "title", 1500, true, false, true, "go();", "close();", 40, "View/UI/button/button_2.png", "start();", "caption" },
-                new object[] { back.key, back.MakeUIId(), read.name, read.level, read.isEsc, read.isMouse, read.isAutoStart, read.scrpit, read.closeEvent.eventScript,
+            Assert.Equal(new object[] { "default-ui-key", "KEY_1", 3, "title", 1500, true, false, true, "go();", "close();", 40, "View/UI/button/button_2.png", "start();", "caption" },
+                new object[] { shipped.key, back.key, back.MakeUIId(), read.name, read.level, read.isEsc, read.isMouse, read.isAutoStart, read.scrpit, read.closeEvent.eventScript,
                     readButton.x, readButton.pic3, readButton.clickEvent.eventScript, ((DUIText)read.ctrls[1]).key });
         }
 

@@ -62,43 +62,38 @@ namespace GarneLix.Tests.Editor
             WriteData.writeFile(b.ToArray(), dir + "ifa.pj");
         }
 
-        // The kit files WNewProject copies from <exe>/kit/.../src/msc (WNewProject.xaml.cs:232-236) are not in the tree: written here.
-        internal static void WriteKit(string dir, bool withSet)
-        {
-            var s = new WriteData(); s.aInt(1); s.aString("main"); s.aString("print(1)");
-            WriteData.writeFile(s.getByts(), dir + "script.lua");
-            WriteData.writeFile(new DUI("default-ui-key").write(), dir + "uis.if");
-            if (!withSet) return;
-            DSet.code = 17; // DSetAll writes its parts only from version 17 on, the version DSet() stamps
-            var set = new WriteData(); set.aShort(17); set.aByte(new DSetAll().write());
-            for (int i = 0; i < 11; i++) set.aInt(0);
-            WriteData.writeFile(set.getByts(), dir + "setting.if");
-        }
+        // The kit beside garneLix.exe, which the build puts beside the tests too.
+        internal static readonly string Exe = Path.GetDirectoryName(typeof(RP).Assembly.Location) + "/";
 
-        // WNewProject.creatProject after its copy step: the project's UI takes the project key, PMain is new; both saved.
-        internal static void Create(string dir, string key)
+        // WNewProject.creatProject: copyAct/copyARPG/copyAVG copy the kit (kit "act", "arpg" or "avg"; copyRes's lang "msc" for
+        // languages 0 and 1, "jp" for 2). copyRes's resource.if becomes edit.res, which DRes cannot read here (DRes.Load reads RV,
+        // DRes.cs:61). Then the project's UI takes the project key and PMain is new; both saved.
+        internal static string Create(string kit, string scripts, string lang, string key)
         {
+            string dir = Folder(), b = "/kit/" + kit + @"\src\" + lang + @"\";
+            RP.DirCop(Exe + "/kit/" + (kit == "avg" ? "avg" : "act") + "/", dir + "/.info/", true, null);
+            RP.DirCop(Exe + "/kit/" + scripts, dir + "/scripts/", true, null);
+            RP.FileCopy(Exe + b + "script.lua", dir + "/script.lua");
+            RP.FileCopy(Exe + b + "setting.if", dir + "/setting.if");
+            RP.FileCopy(Exe + b + "info.if", dir + "/uis.if");
             var ui = new DUI(new ReadData(dir + "/uis.if"));
             ui.key = key;
             WriteData.writeFile(ui.write(), dir + "/uis.if");
             var info = new PMain();
             info.pack.pathPC = dir + "pc";
             WriteData.writeFile(info.write(), dir + PMain.FILE);
+            return dir;
         }
     }
 
     public class ProjectTests
     {
-        // copyAct: DRes(edit.res) with no kit file is empty; DRes.write() cannot run (DRes.writeForByte reads RV, DRes.cs:169), and
-        // DRes(file) of an existing file neither (DRes.Load, DRes.cs:61): resources are not part of this round trip.
+        // DRes.write() cannot run here (DRes.writeForByte reads RV, DRes.cs:169): resources are not part of this round trip.
         [Fact]
         public void ActProjectKeepsMapsTriggersEventsAndSettings()
         {
-            string dir = ProjectKit.Folder();
-            ProjectKit.WriteKit(dir, true);
-            var script = new DScript(dir + "/script.lua");
+            string dir = ProjectKit.Create("act", "act-scripts", "msc", "KEY_1_呆毛省味");
             var set = new DSet(dir + "/setting.if");
-            ProjectKit.Create(dir, "KEY_1_呆毛省味");
 
             // DProject(null, 0) makes map 1 named RF.T("マップ")+"01" (DProject.cs:148, WPF): the same DMap(short, string) here
             var map = new DMap(1, "マップ01");
@@ -138,8 +133,7 @@ namespace GarneLix.Tests.Editor
             Assert.Equal("变量_1", Assert.Single(p.values).name);
             Assert.Equal(set.write(), set2.write());
             Assert.Equal(7, set2.setAll.life);
-            Assert.Equal("print(1)", Assert.Single(script2.list).script);
-            Assert.Equal(script.list[0].name, script2.list[0].name);
+            Assert.Empty(script2.list);
             Assert.Equal(p.key, ui.key);
             Assert.Equal(dir + "pc", info.pack.pathPC);
         }
@@ -147,10 +141,8 @@ namespace GarneLix.Tests.Editor
         [Fact]
         public void ArpgProjectKeepsMapsTriggersEventsAndSettings()
         {
-            string dir = ProjectKit.Folder();
-            ProjectKit.WriteKit(dir, true);
+            string dir = ProjectKit.Create("arpg", "arpg-scripts", "jp", "KEY_2_角考易互");
             var set = new DSet(dir + "/setting.if");
-            ProjectKit.Create(dir, "KEY_2_角考易互");
 
             // DProject(null, 1): mapsARPG.Add(new DMapARPG(1, RF.T("マップ") + "01")) (DProject.cs:150)
             var map = new DMapARPG(1, "マップ01");
@@ -187,11 +179,9 @@ namespace GarneLix.Tests.Editor
         [Fact]
         public void AvgProjectKeepsItsResolutionAndSettings()
         {
-            string dir = ProjectKit.Folder();
-            ProjectKit.WriteKit(dir, false);
+            string dir = ProjectKit.Create("avg", "avg_scripts/1280x720", "msc", "KEY_3_山限午端");
             DSet.code = 18;
             var avg = new DSetAVG(dir + "/setting.if");
-            ProjectKit.Create(dir, "KEY_3_山限午端");
 
             avg.setCG.Add(new DSetCG(avg.MakerCGId()) { pic = "cg/1.png" });
             avg.setBGM.Add(new DSetBGM(avg.MakerBGMId()) { music = "bgm/title.ogg", speed = 3 });
