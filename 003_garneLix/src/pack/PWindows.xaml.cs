@@ -95,7 +95,7 @@ namespace GarneLix.pack
             cancelBtn.Content = Root.RF.T("正在发布");
             outPath = path.Text;
             string zipname = Root.RV.WorkPath.Substring(0, Root.RV.WorkPath.Length - 1);
-            zipname = zipname.Substring(zipname.LastIndexOf("\\") + 1);
+            zipname = zipname.Substring(zipname.LastIndexOfAny(new[] { '\\', '/' }) + 1);
             endPath = outPath + zipname + "\\";
             isJM = jiami.IsChecked == true;
             m_timer = new Thread(packDo);
@@ -232,17 +232,20 @@ namespace GarneLix.pack
                 this.Dispatcher.Invoke(ss, new object[] { Root.RF.T("正在创建资源包"), 90 });
                 Thread.Sleep(1000);
 
-                List<Byte> b2 = new List<Byte>();
-                Root.ReadData rd = new Root.ReadData(Root.RV.WorkPath + "_data");
-                int length2 = rd.ReadInt();
-                for (int i = 0; i < length2; i++)
+                if (System.IO.File.Exists(Root.RV.WorkPath + "_data"))
                 {
-                    String strz4 = rd.ReadString();
-                    int lengthz4 = rd.ReadInt();
-                    b2.AddRange(rd.ReadByte(lengthz4));
+                    List<Byte> b2 = new List<Byte>();
+                    Root.ReadData rd = new Root.ReadData(Root.RV.WorkPath + "_data");
+                    int length2 = rd.ReadInt();
+                    for (int i = 0; i < length2; i++)
+                    {
+                        String strz4 = rd.ReadString();
+                        int lengthz4 = rd.ReadInt();
+                        b2.AddRange(rd.ReadByte(lengthz4));
+                    }
+                    byte[] bb = b2.ToArray();
+                    Root.WriteData.writeFile(bb, endPath + "\\assets\\data.iffile");
                 }
-                byte[] bb = b2.ToArray();
-                Root.WriteData.writeFile(bb, endPath + "\\assets\\data.iffile");
                 Root.RP.FileDel(endPath + "\\data\\.gitignore");
 
             }
