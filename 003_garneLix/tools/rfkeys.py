@@ -58,7 +58,7 @@ for f, s in text.items():
         if None in vs: unresolved.append(a)
         else: [keys.setdefault(v, 1) for v in vs]
 TEXT = json.load(open(os.path.join(os.path.dirname(os.path.abspath(__file__)), 'rfkeys-text.json'), encoding='utf-8'))
-for k in ('音乐4', '音乐5', '音乐6'): keys.setdefault(k, 1)  # ResPlane: RF.T("音乐" + (index+1)), index 3..5
+for k in ('音乐4', '音乐5', '音乐6', '道具'): keys.setdefault(k, 1)  # ResPlane: RF.T("音乐" + (index+1)), index 3..5; TEShop: RF.T(new[] { "道具", "武器", "防具" }[..])
 def esc(t, attr):
     t = t.replace('&', '&amp;').replace('<', '&lt;').replace('>', '&gt;').replace('\n', '&#10;').replace('\r', '&#13;').replace('\t', '&#9;')
     if attr: t = t.replace('"', '&quot;')
