@@ -34,6 +34,7 @@ namespace GarneLix.Contrl
         {
             InitializeComponent();
             timeText.OnValueChanged += TimeText_OnValueChanged;
+            timeText.OnEnter += TimeText_OnEnter;
         }
 
         private void TimeText_OnValueChanged(iFNumberBox sender)
