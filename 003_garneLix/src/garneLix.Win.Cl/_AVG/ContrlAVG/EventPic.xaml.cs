@@ -154,14 +154,14 @@ namespace GarneLix.ContrlAVG
         private void wl1_onSelect(object obj)
         {
             if (isInit) return;
-            data.args[5] = (wl1.tag as GarneLix.Data.DValue).id.ToString();
+            data.args[5] = (obj as GarneLix.Data.DValue).id.ToString();
             setPicXY();
         }
 
         private void wl2_onSelect(object obj)
         {
             if (isInit) return;
-            data.args[6] = (wl2.tag as GarneLix.Data.DValue).id.ToString();
+            data.args[6] = (obj as GarneLix.Data.DValue).id.ToString();
             setPicXY();
         }
 
