@@ -1,6 +1,7 @@
 // Replaces Emgu.CV.VideoCapture of Emgu.CV (not served here): a video file opened by OpenCvSharp, grabbed on its own
 // thread after Start(), raising ImageGrabbed for each frame until Stop() or the end of the file.
 using System;
+using System.IO;
 using System.Threading;
 using Emgu.CV.CvEnum;
 
@@ -16,7 +17,8 @@ namespace Emgu.CV
 
         public VideoCapture(string fileName)
         {
-            capture = new OpenCvSharp.VideoCapture(fileName);
+            // The player's paths are <base>\movie\x.avi: off Windows their separators become the system's for OpenCV.
+            capture = new OpenCvSharp.VideoCapture(fileName.Replace('\\', Path.DirectorySeparatorChar));
         }
 
         public IntPtr Ptr => capture == null || capture.IsDisposed ? IntPtr.Zero : capture.CvPtr;

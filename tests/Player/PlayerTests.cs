@@ -28,20 +28,12 @@ namespace GarneLix.Tests.Player
         [DllImport("libX11.so.6")] static extern int XSetInputFocus(IntPtr display, IntPtr window, int revertTo, IntPtr time);
         [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
 
-        [Fact]
-        public void PlayerRunsTheGameScriptAndHoldsItsSprites()
+        // Runs the player on the game folder with the game's script js until the script ends it with Exit().
+        static void RunGame(string dir, string js)
         {
-            string dir = GameFolder();
-            string js = @"var s, frames = 0;
-                function start() {
-                    s = if2dJSprite.creatISpriteSize(200, 60, 0, 0, 0, 0);
-                    if2dJSprite.drawText(s, '\\c[255,0,0]Hi', 0, 0, 0, 0, 0, 0, 255, false, 200);
-                    if2dJSprite.setX(s, 12);
-                    if2dJSprite.setY(s, 34);
-                }
-                function draw() { if (++frames == 3) if2dIVal.mainGame.Exit(); }";
             File.WriteAllBytes(Path.Combine(dir, "data", "script"), Concat(BitConverter.GetBytes(1), Str("main"), Str(js)));
-
+            IVal.scene = null;
+            IVal.mainGame = null;
             var main = typeof(belroLor.Game).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
             Exception error = null;
             var player = new Thread(() =>
@@ -58,6 +50,21 @@ namespace GarneLix.Tests.Player
             XSetInputFocus(display, IVal.mainGame.WindowInfo.Handle, 2, IntPtr.Zero);
             XCloseDisplay(display);
             Assert.True(player.Join(TimeSpan.FromSeconds(30)), "the script's Exit() ends the game loop");
+        }
+
+        [Fact]
+        public void PlayerRunsTheGameScriptAndHoldsItsSprites()
+        {
+            string dir = GameFolder();
+            string js = @"var s, frames = 0;
+                function start() {
+                    s = if2dJSprite.creatISpriteSize(200, 60, 0, 0, 0, 0);
+                    if2dJSprite.drawText(s, '\\c[255,0,0]Hi', 0, 0, 0, 0, 0, 0, 255, false, 200);
+                    if2dJSprite.setX(s, 12);
+                    if2dJSprite.setY(s, 34);
+                }
+                function draw() { if (++frames == 3) if2dIVal.mainGame.Exit(); }";
+            RunGame(dir, js);
 
             var sprites = (IDictionary)typeof(belroLor.js.JSprite).GetField("hashMap", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(((SMain)IVal.scene).jsprite);
@@ -73,6 +80,20 @@ namespace GarneLix.Tests.Player
                     red = c.A > 128 && c.R > 200 && c.G < 60 && c.B < 60;
                 }
             Assert.True(red, "the colour tag draws the text in red");
+        }
+
+        [Fact]
+        public void AVideoPlaysToItsEndAndTheGameDrawsAgain()
+        {
+            string dir = GameFolder();
+            using (var writer = new OpenCvSharp.VideoWriter(Path.Combine(dir, "v.avi"), OpenCvSharp.FourCC.MJPG, 10, new OpenCvSharp.Size(64, 36)))
+            using (var frame = new OpenCvSharp.Mat(36, 64, OpenCvSharp.MatType.CV_8UC3, OpenCvSharp.Scalar.Red))
+                for (int i = 0; i < 10; i++) writer.Write(frame);
+            // a one-second video from start(); draw() runs again only once the video has ended
+            RunGame(dir, @"function start() { if2dJFuc.PlayVoid('\\v.avi', 50, 1); }
+                function draw() { if2dIVal.mainGame.Exit(); }");
+            Assert.Null(IVal.Voideo);
+            Assert.True(IVal.VoideoBitmap.GetPixel(32, 18).R > 200, "the video's red frames were read");
         }
 
         [Fact]
