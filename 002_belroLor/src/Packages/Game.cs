@@ -287,9 +287,13 @@ namespace belroLor
                     wait = 30;
                 }
             }
-            if (IVal.scene != null)
+            // a video's end (JFuc.VoideoSound_MediaEnded) comes from another thread where WPF is missing: it waits for the drawing
+            lock (IVal.BOX)
             {
-                IVal.scene.update();
+                if (IVal.scene != null)
+                {
+                    IVal.scene.update();
+                }
             }
             IInput.update();
             IInput.onMouseUp = false;
@@ -297,7 +301,7 @@ namespace belroLor
             GL.MatrixMode(MatrixMode.Modelview);
             GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
             GL.LoadIdentity();
-            IVal.BOX.update();
+            lock (IVal.BOX) IVal.BOX.update();
             if (bar1 != null) bar1.update();
             if (bar2 != null) bar2.update();
             this.SwapBuffers();

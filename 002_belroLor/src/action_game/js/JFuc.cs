@@ -86,14 +86,17 @@ namespace belroLor.js
 
         private static void VoideoSound_MediaEnded(object sender, EventArgs e)
         {
-            IVal.VoideoSound.Close();
-            IVal.VoideoSound = null;
-            IVal.VoideoMat = null;
-            IVal.VideoCapture.Stop();
-            IVal.VideoCapture.Dispose();
-            IVal.VideoCapture = null;
-            IVal.Voideo.dispose();
-            IVal.Voideo = null;
+            lock (IVal.BOX)
+            {
+                IVal.VoideoSound.Close();
+                IVal.VoideoSound = null;
+                IVal.VoideoMat = null;
+                IVal.VideoCapture.Stop();
+                IVal.VideoCapture.Dispose();
+                IVal.VideoCapture = null;
+                IVal.Voideo.dispose();
+                IVal.Voideo = null;
+            }
         }
 
         private static void VideoCapture_ImageGrabbed(object sender, EventArgs e)
