@@ -114,7 +114,10 @@ namespace GarneLix.pack
                 //复制文件到制定目录
                 if (isJM==true)
                 {
-                    Root.RP.DirCop(Root.RV.WorkPath + "_log", endPath + "_log", true, null);
+                    if (System.IO.Directory.Exists(Root.RV.WorkPath + "_log"))
+                    {
+                        Root.RP.DirCop(Root.RV.WorkPath + "_log", endPath + "_log", true, null);
+                    }
 
                     DPack dpack = new DPack();
                     foreach (String f in Root.RP.DirEach(Root.RV.WorkPath))
