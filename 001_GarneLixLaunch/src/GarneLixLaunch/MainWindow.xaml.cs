@@ -67,8 +67,8 @@ namespace GarneLixLaunch
 
             bw.RunWorkerCompleted += delegate (object o, RunWorkerCompletedEventArgs ea)
             {
-                ApiResponse dj = ea.Result as ApiResponse;
-                if (dj.Code == 1)
+                ApiResponse dj = ea.Error == null ? ea.Result as ApiResponse : null;
+                if (dj != null && dj.Code == 1)
                 {
                     server_ver = dj.json.Value<int>("ver");
                     server_info = dj.json.Value<string>("info");
