@@ -367,7 +367,7 @@ namespace belroLor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static double toScreenX(double glX)
         {
-            return toScreenWidth(glX - (-1 * IVal.XRATIO));
+            return toScreenWidth(glX - (-1)) - IVal.GameDX / 2.0;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -379,7 +379,7 @@ namespace belroLor
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static double toScreenWidth(double glWidth)
         {
-            return glWidth * IVal.GWidth / (2.0 * IVal.XRATIO);
+            return glWidth / IVal.XRATIO;
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
