@@ -65,7 +65,20 @@ namespace belroLor.js
                 }
                 IVal.VoideoSound.Open(new Uri(IVal.BasePath + path));
                 IVal.VoideoSound.Volume = volume / 100.0;
-                IVal.VideoCapture = null;
+                lock (IVal.BOX)
+                {
+                    if (IVal.VideoCapture != null)
+                    {
+                        IVal.VideoCapture.Stop();
+                        IVal.VideoCapture.Dispose();
+                    }
+                    if (IVal.Voideo != null)
+                    {
+                        IVal.Voideo.dispose();
+                        IVal.Voideo = null;
+                    }
+                    IVal.VideoCapture = null;
+                }
                 IVal.VideoCapture = new VideoCapture(IVal.BasePath + path);
                 IVal.VideoCapture.SetCaptureProperty(CapProp.FrameHeight, IVal.GHeight);
                 IVal.VideoCapture.SetCaptureProperty(CapProp.FrameWidth, IVal.GWidth);
@@ -90,9 +103,9 @@ namespace belroLor.js
             {
                 IVal.VoideoSound.Close();
                 IVal.VoideoSound = null;
-                IVal.VoideoMat = null;
                 IVal.VideoCapture.Stop();
                 IVal.VideoCapture.Dispose();
+                IVal.VoideoMat = null;
                 IVal.VideoCapture = null;
                 IVal.Voideo.dispose();
                 IVal.Voideo = null;
