@@ -26,8 +26,9 @@ namespace belroLor
             System.Drawing.StringFormat format = System.Drawing.StringFormat.GenericTypographic;
             format.FormatFlags |= System.Drawing.StringFormatFlags.MeasureTrailingSpaces;
 
-            return g.MeasureString(str, new System.Drawing.Font(IVal.Font, (int)Math.Ceiling(size*1f/96f*72f),
-                System.Drawing.FontStyle.Regular), 0, format).Width;
+            using (var font = new System.Drawing.Font(IVal.Font, (int)Math.Ceiling(size*1f/96f*72f),
+                System.Drawing.FontStyle.Regular))
+                return g.MeasureString(str, font, 0, format).Width;
         }
 
         public static float getHeight(string str, int size)
@@ -54,8 +55,9 @@ namespace belroLor
             System.Drawing.StringFormat format = System.Drawing.StringFormat.GenericTypographic;
             format.FormatFlags |= System.Drawing.StringFormatFlags.MeasureTrailingSpaces;
 
-            return g.MeasureString("j", new System.Drawing.Font(IVal.Font, (int)Math.Ceiling(size * 1f / 96f * 72f),
-                System.Drawing.FontStyle.Regular), 0, format).Height;
+            using (var font = new System.Drawing.Font(IVal.Font, (int)Math.Ceiling(size * 1f / 96f * 72f),
+                System.Drawing.FontStyle.Regular))
+                return g.MeasureString("j", font, 0, format).Height;
         }
 
         public static string[] toGroups(string text)
@@ -67,12 +69,11 @@ namespace belroLor
             for (int i = 0; i < text.Length; i++)
             {
                 string chars = text.Substring(i, 1);
-                if (chars == "\"")
+                if (chars == "\"" && !QuotedDouble)
                 {
                     QuotedDouble = true;
                 }
-
-                if (chars == "\"" && QuotedDouble)
+                else if (chars == "\"" && QuotedDouble)
                 {
                     QuotedDouble = false;
                 }
