@@ -324,6 +324,7 @@ namespace belroLor
                         {
                             string[] arr = textTotemp(text, StringTable.Get(3050), StringTable.Get(3056), StringTable.Get(3614));
                             string[] str = arr[0].Split(',');
+                            solidBrush.Dispose();
                             solidBrush = new SolidBrush(Color.FromArgb(255, int.Parse(str[0]), int.Parse(str[1]), int.Parse(str[2])));
                             text = arr[1];
                         }
@@ -331,6 +332,7 @@ namespace belroLor
                         {
                             string[] arr = textTotemp(text, StringTable.Get(3050), StringTable.Get(3056), StringTable.Get(3680));
                             fs = int.Parse(arr[0]);
+                            font.Dispose();
                             font = new System.Drawing.Font(IVal.Font, (int)Math.Ceiling((fs * 1f / 96 * 72)), FontStyle.Regular);
                             text = arr[1];
                         }
@@ -338,7 +340,7 @@ namespace belroLor
                         {
                             string[] arr = textTotemp(text, StringTable.Get(3050), StringTable.Get(3056), StringTable.Get(3706));
                             Bitmap ts = new Bitmap(arr[0]);
-                            graphic.DrawImage(ts, 0, 0, ts.Width, ts.Height);
+                            graphic.DrawImage(ts, x, y, ts.Width, ts.Height);
                             x += ts.Width;
                             ts.Dispose();
                             text = arr[1];
@@ -351,6 +353,7 @@ namespace belroLor
                                 //Middle
                                 SolidBrush solidBrushT = new SolidBrush(Color.FromArgb(a, r, g, b));
                                 graphic.DrawString(tempStr, font, solidBrushT, new System.Drawing.Point(x + 1, yt + 1), stringFormat);
+                                solidBrushT.Dispose();
                             }
                             else if (type == 2)
                             {
@@ -365,6 +368,7 @@ namespace belroLor
                                 graphic.DrawString(tempStr, font, solidBrushT, new System.Drawing.Point(x - 1, yt - 1), stringFormat);
                                 graphic.DrawString(tempStr, font, solidBrushT, new System.Drawing.Point(x, yt - 1), stringFormat);
                                 graphic.DrawString(tempStr, font, solidBrushT, new System.Drawing.Point(x + 1, yt - 1), stringFormat);
+                                solidBrushT.Dispose();
                             }
                             graphic.DrawString(tempStr, font, solidBrush, new System.Drawing.Point(x, yt), stringFormat);
                             x += (int)IFont.getWidth(tempStr, fs);
@@ -378,6 +382,9 @@ namespace belroLor
                         }
                     }
                 }
+                solidBrush.Dispose();
+                font.Dispose();
+                graphic.Dispose();
             }
         }
 
@@ -440,6 +447,7 @@ namespace belroLor
                     else if (fChar == ImageTagChar)
                     {
                         string[] arr = textTotemp(text, StringTable.Get(3050), StringTable.Get(3056), StringTable.Get(3706));
+                        text = arr[1];
                     }
                     else
                     {
@@ -506,7 +514,10 @@ namespace belroLor
                     text = arr[1];
                 }
                 else if (fChar == ImageTagChar)
-                    continue;
+                {
+                    string[] arr = textTotemp(text, StringTable.Get(3050), StringTable.Get(3056), StringTable.Get(3706));
+                    text = arr[1];
+                }
                 else
                 {
                     cw += IFont.getWidth(tempStr, fsSize);
