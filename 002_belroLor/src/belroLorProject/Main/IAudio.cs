@@ -111,7 +111,10 @@ namespace belroLor
             IAudioAction temp = new IAudioAction();
             temp.file = path;
             temp.volum = volume;
-            audioAction.Add(temp);
+            lock (audioAction)
+            {
+                audioAction.Add(temp);
+            }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static IAudioBuff findCache(string fileName)
@@ -138,13 +141,18 @@ namespace belroLor
             while (true)
             {
                 Thread.Sleep(1);
-                if (audioAction.Count <= 0)
+                IAudioAction action;
+                lock (audioAction)
                 {
-                    continue;
+                    if (audioAction.Count <= 0)
+                    {
+                        continue;
+                    }
+                    action = audioAction[0];
+                    audioAction.RemoveAt(0);
                 }
                 try
                 {
-                    IAudioAction action = audioAction[0];
                     IAudioBuff buff = findCache(action.file);
                     if (buff == null)
                     {
@@ -165,13 +173,10 @@ namespace belroLor
                     buff.buff.Position = 0;
                     buff.player.Volume = action.volum * 1.0f / 100.0f;
                     buff.player.Play();
-
-                    audioAction.RemoveAt(0);
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("SE error: " + audioAction[0].file + " : " + e.Message);
-                    audioAction.RemoveAt(0);
+                    Console.WriteLine("SE error: " + action.file + " : " + e.Message);
                 }
             }
         }
