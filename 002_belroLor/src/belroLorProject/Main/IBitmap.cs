@@ -29,7 +29,9 @@ namespace belroLor
                             throw new Exception();
                         }
                         MemoryStream stream = new MemoryStream(buff);
-                        Bitmap bmp = (Bitmap)Bitmap.FromStream(stream);
+                        Image img = Bitmap.FromStream(stream);
+                        Bitmap bmp = new Bitmap(img);
+                        img.Dispose();
                         stream.Close();
                         return bmp;
                     }
