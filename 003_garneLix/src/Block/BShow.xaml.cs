@@ -170,22 +170,22 @@ namespace GarneLix.Block
             {
                 dir = 0;
             }
+            int tries = 0;
             while (true)
             {
-                if (actor.standA[dir].Count <= 0)
+                if (actor.standA[dir].Count <= 0 && tries++ < actor.standA.Length)
                 {
                     if (isR)
                     {
-                        dir = setDir(actor, dir + 1, isR);
+                        dir = dir + 1 > actor.standA.Length - 1 ? 0 : dir + 1;
                     }
                     else
                     {
-                        dir = setDir(actor, dir - 1, isR);
+                        dir = dir - 1 < 0 ? actor.standA.Length - 1 : dir - 1;
                     }
                 }
                 else
                     break;
-                if (dir == 0) break;
             }
             return dir;
         }
