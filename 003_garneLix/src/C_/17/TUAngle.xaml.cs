@@ -106,6 +106,10 @@ namespace GarneLix.Trigger._7
             }
             else if (p2.IsChecked == true)
             {
+                if (!(angle_value.tag is DValue))
+                {
+                    return;
+                }
                 data.args[1] = "value";
                 data.args[2] = (angle_value.tag as DValue).id.ToString() ?? "";
             }
