@@ -236,8 +236,9 @@ namespace GarneLix.Contrl
             list[selectIndex - 1] = list[selectIndex];
             list[selectIndex] = temp;
             selectIndex--;
-            nowSelect = ctrls[selectIndex];
             drawBitmap();
+            nowSelect = ctrls[selectIndex];
+            nowSelect.Selelct(true);
         }
 
         private void moveRight_Click(object sender, RoutedEventArgs e)
@@ -248,8 +249,9 @@ namespace GarneLix.Contrl
             list[selectIndex + 1] = list[selectIndex];
             list[selectIndex] = temp;
             selectIndex++;
-            nowSelect = ctrls[selectIndex];
             drawBitmap();
+            nowSelect = ctrls[selectIndex];
+            nowSelect.Selelct(true);
         }
 
         private void btnTime_Click(object sender, RoutedEventArgs e)
@@ -366,7 +368,7 @@ namespace GarneLix.Contrl
                 drawbmp[a] = bmp;
                 if (lockWidth == 332288&&lockHeight==332288)
                 {
-                    if (drawbmp[a].Width != RV.NowProject.blockSize && drawbmp[a].Height != RV.NowProject.blockSize && drawbmp[a].Width != RV.NowProject.blockSize * 8 && drawbmp[a].Height != RV.NowProject.blockSize * 6 && drawbmp[a].Width != RV.NowProject.blockSize * 3 && drawbmp[a].Height != RV.NowProject.blockSize * 3)
+                    if (!((drawbmp[a].Width == RV.NowProject.blockSize && drawbmp[a].Height == RV.NowProject.blockSize) || (drawbmp[a].Width == RV.NowProject.blockSize * 8 && drawbmp[a].Height == RV.NowProject.blockSize * 6) || (drawbmp[a].Width == RV.NowProject.blockSize * 3 && drawbmp[a].Height == RV.NowProject.blockSize * 3)))
                     {
                         MessageBox.Show(Window.GetWindow(this), RF.T("您选择的文件") + "\"" + strpath.Substring(strpath.LastIndexOf(EncodedText.Get(3562)) + 1) + EncodedText.Get(14372) + RF.T("大小格式不合标准，请使用16x16或32x24或16x16大小的图片。"));
                         return;
