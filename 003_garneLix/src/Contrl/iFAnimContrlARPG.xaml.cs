@@ -312,11 +312,11 @@ namespace GarneLix.Contrl
                         list[i].Add(tmpR);
                         w += drawbmp[j].Width + 1;
                         if (drawbmp[j].Height > tmph)
-                            tmph = drawbmp[j].Height;
+                            tmph = drawbmp[j].Height + 1;
                     }
                 }
                 w = 0;
-                h += tmph + 1;
+                h += tmph;
             }
 
             sceneBmp = bmp;
