@@ -350,7 +350,7 @@ namespace GarneLix.Contrl {
 							return;
 						}
 					}
-					DBlock block = map.getLevel(penLevel)[NSB.x,NSB.y];
+					DBlock block = (NSB.x < map.width && NSB.y < map.height) ? map.getLevel(penLevel)[NSB.x,NSB.y] : null;
 					if (block != null) {
 						if (block.type == -1) {
 							DResBaseBlock nowInfo = block.GetResBlock(map);
@@ -398,6 +398,7 @@ namespace GarneLix.Contrl {
 				if (setPen == 0) {			//框选
 					if(!isSelectLock) {
 						if(isInSelectRect(x,y)) { 
+							NSR = (Rect)selectRect.Tag;
 							reMoveSelectRect = true;
 						} else {
 							makeSelectRect(new Rect(NSB.x,NSB.y,1,1));
@@ -762,6 +763,7 @@ namespace GarneLix.Contrl {
 		}
 
 		private void sCut_Click(object sender,RoutedEventArgs e) {
+			NSR = (Rect)selectRect.Tag;
 			sCopy_Click(null,null);
 			for (int i = 0; i < NSR.Width; ++i) {
 				for (int j = 0; j < NSR.Height; ++j) {
