@@ -101,6 +101,7 @@ namespace GarneLix.ContrlAVG
             image.Visibility = Visibility.Hidden;
 
             canvas.Children.Clear();
+            nowAnim = null; nowParticle = null;
             double x = Width / 2;
             double y = Height / 2;
             if (anim is DResAnimFrame)
