@@ -157,8 +157,8 @@ namespace GarneLix.Data
             var f=new string[7 + otherAnim.Count];
             f[0]=RF.T("静止");
             f[1]=RF.T("行走");
-            f[2]=RF.T("攻击");
-            f[3]=RF.T("跑步");
+            f[2]=RF.T("跑步");
+            f[3]=RF.T("攻击");
             f[4]=RF.T("奔跑攻击");
             f[5]=RF.T("受击");
             f[6]=RF.T("死亡");
