@@ -139,7 +139,7 @@ namespace GarneLix.Data
 
                 DResSceneARPG resBlock = RV.NowRes.FindResMapARPG(map.backgroundId);
 
-                info3 = resBlock.blocks[id];
+                info3 = resBlock != null && id < resBlock.blocks.Count ? resBlock.blocks[id] : null;
 
                 return info3;
             }
@@ -168,7 +168,7 @@ namespace GarneLix.Data
 
                 DResSceneARPG resBlock = RV.NowRes.FindResMapARPG(map.backgroundId);
 
-                if (id < resBlock.blocks.Count)
+                if (resBlock != null && id < resBlock.blocks.Count)
                 {
                     info1 = RV.NowRes.FindResBlock(resBlock.blocks[id].id);
                 }
