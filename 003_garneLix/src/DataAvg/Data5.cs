@@ -197,7 +197,8 @@ namespace GarneLix.DataAvg
                     {
                         num += regions[a].args[0] + ", ";
                     }
-                    num = num.Substring(0, num.Length - 2);
+                    if (num.Length >= 2)
+                        num = num.Substring(0, num.Length - 2);
                     return num;
                 }
                 else
