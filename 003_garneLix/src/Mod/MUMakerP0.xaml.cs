@@ -29,6 +29,8 @@ namespace GarneLix.mod
         {
             if (index < 0) return;
             mod.fromDll.RemoveAt(index);
+            if (index == mod.dllIndex) mod.dllIndex = -1;
+            else if (index < mod.dllIndex) mod.dllIndex--;
             updateList();
         }
 
