@@ -826,7 +826,7 @@ namespace GarneLix.Contrl
             }
             else
             {
-                num = text.LastIndexOf("/");
+                num = text.LastIndexOf('\\');
                 if (num >= 0)
                 {
                     displayName = text.Substring(num + 1);
@@ -927,6 +927,22 @@ namespace GarneLix.Contrl
                     {
                         continue;
                     }
+                    if (type == 5)
+                    {
+                        GarneLix.Data.DResAnimBase ani = ttd.tag as GarneLix.Data.DResAnimBase;
+                        string str_1 = oldPath.Replace(GarneLix.Root.RV.WorkPath + nextPath[type], "");
+                        string str_2 = newPath.Replace(GarneLix.Root.RV.WorkPath + nextPath[type], "");
+                        ani.file = ani.file.Replace(str_1, str_2);
+                        continue;
+                    }
+                    if (type == 13)
+                    {
+                        GarneLix.Data.DResActorARPG actA = ttd.tag as GarneLix.Data.DResActorARPG;
+                        string str_1 = oldPath.Replace(GarneLix.Root.RV.WorkPath + nextPath[type], "");
+                        string str_2 = newPath.Replace(GarneLix.Root.RV.WorkPath + nextPath[type], "");
+                        actA.file = actA.file.Replace(str_1, str_2);
+                        continue;
+                    }
                 }
             }
         }
@@ -949,7 +965,7 @@ namespace GarneLix.Contrl
                 {
                     string oldPath = ttd.Name;
                     string parentNewPath = oldPath.Substring(0, oldPath.LastIndexOf("/"));
-                    parentNewPath = parentNewPath.Substring(0, parentNewPath.LastIndexOf("/"));
+                    parentNewPath = parentNewPath.Substring(0, parentNewPath.LastIndexOfAny(new char[] { '/', '\\' }));
                     parentNewPath = parentNewPath + "/" + window.RText + "/";
                     bool flag2 = GarneLix.Root.RP.DirChangeName(oldPath, parentNewPath);
                     if (flag2)
@@ -1029,7 +1045,7 @@ namespace GarneLix.Contrl
 
         private void delDir(TTreeData ttd)
         {
-            for (int i = 0; i < ttd.Children.Count; i++)
+            for (int i = ttd.Children.Count - 1; i >= 0; i--)
             {
                 if (ttd.Children[i].tag == null)
                 {
