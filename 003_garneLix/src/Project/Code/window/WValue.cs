@@ -45,7 +45,7 @@ namespace GarneLix.window
         //确认使用
         public void application()
         {
-            Root.RV.NowProject.values = data;
+            Root.RV.NowProject.values = Root.RP.Copy(data);
             aln.IsEnabled = false;
         }
 
