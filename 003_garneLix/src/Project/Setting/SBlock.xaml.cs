@@ -201,7 +201,7 @@ namespace GarneLix.Setting {
                 return;
             now.name = name.Text;
             var item = list.SelectedItem as ListBoxItem;
-            item.Content = now.id.ToString("00") + " : " + now.name;
+            if (item != null) item.Content = now.id.ToString("00") + " : " + now.name;
             win.edit();
         }
 
@@ -240,6 +240,7 @@ namespace GarneLix.Setting {
         private void pic1_MouseDown(object sender, MouseButtonEventArgs e){
             if (now == null) return;
             var block = setPic(pic1, e);
+            if (block == null && (e.LeftButton != MouseButtonState.Pressed || !pic1.isNone)) return;
             now.BlockId = block!=null ? block.id:(short)-1;
             win.edit();
         }
@@ -248,6 +249,7 @@ namespace GarneLix.Setting {
             if (now == null) return;
             if (pic2.IsEnabled == false) return;
             var block = setPic(pic2, e);
+            if (block == null && (e.LeftButton != MouseButtonState.Pressed || !pic2.isNone)) return;
             now.BlockId2 = block != null ? block.id : (short)-1;
             win.edit();
         }
