@@ -119,7 +119,7 @@ namespace GarneLix.Res
             DResActor da = RP.Copy(obj) as DResActor;
             da.id = res.getMaxActorId();
             string oldP = RV.WorkPath + "/res/actor" + da.file;
-            string nowP = ttd.Name + "/" + da.id.ToString();
+            string nowP = RV.WorkPath + "/res/actor" + path + "/" + da.id.ToString();
             try
             {
                 //复制所有文件
@@ -745,6 +745,7 @@ namespace GarneLix.Res
             ellipses.Add(ep);
             canvas.Children.Add(ep);
             updateBigWin();
+            tempAPoint = RP.Copy(tempAPoint);
         }
         /// <summary>
         /// 增加子弹点
