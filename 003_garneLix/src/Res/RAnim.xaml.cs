@@ -42,9 +42,9 @@ namespace GarneLix.Res
 				if (System.IO.File.Exists(OldFile))
 				{
 					System.IO.File.Copy(OldFile, NewFile, true);
-					newAnim.file = NewFile.Replace(Root.RV.WorkPath + @"\", "");
-					ttd.add(tree.makerFile(newAnim.msg, tree.imgPath + GarneLix.Root.RF.T(@"avg\frame19.png") + this.tree.DocumentString + newAnim.name, newAnim));
 				}
+				newAnim.file = NewFile.Replace(Root.RV.WorkPath + @"\", "");
+				ttd.add(tree.makerFile(newAnim.msg, tree.imgPath + GarneLix.Root.RF.T(@"avg\frame19.png") + this.tree.DocumentString + newAnim.name, newAnim));
 			}
 			this.data.Add(newAnim);
 			this.editor();
