@@ -112,7 +112,7 @@ namespace GarneLix.Res {
             DResActorARPG rr = RP.Copy(obj) as DResActorARPG;
             rr.id = res.getMaxActorARPGId();
             string p1 = RV.WorkPath + "\\Project\\Actor\\";
-            string newFile = ttd.Name + "/" + rr.id.ToString();
+            string newFile = p1 + path + "/" + rr.id.ToString();
             try {
                 string[] makers = rr.getActorFiles();
                 for (int i = 0; i < makers.Length; i++) {
@@ -495,7 +495,7 @@ namespace GarneLix.Res {
         /// <param name="sender"></param>
         /// <param name="e"></param>
         private void lastAnim_Click(object sender, RoutedEventArgs e) {
-            if (nowAnim.Count <= 0) {
+            if (nowAnim == null || nowAnim.Count <= 0) {
                 lastImage.Visibility = Visibility.Hidden;
             } else
                 lastImage.Visibility = lastAnim.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
@@ -573,6 +573,7 @@ namespace GarneLix.Res {
             ellipses.Add(e);
             this.canvas.Children.Add(e);
             updateBigWin();
+            tempAPoint = RP.Copy(tempAPoint);
         }
         private void bulletAdd_Click(object sender, RoutedEventArgs ee) {
             APoint point = new APoint(0, 0);
@@ -733,6 +734,7 @@ namespace GarneLix.Res {
         }
 
         private void Button_Click_3(object sender, RoutedEventArgs e) {
+            if (nowAnim == null) return;
             for (int i = 0; i < nowAnim.Count; i++) {
                 nowAnim[i].dx = (int)this.dx.Value;
                 nowAnim[i].dy = (int)this.dy.Value;
@@ -828,8 +830,8 @@ namespace GarneLix.Res {
                 }
 
                 for (int i = listSelf.SelectedIndex + 1; i < this.nowData.otherAnim.Count; i++) {
-                    string from = RV.WorkPath + "\\Project\\Actor\\" + this.nowData.file + files[i + 12] + ".iar";
-                    string to = RV.WorkPath + "\\Project\\Actor\\" + this.nowData.file + files[i + 11] + ".iar";
+                    string from = RV.WorkPath + "\\Project\\Actor\\" + this.nowData.file + files[i + 7] + ".iar";
+                    string to = RV.WorkPath + "\\Project\\Actor\\" + this.nowData.file + files[i + 6] + ".iar";
                     if (File.Exists(from) && !File.Exists(to)) {
                         File.Move(from, to);
                     }
