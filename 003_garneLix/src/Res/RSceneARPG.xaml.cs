@@ -91,6 +91,11 @@ namespace GarneLix.Res
 
             data.RemoveAt(index);
             initList();
+            if (data.Count == 0)
+            {
+                nowMap = null;
+                g1.IsEnabled = false;
+            }
             int i = index - 1;
             if (index == 0)
             {
