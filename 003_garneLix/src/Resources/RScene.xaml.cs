@@ -152,7 +152,7 @@ namespace GarneLix.Res
             if (nowMap == null) return;
             nowMap.name = name.Text;
             ListBoxItem item = mapList.SelectedItem as ListBoxItem;
-            item.Content = nowMap.id.ToString("X3") + " " + nowMap.name;
+            if (item != null) item.Content = nowMap.id.ToString("X3") + " " + nowMap.name;
             win.editor();
         }
 
