@@ -515,6 +515,11 @@ namespace GarneLix.SelfUI.ctrl
             rect.Height = rBitmap.Height;
 
             initTransform();
+            ZoomX = zoomX;
+            ZoomY = zoomY;
+            Angle = angle;
+            Yx = yx;
+            Yy = yy;
             X = x;
             Y = y;
         }
@@ -698,8 +703,8 @@ namespace GarneLix.SelfUI.ctrl
         {
             if (frames <= 0)
             {
-                ZoomX = bzx;
-                ZoomY = bzy;
+                ZoomX = ezx;
+                ZoomY = ezy;
                 return;
             }
             scaleFrames = frames;
@@ -1145,7 +1150,7 @@ namespace GarneLix.SelfUI.ctrl
                     {
                         string[] tps = RF.textTotemp(text, iFData.KEND, iFData.KDAT, iFData.KIMAG);
                         Bitmap img = new Bitmap(tps[0]);
-                        g.DrawImage(img, 0, 0, img.Width, img.Height);
+                        g.DrawImage(img, tempX, tempY, img.Width, img.Height);
                         tempX += img.Width;
                         img.Dispose();
                         text = tps[1];
@@ -1235,6 +1240,7 @@ namespace GarneLix.SelfUI.ctrl
                 pngImage.Frames.Add(BitmapFrame.Create(bmps));
                 MemoryStream ms = new MemoryStream();
                 pngImage.Save(ms);
+                ms.Position = 0;
                 System.Drawing.Image img = System.Drawing.Image.FromStream(ms);
                 sg.DrawImage(img, 0, 0, img.Width, img.Height);
 
