@@ -127,6 +127,8 @@ namespace GarneLix.Setting
             ListBoxItem lbi = list.SelectedItem as ListBoxItem;
             DSetArmor item = lbi.Tag as DSetArmor;
             data.Remove(item);
+            now = null;
+            g1.IsEnabled = false;
             listInit(0);
 
         }
