@@ -94,6 +94,11 @@ namespace GarneLix.Setting
             Data.DSetArms t = lb.Tag as Data.DSetArms;
             data.Remove(t);
             listInit(0);
+            if (data.Count == 0)
+            {
+                now = null;
+                g1.IsEnabled = false;
+            }
         }
 
         void initItem(Data.DSetArms data)
