@@ -210,7 +210,7 @@ namespace GarneLix.Setting
             if (now == null || isInit) return;
             now.name = name.Text;
             ListBoxItem lb = list.SelectedItem as ListBoxItem;
-            lb.Content = now.id.ToString("d4") + "：" + now.name;
+            if (lb != null) lb.Content = now.id.ToString("d4") + "：" + now.name;
             win.edit();
         }
 
