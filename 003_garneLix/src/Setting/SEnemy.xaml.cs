@@ -193,6 +193,7 @@ namespace GarneLix.Setting
             ListBoxItem lb = list.SelectedItem as ListBoxItem;
             data.Remove(lb.Tag as DSEnemy);
             listInit(0);
+            if (data.Count == 0) { now = null; nowAct = null; g1.IsEnabled = false; }
         }
 
         private void text_TextChanged(object sender, TextChangedEventArgs e)
