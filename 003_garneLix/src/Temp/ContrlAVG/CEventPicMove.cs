@@ -126,12 +126,21 @@ namespace GarneLix.ContrlAVG
             {
                 wv1.IsEnabled = true;
                 wv2.IsEnabled = true;
+                if (isInit) return;
+                data.args[4] = "T";
+                data.args[5] = wv1.Value.ToString();
+                data.args[6] = wv2.Value.ToString();
             }
             else
             {
                 wl1.IsEnabled = true;
                 wl2.IsEnabled = true;
+                if (isInit) return;
+                data.args[4] = "F";
+                if (wl1.tag is DValue) data.args[5] = (wl1.tag as DValue).id.ToString();
+                if (wl2.tag is DValue) data.args[6] = (wl2.tag as DValue).id.ToString();
             }
+            setPicXY();
         }
 
         private void wr1_Checked(object sender, RoutedEventArgs e)
