@@ -46,10 +46,12 @@ namespace GarneLix.Trigger
         {
             v1 = (DValue)obj;
             vtype1.IsChecked = true;
+            vtype1_Click(null, null);
             logic2.listType = v1.type;
             logic2.tag = null;
             logic2.text.Text = "";
-            init();
+            updateCombox();
+            updateValuePlane();
         }
 
 
@@ -184,7 +186,11 @@ namespace GarneLix.Trigger
                 vSw.Visibility = Visibility.Hidden;
                 vNum.Visibility = Visibility.Visible;
                 vstr.Visibility = Visibility.Hidden;
-                vNum.Value = decimal.Parse(data.num2);
+                decimal n;
+                if (decimal.TryParse(data.num2, out n))
+                {
+                    vNum.Value = n;
+                }
             }
             else if (v1.type == 2)
             {
