@@ -24,6 +24,8 @@ namespace GarneLix.window
         private DShow hair2 = null;
         private DShow face = null;
         private DShow clothes = null;
+        private DShow trousers = null;
+        private DShow shoes = null;
         private DShow accessories = null;
         private DShow atk = null;
         private DShow arms = null;
@@ -133,6 +135,16 @@ namespace GarneLix.window
             {
                 DShow.OneAction clothes = this.clothes.getAction(aIndex);
                 setIamgeP(sClothes, clothes);
+            }
+            if(trousers != null)
+            {
+                DShow.OneAction trousers = this.trousers.getAction(aIndex);
+                setIamgeP(sTrousers, trousers);
+            }
+            if(shoes != null)
+            {
+                DShow.OneAction shoes = this.shoes.getAction(aIndex);
+                setIamgeP(sShose, shoes);
             }
             if(accessories != null)
             {
@@ -453,6 +465,8 @@ namespace GarneLix.window
             hair2 = null;
             this.face = null;
             clothes = null;
+            this.trousers = null;
+            this.shoes = null;
             this.accessories = null;
             this.atk = null;
             this.arms = null;
@@ -461,6 +475,8 @@ namespace GarneLix.window
             if (hair != null) hair2 = hair.s2[ai];
             if (face != null) this.face = face.data[ai];
             if (jacket != null) clothes = jacket.data[ai];
+            if (trousers != null) this.trousers = trousers.data[ai];
+            if (shoes != null) this.shoes = shoes.data[ai];
             if (accessories != null) this.accessories = accessories.data[ai];
             if (atk != null) this.atk = atk.data[ai];
             if (arms != null) this.arms = arms.data[ai];
