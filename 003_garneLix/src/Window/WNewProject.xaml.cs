@@ -116,6 +116,8 @@ namespace GarneLix.window
             waitBar.Visibility = Visibility.Visible;
             pathMain = pathName.Text;
             nameMain = pName.Text;
+            DProject oldProject = RV.NowProject;
+            string oldWorkPath = RV.WorkPath;
             RV.NowProject = new DProject(null, getSelectType());
             RV.NowProject.name = nameMain;
             RV.NowProject.key = MakerKey();
@@ -138,6 +140,10 @@ namespace GarneLix.window
                 }
                 else
                 {
+                    RV.NowProject = oldProject;
+                    RV.WorkPath = oldWorkPath;
+                    waitText.Visibility = Visibility.Collapsed;
+                    waitBar.Visibility = Visibility.Collapsed;
                     mainPanel.IsEnabled = true;
                 }
             }
@@ -255,7 +261,21 @@ namespace GarneLix.window
         {
             System.Threading.Tasks.Task tk = new System.Threading.Tasks.Task(creatProject);
             tk.Start();
-            tk.Wait();
+            try
+            {
+                tk.Wait();
+            }
+            catch (AggregateException ex)
+            {
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    MessageBox.Show(ex.InnerException != null ? ex.InnerException.Message : ex.Message);
+                    waitText.Visibility = Visibility.Collapsed;
+                    waitBar.Visibility = Visibility.Collapsed;
+                    mainPanel.IsEnabled = true;
+                }));
+                return;
+            }
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 end();
