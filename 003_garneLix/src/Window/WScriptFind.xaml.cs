@@ -38,6 +38,7 @@ namespace GarneLix.window
                 return;
             }
             if (main.nowTextEditor == null) return;
+            if (findIndex > main.nowTextEditor.Text.Length) findIndex = 0;
             findIndex = main.nowTextEditor.Text.IndexOf(t1.Text, findIndex);
             if (findIndex >= 0)
             {
@@ -79,6 +80,7 @@ namespace GarneLix.window
                 findMainIndex = 0;
                 return;
             }
+            if (findIndex2 > main.script.list[findMainIndex].script.Length) findIndex2 = 0;
             findIndex2 = main.script.list[findMainIndex].script.IndexOf(t1.Text, findIndex2);
             if (findIndex2 >= 0)
             {
