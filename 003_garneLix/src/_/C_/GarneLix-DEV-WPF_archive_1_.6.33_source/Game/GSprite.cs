@@ -19,9 +19,9 @@ namespace GarneLix.Game
 
         private double x, y;
         //图片缩放
-        private double zoomX, zoomY;
+        private double zoomX = 1, zoomY = 1;
         //图片透明度
-        private double opacity;
+        private double opacity = 1;
 
         private double angle;
 
@@ -211,6 +211,7 @@ namespace GarneLix.Game
                 view.Width = bmp.PixelWidth;
                 view.Height = bmp.PixelHeight;
             }
+            ib.Viewbox = view;
 
             rect.Fill = ib;
             rect.Width = view.Width;
