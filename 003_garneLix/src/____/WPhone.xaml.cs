@@ -63,27 +63,27 @@ namespace GarneLix.Game {
             string comm2 = string.Format("netsh advfirewall firewall add rule name=\"port\" dir=in action=allow protocol=TCP localport=2345", address);
             string comm3 = "netsh advfirewall firewall add rule name=\"port\" dir=out action=allow protocol=TCP localport=2345";
 
-            ProcessStartInfo psi = new ProcessStartInfo("cmd.exe", comm);
+            ProcessStartInfo psi = new ProcessStartInfo("cmd.exe", "/c " + comm);
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
             psi.WindowStyle = ProcessWindowStyle.Hidden;
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             Process p = Process.Start(psi);
             p.WaitForExit();
 
-            psi = new ProcessStartInfo("cmd.exe", comm2);
+            psi = new ProcessStartInfo("cmd.exe", "/c " + comm2);
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
             psi.WindowStyle = ProcessWindowStyle.Hidden;
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             p = Process.Start(psi);
             p.WaitForExit();
 
-            psi = new ProcessStartInfo("cmd.exe", comm3);
+            psi = new ProcessStartInfo("cmd.exe", "/c " + comm3);
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
             psi.WindowStyle = ProcessWindowStyle.Hidden;
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             p = Process.Start(psi);
             p.WaitForExit();
         }
