@@ -108,6 +108,7 @@ namespace GarneLix.Res
             name.Text = data.name;
             msg.Text = data.msg;
             point.init(data.point);
+            nowRect = null;
             if (data.anims.Count > 0)
             {
                 nowRect = data.anims[0];
