@@ -66,7 +66,7 @@ namespace GarneLix.window
                     if (isSelect)
                     {
                         tt.IsEnable = false;
-                        tt.tag2 = tt.IsSelected;
+                        tt.tag2 = tt.IsCheckSelect;
                         tt.IsCheckSelect = true;
                     }
                     else { tt.IsEnable = true; tt.IsCheckSelect =( tt.tag2 == null) || ((bool)tt.tag2); }
