@@ -41,7 +41,7 @@ namespace GarneLix.ContrlAVG
             DEvent dEvent = new DEvent(null, false);
             dEvent.code = 307;
             dEvent.args = new string[] { "" + id, "1", "100", "0", "0", "" + usp.X, "" + usp.Y,
-                "" + (int)(usp.ZoomX * 100), "" + (int)(usp.ZoomY * 100), "" + (int)(usp.ZoomY * 255), "" + (int)usp.Angle, usp.Mirror ? "1" : "0"};
+                "" + (int)(usp.ZoomX * 100), "" + (int)(usp.ZoomY * 100), "" + (int)(usp.Opacity * 255), "" + (int)usp.Angle, usp.Mirror ? "1" : "0"};
             RV.MainWindow.mainPlaneAVG.canvas.addEvent(dEvent, true);
             List<DEvent> des = new List<DEvent>();
             des.Add(dEvent);
