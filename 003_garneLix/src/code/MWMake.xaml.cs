@@ -110,7 +110,6 @@ namespace GarneLix.mod
             if (op.ShowDialog() == Forms.DialogResult.OK)
             {
                 string path = op.FileName;
-                mod.savePath = path;
 
                 DModOut m = new DModOut(mod);
                 var err= m.write(path);
