@@ -382,7 +382,7 @@ namespace GarneLix.Contrl
             }
             else
             {
-                if (x > map.width || y > map.height) return;
+                if (x >= map.width || y >= map.height) return;
                 //如果没有选择贴图，则不放置
                 if (nowInfo == null)
                 {
@@ -393,6 +393,7 @@ namespace GarneLix.Contrl
                 {
                     DResBaseBlock block = nowInfo as DResBaseBlock;
                     DBlockARPG b = new DBlockARPG(-2, (short)nowBaseType);
+                    if (b.getSceenBlock(map) == null) return;
                     int l = b.getSceenBlock(map).level;
                     if (l == 1)
                     {
@@ -803,6 +804,7 @@ namespace GarneLix.Contrl
                         }
                         else
                         {
+                            NSR = (Rect)selectRect.Tag;
                             reMoveSelectRect = true;
                             isSelectLock = true;
                         }
@@ -1021,7 +1023,7 @@ namespace GarneLix.Contrl
             int gx2 = (int)(oldpoint.X / (RV.NowProject.blockSize / 2));
             int gy2 = (int)(oldpoint.Y / (RV.NowProject.blockSize / 2));
 
-            if (SetPen < 4)
+            if (SetPen < 4 && gx < map.width && gy < map.height)
             {
                 NSB = new POINT(gx, gy);
             }
@@ -1509,6 +1511,7 @@ namespace GarneLix.Contrl
         private void sCut_Click(object sender, RoutedEventArgs e)
         {
             sCopy_Click(null, null);
+            NSR = (Rect)selectRect.Tag;
             for (int i = 0; i < NSR.Width; i++)
             {
                 for (int j = 0; j < NSR.Height; j++)
