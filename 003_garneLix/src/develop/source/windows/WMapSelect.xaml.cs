@@ -214,7 +214,7 @@ namespace GarneLix.window
         /// <param name="e"></param>
         private void canvas_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (e.LeftButton == MouseButtonState.Pressed)
+            if (e.LeftButton == MouseButtonState.Pressed && this.selectPoint != null)
             {
                 Point p = new Point();
                 if (Root.RV.NowProject.gameType == 0)
