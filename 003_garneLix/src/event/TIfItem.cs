@@ -59,7 +59,9 @@ namespace GarneLix.Trigger
             logic2.listType = v1.type;
             logic2.tag = null;
             logic2.text.Text = "";
-            init();
+            updateCombox();
+            updateValuePlane();
+            vtype1_Click(null, null);
         }
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -318,7 +320,11 @@ namespace GarneLix.Trigger
                 vSw.Visibility = Visibility.Hidden;
                 vNum.Visibility = Visibility.Visible;
                 vstr.Visibility = Visibility.Hidden;
-                vNum.Value = decimal.Parse(data.num2);
+                decimal n;
+                if (decimal.TryParse(data.num2, out n))
+                {
+                    vNum.Value = n;
+                }
             }
             else if (v1.type == 2)
             {
