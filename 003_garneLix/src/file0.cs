@@ -212,7 +212,7 @@ namespace GarneLix.Setting
             if (now == null || isInit) return;
             now.name = name.Text;
             ListBoxItem listItem = list.SelectedItem as ListBoxItem;
-            listItem.Content = now.id.ToString("000") + ". " + now.name;
+            if (listItem != null) listItem.Content = now.id.ToString("000") + ". " + now.name;
             win.edit();
         }
 
