@@ -81,6 +81,7 @@ namespace GarneLix.AVGMakerActor
             {
                 bd.items.Remove(body);
                 list.Items.Remove(list.SelectedItem);
+                body = null;
                 bd.write();
             }
         }
@@ -95,6 +96,11 @@ namespace GarneLix.AVGMakerActor
             {
                 editor.Visibility = Visibility.Visible;
                 del.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                editor.Visibility = Visibility.Collapsed;
+                del.Visibility = Visibility.Collapsed;
             }
         }
     }
