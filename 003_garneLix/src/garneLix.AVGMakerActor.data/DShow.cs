@@ -49,8 +49,8 @@ namespace GarneLix.AVGMakerActor.data
             WriteData wd = new WriteData();
             wd.aInt(id);
             wd.aByte(name.write());
-            wd.aInt(bitmap.Length);
-            wd.aByte(bitmap);
+            wd.aInt(bitmap == null ? 0 : bitmap.Length);
+            wd.aByte(bitmap ?? new byte[0]);
             wd.aInt(x);
             wd.aInt(y);
             wd.aInt(z);
