@@ -119,6 +119,19 @@ namespace GarneLix.ContrlAVG
                 wl1.IsEnabled = true;
                 wl2.IsEnabled = true;
             }
+            if (isInit) return;
+            data.args[4] = sender == wsr1 ? "0" : "1";
+            if (sender == wsr1)
+            {
+                data.args[5] = wv1.Value.ToString();
+                data.args[6] = wv2.Value.ToString();
+            }
+            else
+            {
+                if (wl1.tag is GarneLix.Data.DValue) data.args[5] = (wl1.tag as GarneLix.Data.DValue).id.ToString();
+                if (wl2.tag is GarneLix.Data.DValue) data.args[6] = (wl2.tag as GarneLix.Data.DValue).id.ToString();
+            }
+            setPicXY();
         }
 
         private void wr1_Checked(object sender, RoutedEventArgs e)
