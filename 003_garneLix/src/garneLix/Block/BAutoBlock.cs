@@ -86,8 +86,10 @@ namespace GarneLix.Block
             isInit = true;
             Tag = block;
             data = block;
-            Width = block.width;
-            Height = block.height;
+            width = (short)block.width;
+            height = (short)block.height;
+            Width = width * 48;
+            Height = height * 48;
             Z = data.GetResBlock(map).z;
             isInit = false;
             updateImage();
