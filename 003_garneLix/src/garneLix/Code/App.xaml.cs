@@ -100,8 +100,11 @@ namespace GarneLix
         {
             string text = "异常信息：" + e.Exception.Message + "\n";
             text += e.Exception.StackTrace;
-            WError wError = new WError(text);
-            wError.ShowDialog();
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                WError wError = new WError(text);
+                wError.ShowDialog();
+            }));
         }
 
         private void Application_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
