@@ -8,7 +8,7 @@ using System.Windows.Interop;
 
 namespace GarneLix.Contrl
 {
-    public class iFImageRadio: RadioButton
+    public class iFImageRadio: RadioButton, INotifyPropertyChanged
     {
         private BitmapImage m_image;
         private Rect rect;
