@@ -148,6 +148,7 @@ namespace GarneLix.Contrl
                 return;
             }
 
+            if (nowSelect == null) nowSelect = itemList[0];
             window.WMap wMap = new window.WMap(null);
             wMap.Owner = Window.GetWindow(this);
             if (wMap.ShowDialog() == true) {
@@ -170,7 +171,7 @@ namespace GarneLix.Contrl
 
         public void SetMap()
         {
-            if (nowSelect.tag != null) {
+            if (nowSelect != null && nowSelect.tag != null) {
                 Data.DMap map = nowSelect.tag as Data.DMap;
                 window.WMap wMap = new window.WMap(map);
                 wMap.Owner = Window.GetWindow(this);
@@ -185,7 +186,7 @@ namespace GarneLix.Contrl
 
         public void Copy()
         {
-            if (nowSelect.tag != null) {
+            if (nowSelect != null && nowSelect.tag != null) {
                 Data.DMap map = nowSelect.tag as Data.DMap;
                 Root.RF.SaveToClipboard<Data.DMap>(map);
             }
@@ -195,6 +196,7 @@ namespace GarneLix.Contrl
         {
             Data.DMap map = Root.RF.LoadForClipboard<Data.DMap>("MAP_CLIPBOARD");
             if (map != null) {
+                if (nowSelect == null) nowSelect = itemList[0];
                 map.id = Root.RV.NowProject.makerMapMaxId();
                 map.name = map.name + "_复制";
 
@@ -215,12 +217,21 @@ namespace GarneLix.Contrl
 
         public void Del()
         {
-            if (nowSelect.tag != null) {
+            if (nowSelect != null && nowSelect.tag != null) {
                 Data.DMap map = nowSelect.tag as Data.DMap;
                 if (MessageBox.Show(Window.GetWindow(this), Root.RF.T("确定要删除 ") + map.name + " 吗?", Root.RF.T("确认"), MessageBoxButton.OKCancel) == MessageBoxResult.OK) {
-                    maps.Remove(map);
+                    removeMaps(map);
                     nowSelect.fTD.Children.Remove(nowSelect);
                 }
+            }
+        }
+
+        private void removeMaps(Data.DMap map)
+        {
+            List<Data.DMap> children = maps.FindAll(m => m.fid == map.id);
+            maps.Remove(map);
+            foreach (Data.DMap c in children) {
+                removeMaps(c);
             }
         }
 
@@ -286,7 +297,7 @@ namespace GarneLix.Contrl
                 if (cm.Items[i] is MenuItem) {
                     MenuItem mi = cm.Items[i] as MenuItem;
                     if (mi.Name == "treeCreatDir" || mi.Name == "treeCopy" || mi.Name == "treeDel") {
-                        mi.IsEnabled = nowSelect.tag != null;
+                        mi.IsEnabled = nowSelect != null && nowSelect.tag != null;
                     } else if (mi.Name == "treePast") {
                         mi.IsEnabled = Clipboard.GetText() != null;
                     }
@@ -324,7 +335,9 @@ namespace GarneLix.Contrl
                                 if (targetTd != null && targetTd != td) {
                                     Data.DMap map = td.tag as Data.DMap;//这个就是被拖拽项目
 
-                                    if (targetTd.tag != null && (targetTd.tag as Data.DMap).fid == map.id) return;//如果目标地图是被拖拽 map 的子地图，那么就直接返回了，不干扰
+                                    TTreeData up = targetTd;
+                                    while (up != null && up != td) up = up.fTD;
+                                    if (up != null) return;//如果目标地图是被拖拽 map 的子地图或更深的后代地图，那么就直接返回了，不干扰
 
                                     int fId;
                                     if (targetTd.tag == null) {
