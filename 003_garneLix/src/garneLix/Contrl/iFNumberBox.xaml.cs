@@ -204,7 +204,7 @@ namespace GarneLix.Contrl
 
             if (oldText.Contains(StringPool.Get(3638)))
             {
-                if (oldText.Split('.')[1].Length >= this.PointLenth && SelectionStart > oldText.Split('.')[0].Length && textbox.SelectionLength == 0)
+                if (oldText.Split('.')[1].Length >= this.PointLenth && SelectionStart > oldText.Split('.')[0].Length && textbox.SelectionLength == 0 && e.Key != Key.Back && e.Key != Key.Delete)
                 {
                     e.Handled = true;
                     return;
@@ -218,7 +218,7 @@ namespace GarneLix.Contrl
             else
             if (oldText.Length == this.NumberLength)
             {
-                if (!(e.Key == Key.Decimal || e.Key == Key.OemPeriod))
+                if (!(e.Key == Key.Decimal || e.Key == Key.OemPeriod || e.Key == Key.Back || e.Key == Key.Delete || textbox.SelectionLength > 0))
                 {
                     e.Handled = true;
                     return;
