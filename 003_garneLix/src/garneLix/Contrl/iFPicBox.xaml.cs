@@ -382,7 +382,7 @@ namespace GarneLix.Contrl
                     imageRect.Margin = new Thickness(0, 5, 0, 0);
                 }
                 
-            }else if(isChar && anims.Count > 1)
+            }else if(isChar && anims != null && anims.Count > 1)
             {
                 grid.ClipToBounds = true;
                 imageRect.VerticalAlignment = VerticalAlignment.Top;
