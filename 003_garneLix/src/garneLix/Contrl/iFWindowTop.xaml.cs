@@ -25,6 +25,7 @@ namespace GarneLix.Contrl
                 set
                 {
                     title = value;
+                    OnPropertyChanged("Title");
                 }
             }
 
