@@ -174,6 +174,7 @@ namespace GarneLix.ContrlAVG
             {
                 DStory map = wMap.data;
 
+                if (nowSelect == null) nowSelect = itemList[0];
                 if (nowSelect.tag == null)
                 {
                     map.fid = -1;
@@ -193,7 +194,7 @@ namespace GarneLix.ContrlAVG
         }
         public void SetMap()
         {
-            if (nowSelect.tag != null)
+            if (nowSelect != null && nowSelect.tag != null)
             {
                 DStory story = nowSelect.tag as DStory;
                 WMapAVG wMap = new WMapAVG(story);
@@ -209,7 +210,7 @@ namespace GarneLix.ContrlAVG
         }
         public void Copy()
         {
-            if (nowSelect.tag != null)
+            if (nowSelect != null && nowSelect.tag != null)
             {
                 DStory story = nowSelect.tag as DStory;
                 RF.SaveToClipboard(story);
@@ -222,6 +223,7 @@ namespace GarneLix.ContrlAVG
             {
                 story.id = RV.NowProject.makerMapMaxId();
                 story.name = story.name + "_copy";
+                if (nowSelect == null) nowSelect = itemList[0];
                 if (nowSelect.tag == null)
                 {
                     story.fid = -1;
@@ -241,12 +243,12 @@ namespace GarneLix.ContrlAVG
         }
         public void Del()
         {
-            if (nowSelect.tag != null)
+            if (nowSelect != null && nowSelect.tag != null)
             {
                 DStory map = nowSelect.tag as DStory;
                 if (MessageBox.Show(Window.GetWindow(this), RF.T("confirmDeleteStory") + map.name + "?", RF.T("tip"), MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
-                    maps.Remove(map);
+                    removeStory(map);
                     nowSelect.fTD.Children.Remove(nowSelect);
                 }
             }
@@ -318,7 +320,7 @@ namespace GarneLix.ContrlAVG
                     var item = menu.Items[i] as MenuItem;
                     if (item.Name == "treeCopy" || item.Name == "treeDel" || item.Name == "treeCreatDir")
                     {
-                        item.IsEnabled=  nowSelect.tag != null;
+                        item.IsEnabled=  nowSelect != null && nowSelect.tag != null;
                     }
                     else if(item.Name == "treePast")
                     {
@@ -363,7 +365,7 @@ namespace GarneLix.ContrlAVG
                             if (de == DragDropEffects.Move && targetTd != null && targetTd != td)
                             {
                                 DStory story = td.tag as DStory;
-                                if(targetTd.tag != null && (targetTd.tag as DStory).fid == story.id)
+                                if(targetTd.tag != null && ((targetTd.tag as DStory).fid == story.id || isDescendant(targetTd, td)))
                                     return;
                                 int fid = 0;
                                 if (targetTd.tag == null)
@@ -518,7 +520,7 @@ namespace GarneLix.ContrlAVG
 
         private void treeStrat_Click(object sender, RoutedEventArgs e)
         {
-            if (nowSelect.tag != null)
+            if (nowSelect != null && nowSelect.tag != null)
             {
                 DStory story = nowSelect.tag as DStory;
                 if (story != null)
@@ -529,6 +531,20 @@ namespace GarneLix.ContrlAVG
                 changeIcon(rt);
                 nowSelect.Icon = Properties.Resources.BookStar;
             }
+        }
+        private void removeStory(DStory story)
+        {
+            maps.Remove(story);
+            List<DStory> children = maps.FindAll(s => s.fid == story.id);
+            foreach (DStory c in children)
+                removeStory(c);
+        }
+        private bool isDescendant(TTreeData target, TTreeData td)
+        {
+            for (TTreeData p = target.fTD; p != null; p = p.fTD)
+                if (p == td)
+                    return true;
+            return false;
         }
         void changeIcon(TTreeData td)
         {
