@@ -75,26 +75,26 @@ namespace GarneLix.Game
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
             psi.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             System.Diagnostics.Process.Start(psi).WaitForExit();
             psi = new System.Diagnostics.ProcessStartInfo("netsh", args2);
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
             psi.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             System.Diagnostics.Process.Start(psi).WaitForExit();
             psi = new System.Diagnostics.ProcessStartInfo("netsh", args3);
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
             psi.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             System.Diagnostics.Process.Start(psi).WaitForExit();
             args = string.Format(@"http add iplisten ipaddress=0.0.0.0:{0}", 605);
             psi = new System.Diagnostics.ProcessStartInfo("netsh", args);
             psi.Verb = "runas";
             psi.CreateNoWindow = true;
             psi.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-            psi.UseShellExecute = false;
+            psi.UseShellExecute = true;
             System.Diagnostics.Process.Start(psi).WaitForExit();
         }
 
@@ -128,7 +128,7 @@ namespace GarneLix.Game
             {
                 HttpListenerContext context = (HttpListenerContext)listenerContext;
                 string filename = context.Request.RawUrl.Remove(0, 1);
-                string filePath = System.Web.HttpUtility.UrlDecode(Path.Combine(localPath, filename), System.Text.Encoding.GetEncoding("utf-8"));
+                string filePath = Path.Combine(localPath, System.Web.HttpUtility.UrlDecode(filename, System.Text.Encoding.GetEncoding("utf-8")));
                 byte[] _responseArray = new byte[1];
                 if (filePath.IndexOf("@html") >= 0)
                 {
@@ -159,7 +159,8 @@ namespace GarneLix.Game
                 }
                 else
                 {
-                    if (!File.Exists(filePath))
+                    string rootPath = Path.GetFullPath(localPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                    if (!File.Exists(filePath) || !Path.GetFullPath(filePath).StartsWith(rootPath, StringComparison.OrdinalIgnoreCase))
                     {
                         Console.WriteLine("出现不存在的请求：" + filePath);
                         context.Response.StatusCode = (int)HttpStatusCode.NotFound;
