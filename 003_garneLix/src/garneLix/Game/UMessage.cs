@@ -162,7 +162,7 @@ namespace GarneLix.Game
 				}
 				else if (c == 60001)
 				{
-					string[] temp = TextToTemp(drawText, "【", "】", "#[0-9a-fA-F]{8}");
+					string[] temp = TextToTemp(drawText, "【", "】", "[0-9]{1,}\\s*,\\s*[0-9]{1,}\\s*,\\s*[0-9]{1,}");
 					color = new DColor(temp[0]);
 					drawText = temp[1];
 				}
@@ -203,7 +203,7 @@ namespace GarneLix.Game
 				}
 				else if (c == 60003)
 				{
-					string[] temp = TextToTemp(drawText, "【", "】", "(Ret\\[[0-9]{1,}\\])");
+					string[] temp = TextToTemp(drawText, "【", "】", "[0-9]{1,}");
 					int retn = int.Parse(temp[0]);
 					DValue v = Root.RF.FindValue(retn);
 					if (v != null)
@@ -290,7 +290,7 @@ namespace GarneLix.Game
                 }
                 else if (c == 60003)
                 {
-                    string[] temp = TextToTemp(otext, "【", "】", "(Ret\\[[0-9]{1,}\\])");
+                    string[] temp = TextToTemp(otext, "【", "】", "[0-9]{1,}");
                     int retn = int.Parse(temp[0]);
                     DValue v = Root.RF.FindValue(retn);
                     if (v != null)
@@ -318,7 +318,7 @@ namespace GarneLix.Game
 		{
 			string tempText = mainText.Substring(mainText.IndexOf(s) + 1, mainText.IndexOf(e) - (mainText.IndexOf(s) + 1)); ;
 			mainText = mainText.Substring(tempText.Length + s.Length + e.Length);
-			string atext = System.Text.RegularExpressions.Regex.Replace(tempText, rex, "");
+			string atext = System.Text.RegularExpressions.Regex.Match(tempText, rex).Value;
 			string btext = System.Text.RegularExpressions.Regex.Replace(atext, "^[\n]{1,}", "");
 			string ctext = System.Text.RegularExpressions.Regex.Replace(btext, "[\n]{1,}$", "");
 
@@ -335,10 +335,10 @@ namespace GarneLix.Game
 			text = System.Text.RegularExpressions.Regex.Replace(text, "#USER", ISprite.intToCharToASCII(60100));
 			text = System.Text.RegularExpressions.Regex.Replace(text, "#SCRET", ISprite.intToCharToASCII(60104) + "【");
 			text = System.Text.RegularExpressions.Regex.Replace(text, "#RET", ISprite.intToCharToASCII(60003) + "【");
-			text = System.Text.RegularExpressions.Regex.Replace(text, "#RUBY", ISprite.intToCharToASCII(60105));
 			text = System.Text.RegularExpressions.Regex.Replace(text, "#RUBYEND", ISprite.intToCharToASCII(60106));
-			text = System.Text.RegularExpressions.Regex.Replace(text, "#WAIT", ISprite.intToCharToASCII(60101));
+			text = System.Text.RegularExpressions.Regex.Replace(text, "#RUBY", ISprite.intToCharToASCII(60105));
 			text = System.Text.RegularExpressions.Regex.Replace(text, "#WAITIN", ISprite.intToCharToASCII(60103));
+			text = System.Text.RegularExpressions.Regex.Replace(text, "#WAIT", ISprite.intToCharToASCII(60101));
 			return text;
 		}
 
