@@ -512,7 +512,7 @@ namespace GarneLix.Root {
                 mapbyte = ((DStory)map).WriteData();
             }
 
-            if( RV.MapCut.Count > 0 && mapbyte.Length == RV.MapCut[0].Length ) {//地图未改变。
+            if( RV.MapCut.Count > 0 && mapbyte.Length == RV.MapCut[0].Length && ((IStructuralEquatable)mapbyte).Equals(RV.MapCut[0], StructuralComparisons.StructuralEqualityComparer) ) {//地图未改变。
             } else {
                 if( mapbyte != null ) {
                     RV.MapCut.Insert(0, mapbyte);
@@ -964,7 +964,7 @@ namespace GarneLix.Root {
         /// <param name="rex">不需要处理的字符串的标签</param>
         /// <returns>返回一个数组{0：处理后的字符串；1：截取后的未处理的字符串}</returns>
         public static string[] textTotemp( string mainText, string s, string e, string rex ) {
-            string strInit = mainText.Substring(mainText.IndexOf(s) + 1, mainText.IndexOf(e) - (mainText.IndexOf(s) + 1));
+            string strInit = mainText.Substring(mainText.IndexOf(s) + s.Length, mainText.IndexOf(e) - (mainText.IndexOf(s) + s.Length));
             mainText = mainText.Substring(strInit.Length + s.Length + e.Length);//当前文本处理后删除本段文本
             string temp = System.Text.RegularExpressions.Regex.Replace(strInit, rex, "");  //去掉变量[v10]或转义字符：[n]
             string temp1 = System.Text.RegularExpressions.Regex.Replace(temp, "\n", "");  //去掉\n
