@@ -71,12 +71,12 @@ namespace GarneLix.ContrlAVG
 
         private void reLoad()
         {
-            loadImage.Clear();
             if (m_timer != null)
             {
                 m_timer.Abort();
                 m_timer = null;
             }
+            loadImage = new Dictionary<string, int[]>();
         }
 
         private void startLoad()
@@ -359,6 +359,7 @@ namespace GarneLix.ContrlAVG
 
         private void initMusic(string path,int index)
         {
+            reLoad();
             DirectoryInfo root = new DirectoryInfo(path);
             // 列出下一下级的目录和文件
             var infos = root.GetFileSystemInfos();
