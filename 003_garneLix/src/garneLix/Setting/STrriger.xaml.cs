@@ -162,7 +162,7 @@ namespace GarneLix.Setting
 
         private void name_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (now == null || isInit) return;
+            if (now == null || isInit || list.SelectedItem == null) return;
             now.name = name.Text;
             ListBoxItem item = list.SelectedItem as ListBoxItem;
             item.Content = now.id.ToString() + "：" + now.name;
