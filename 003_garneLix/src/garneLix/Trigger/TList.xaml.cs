@@ -194,7 +194,16 @@ namespace GarneLix.Trigger {
                 } else {
                     evtf.addParent(indexE);
                 }
-                InsterEvent(indexl, addEvent(new List<DEvent>() { evtf }, evtf.parent, false));
+                var added = addEvent(new List<DEvent>() { evtf }, evtf.parent, false);
+                InsterEvent(indexl, added);
+                if (!this.Items.Contains(added[0])) {
+                    if (evtf.parent == null) {
+                        evets.Remove(evtf);
+                    } else {
+                        evtf.parent.events.Remove(evtf);
+                    }
+                    return;
+                }
                 onChange?.Invoke();
                 this.ScrollIntoView(this.SelectedItem);
             }
@@ -255,10 +264,10 @@ namespace GarneLix.Trigger {
             var lbi = (ListBoxItem)this.Items[fs];
             var evt = (DEvent)lbi.Content;
             if (evt.code >= 1000 || evt.code == -77) return null;
-            for (int i = fs; i < fs + SelectedItems.Count; i++) {
+            for (int i = fs; i < Items.Count; i++) {
                 var lbii = (ListBoxItem)this.Items[i];
                 var evttt = (DEvent)lbii.Content;
-                if (evttt.Deep == fsDeep && evttt.code != -77) {
+                if (evttt.Deep == fsDeep && evttt.code != -77 && SelectedItems.Contains(this.Items[i])) {
                     list.Add(evttt);
                 }
             }
