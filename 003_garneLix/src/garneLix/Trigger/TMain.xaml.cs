@@ -372,7 +372,7 @@ namespace GarneLix
                         if (actor != null)
                         {
 
-                            if (nowPage.image.dir > actor.getListAry()[nowPage.image.actionIndex].Length - 1)
+                            if (nowPage.image.actionIndex >= actor.getListAry().Length || nowPage.image.dir > actor.getListAry()[nowPage.image.actionIndex].Length - 1)
                             {
                                 imageHelp.Visibility = Visibility.Visible;
                                 tImage.none();
