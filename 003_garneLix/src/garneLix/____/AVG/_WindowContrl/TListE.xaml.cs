@@ -444,7 +444,13 @@ namespace GarneLix.ContrlAVG
                     reData.addParent(regionIndex);
                 }
                 isUpdate = false;
-                InsterEvent(index, addEvent(new List<DRegion>() { reData }, reData.parent,false));
+                List<ListBoxItem> added = addEvent(new List<DRegion>() { reData }, reData.parent,false);
+                InsterEvent(index, added);
+                if (!Items.Contains(added[0]))
+                {
+                    list.Remove(reData);
+                    return;
+                }
                 oldIndex = this.SelectedIndex - 1;
                 reSelection();
                 updateImage(0);
@@ -489,8 +495,15 @@ namespace GarneLix.ContrlAVG
                 renewR.addParent(regionIndex+1);
             }
             isUpdate = false;
-            InsterEvent(index + 1, addEvent(new List<DRegion>() { renewR }, renewR.parent, false));
-            SelectedIndex = SelectedIndex+1;
+            int insertIndex = index + 1 + getEvent(data, isAddItem(data)).Count();
+            List<ListBoxItem> added = addEvent(new List<DRegion>() { renewR }, renewR.parent, false);
+            InsterEvent(insertIndex, added);
+            if (!Items.Contains(added[0]))
+            {
+                list.Remove(renewR);
+                return;
+            }
+            SelectedIndex = insertIndex;
             updateImage(0);
             if (sl != null) sl();
         }
@@ -573,10 +586,10 @@ namespace GarneLix.ContrlAVG
             {
                 return null;
             }
-            for (int i = minIndex; i < minIndex+SelectedItems.Count; i++)
+            for (int i = minIndex; i < Items.Count; i++)
             {
                 DRegion temp = (this.Items[i] as ListBoxItem).Content as DRegion;
-                if (temp.Deep == minDeep&&temp.code!=-77)
+                if (temp.Deep == minDeep&&temp.code!=-77&&SelectedItems.Contains(this.Items[i]))
                 {
                     list.Add(temp);
                 }
@@ -687,6 +700,7 @@ namespace GarneLix.ContrlAVG
                     byses.Add(list[i].write());
                 }
                 Root.RF.SaveToClipboard(byses);
+                Root.RV.MainWindow.mainPlaneAVG.RevokeSave(map);
                 for (int i = 0; i < list.Count; i++)
                 {
                     if (list[i].parent==null)
@@ -702,6 +716,7 @@ namespace GarneLix.ContrlAVG
                 Items.Clear();
                 InsterEvent(-1, addEvent(evets,null));
                 reSelection();
+                if (sl != null) sl();
             }
         }
 
