@@ -254,6 +254,7 @@ namespace GarneLix.Contrl
         /// </summary>
         public void drawItem(int level, int x, int y, int w, int h)
         {
+            bool locked = false;
             try
             {
                 if (x < 0 || y < 0) return;
@@ -281,6 +282,7 @@ namespace GarneLix.Contrl
                     size = RV.NowProject.blockSize;
                 }
                 wBitmap[level].Lock();
+                locked = true;
                 g[level].CompositingMode = CompositingMode.SourceCopy;
                 g[level].FillRectangle(System.Drawing.Brushes.Transparent, new System.Drawing.Rectangle(tx * size, ty * size, tw * size, th * size));
                 g[level].CompositingMode = CompositingMode.SourceOver;
@@ -348,11 +350,12 @@ namespace GarneLix.Contrl
                 }
                 wBitmap[level].AddDirtyRect(new Int32Rect(tx * size, ty * size, tw * size, th * size));
                 wBitmap[level].Unlock();
+                locked = false;
                 mainImage[level].Source = wBitmap[level];
             }
             catch
             {
-
+                if (locked) wBitmap[level].Unlock();
             }
         }
         /// <summary>
