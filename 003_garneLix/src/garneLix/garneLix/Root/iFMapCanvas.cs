@@ -301,6 +301,8 @@ namespace GarneLix.Contrl
             if (yy + hh > map.height)
                 hh = map.height - yy;
             wBitmap[level].Lock();
+            try
+            {
             g[level].CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
             g[level].FillRectangle(System.Drawing.Brushes.Transparent, new System.Drawing.Rectangle(xx * size, yy * size, ww * size, hh * size));
             g[level].CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
@@ -378,7 +380,11 @@ namespace GarneLix.Contrl
             }
             
             wBitmap[level].AddDirtyRect(new Int32Rect(xx * size, yy * size, ww * size, hh * size));
-            wBitmap[level].Unlock();
+            }
+            finally
+            {
+                wBitmap[level].Unlock();
+            }
             mainImage[level].Source = wBitmap[level];
         }
 
@@ -438,7 +444,7 @@ namespace GarneLix.Contrl
             Rectangle ractStart = new Rectangle();
             ImageBrush start = new ImageBrush();
             var DResScene = RV.NowRes.FindResMap(map.backgroundId);
-            var decImage = DResScene.getDecImage(id);
+            var decImage = DResScene != null ? DResScene.getDecImage(id) : null;
             start.ImageSource = decImage;
             start.ViewboxUnits = BrushMappingMode.Absolute;
             ractStart.Fill = start;
