@@ -150,6 +150,11 @@ public partial class PAndroid : GarneLix.window.WToolsBase
                 this.packKey.Focus();
                 return;
             }
+            if (this.path.Text == "")
+            {
+                MessageBox.Show(this, Root.RF.T("请选择正确的导出目录"), Root.RF.T("错误"));
+                return;
+            }
             this.IsEnabled = false;
             Root.RV.PInfo.pack.AndroidIcon = this.iconS;
             Root.RV.PInfo.pack.AndroidPackKey = (this.packS = this.packKey.Text);
@@ -231,11 +236,13 @@ public partial class PAndroid : GarneLix.window.WToolsBase
             {
                 0
             });
+            try
+            {
             string text = AppDomain.CurrentDomain.BaseDirectory;
             string workPath = Root.RV.WorkPath;
             string text2 = text + "ANDROID_CACHE\\";
             string text3 = this.pathS;
-            if (text3.IndexOf("\\") != text3.Length - 1)
+            if (!text3.EndsWith("\\"))
             {
                 text3 += "\\";
             }
@@ -333,33 +340,33 @@ public partial class PAndroid : GarneLix.window.WToolsBase
                 string text12 = text + "aapt.exe";
                 string text13 = text + "signTool.jar";
                 string text16 = text3 + this.nameS;
-                string text17 = "\"" + this.packS.Replace(".", "\\") + "\\";
-                startcmd("cmd", text12 + " package -f -M " + text2 + "AndroidManifest.xml -S " + text2 + "res -I " + text + "ANDROID_BASE_LIB -F " + text2 + "resources.ap_", " /c ");
+                string text17 = text2 + this.packS.Replace(".", "\\") + "\\";
+                startcmd("cmd", "\"" + text12 + "\" package -f -M \"" + text2 + "AndroidManifest.xml\" -S \"" + text2 + "res\" -I \"" + text + "ANDROID_BASE_LIB\" -F \"" + text2 + "resources.ap_\"", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     40
                 });
-                startcmd("cmd", text10 + " -jar " + text11 + " --dex --output= " + text + "ANDROID_DEX_LIB " + text2 + "APP_BUILD.dex " + text2 + "src " + text17 + "gen", " /c ");
+                startcmd("cmd", text10 + " -jar \"" + text11 + "\" --dex --output= \"" + text + "ANDROID_DEX_LIB\" \"" + text2 + "APP_BUILD.dex\" \"" + text2 + "src\" \"" + text17 + "gen\"", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     50
                 });
-                startcmd("cmd", text10 + " -jar " + text13 + " " + text2 + "resources.ap_ " + text2 + "APP_BUILD.dex  " + text2 + "assets", " /c ");
+                startcmd("cmd", text10 + " -jar \"" + text13 + "\" \"" + text2 + "resources.ap_\" \"" + text2 + "APP_BUILD.dex\"  \"" + text2 + "assets\"", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     60
                 });
-                startcmd("cmd", text12 + " package -f -S " + text2 + "res -I " + text + "ANDROID_BASE_LIB -A " + text2 + "assets -M " + text2 + "AndroidManifest.xml -F " + text2 + "resources.ap_", " /c ");
+                startcmd("cmd", "\"" + text12 + "\" package -f -S \"" + text2 + "res\" -I \"" + text + "ANDROID_BASE_LIB\" -A \"" + text2 + "assets\" -M \"" + text2 + "AndroidManifest.xml\" -F \"" + text2 + "resources.ap_\"", " /c ");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     70
                 });
-                startcmd("cmd", text10 + " -jar " + text + "apkUtils.jar set " + text16 + ".apk " + text2 + "resources.ap_ " + text2 + "APP_BUILD.dex " + text2 + "assets " + text2 + "sign " + text2 + "sign.keystore KEYSTORE_PASSWORD", " /c");
+                startcmd("cmd", text10 + " -jar \"" + text + "apkUtils.jar\" set \"" + text16 + ".apk\" \"" + text2 + "resources.ap_\" \"" + text2 + "APP_BUILD.dex\" \"" + text2 + "assets\" \"" + text2 + "sign\" \"" + text2 + "sign.keystore\" KEYSTORE_PASSWORD", " /c");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     80
                 });
-                startcmd("cmd", text10 + " -jar " + text + "apkSetName.jar " + text16 + ".apk", " /c");
+                startcmd("cmd", text10 + " -jar \"" + text + "apkSetName.jar\" \"" + text16 + ".apk\"", " /c");
                 base.Dispatcher.Invoke(u, new object[]
                 {
                     90
@@ -370,6 +377,15 @@ public partial class PAndroid : GarneLix.window.WToolsBase
                     100
                 });
             }
+            }
+            catch (Exception ex)
+            {
+                base.Dispatcher.Invoke(new Action(() =>
+                {
+                    this.IsEnabled = true;
+                    MessageBox.Show(this, ex.Message, Root.RF.T("错误"));
+                }));
+            }
         }
         public static string startcmd(string command, string argument, string file)
         {
@@ -378,6 +394,7 @@ public partial class PAndroid : GarneLix.window.WToolsBase
             {
                 Process process = new Process();
                 process.StartInfo.FileName = command;
+                process.StartInfo.Arguments = file + "\"" + argument + "\"";
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.RedirectStandardInput = true;
                 process.StartInfo.RedirectStandardOutput = true;
@@ -385,8 +402,9 @@ public partial class PAndroid : GarneLix.window.WToolsBase
                 process.StartInfo.CreateNoWindow = true;
                 process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
                 process.Start();
-                process.StandardInput.WriteLine(argument + " exit");
+                process.BeginErrorReadLine();
                 process.StandardInput.AutoFlush = true;
+                process.StandardInput.Close();
                 string text = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 process.Close();
