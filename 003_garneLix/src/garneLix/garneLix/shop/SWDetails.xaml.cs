@@ -403,7 +403,7 @@ namespace GarneLix.shop
                 case 1:
                     //获取下载地址
                     string downUrl = dj.json.Value<string>("url");
-                    string file = Root.RV.TInfo.downPath + this.data.name + "." + this.data.suffix;
+                    string file = Root.RV.TInfo.downPath + this.data.name.Substring(this.data.name.LastIndexOfAny(new[] { '\\', '/' }) + 1) + "." + this.data.suffix;
                     Root.RP.DirCreat(Root.RV.TInfo.downPath);
                     //调用 下载器 下载
                     Root.RA.DoDownTask(this.data.id, file, downUrl);
@@ -414,8 +414,8 @@ namespace GarneLix.shop
                         timer = new DispatcherTimer();
                         timer.Interval = TimeSpan.FromMilliseconds(100);
                         timer.Tick += Timer_Tick;
-                        timer.Start();
                     }
+                    timer.Start();
                     break;
                 
             }
