@@ -152,20 +152,20 @@ namespace GarneLix.window
             }
             if (data.animationDir.children.Count > 0)
             {
-                eachTreeBase(data, data.animationDir.children[0], 4, false, rd, false);
+                eachTreeBase(data, data.animationDir.children[0], 0, false, rd, false);
                 for (int i = 0; i < data.res.resAnim.Count; i++)
                 {
                     var animBase = data.res.resAnim[i];
 
                     animBase.id = main.MakerAnimId();
 
-                    string path = basePath[4];
-                    string oldpath = basePath[4] + animBase.file;
+                    string path = basePath[0];
+                    string oldpath = basePath[0] + animBase.file;
                     oldpath = oldpath.Substring(0, oldpath.LastIndexOf('/') + 1);
 
                     if (isNewDir)
                     {
-                        path = path.Replace(basePath[4], basePath[4] + data.name + '/');
+                        path = path.Replace(basePath[0], basePath[0] + data.name + '/');
                     }
                     path = path + animBase.file;
 
@@ -282,7 +282,7 @@ namespace GarneLix.window
                             var extN = Root.RP.FileExtensionName(fp);
                             var name = fp.Substring(0, fp.LastIndexOf('.'));
 
-                            name = name + '_' + extN;
+                            name = name + '_' + Path.GetExtension(fp);
 
                             fp = name;
                         }
