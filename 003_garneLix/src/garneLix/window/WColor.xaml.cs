@@ -180,6 +180,7 @@ namespace GarneLix.window
                 (byte)(_hsValue.G + 2 * (255 - _hsValue.G) * (_lValue - 0.5)),
                 (byte)(_hsValue.B + 2 * (255 - _hsValue.B) * (_lValue - 0.5)));
             }
+            selectedColor.A = (byte)OpacitySlider.Value;
             RedSlider.Value = selectedColor.R;
             GreenSlider.Value = selectedColor.G;
             BlueSlider.Value = selectedColor.B;
@@ -229,6 +230,7 @@ namespace GarneLix.window
                 HlsColor hlsColor = new HlsColor(HueSlider.Value,
                     LuminanceSlider.Value / 100, SaturationSlider.Value / 100);
                 selectedColor = Hls2Rgb(hlsColor);
+                selectedColor.A = (byte)OpacitySlider.Value;
                 switch (((Slider)sender).Name)
                 {
                     case "HueSlider":
