@@ -122,6 +122,7 @@ namespace GarneLix.WindowAVG
             ListBoxItem selectedLBI = list.SelectedItem as ListBoxItem;
             var item = selectedLBI.Tag as DataAvg.DSetBGM;
             data.Remove(item);
+            now = null;
             listInit();
         }
 
@@ -174,6 +175,8 @@ namespace GarneLix.WindowAVG
 
         private void bgmbutton_Click(object sender, RoutedEventArgs e)
         {
+            if (now == null)
+                return;
             GarneLix.Data.DSetSound sSound = new GarneLix.Data.DSetSound();
             sSound.file = now.music;
             sSound.volume = 100;
