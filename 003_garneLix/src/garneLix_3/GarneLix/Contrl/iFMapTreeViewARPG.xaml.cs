@@ -148,6 +148,7 @@ namespace GarneLix.Contrl
             if (windoew.ShowDialog() == true)
             {
                 DMapARPG data = windoew.map;
+                if (nowSelect == null) nowSelect = itemList[0];
                 if (nowSelect.tag == null)
                 {
                     data.fid = -1;
@@ -166,7 +167,7 @@ namespace GarneLix.Contrl
         }
         public void SetMap()
         {
-            if (nowSelect.tag != null)
+            if (nowSelect != null && nowSelect.tag != null)
             {
                 DMapARPG data = nowSelect.tag as DMapARPG;
                 WMapARPG windoew = new WMapARPG(data);
@@ -181,7 +182,7 @@ namespace GarneLix.Contrl
         }
         public void Copy()
         {
-            if (nowSelect.tag != null)
+            if (nowSelect != null && nowSelect.tag != null)
             {
                 DMapARPG data = nowSelect.tag as DMapARPG;
                 Root.RF.SaveToClipboard(data);
@@ -194,6 +195,7 @@ namespace GarneLix.Contrl
             {
                 data.id = Root.RV.NowProject.makerMapMaxId();
                 data.name = data.name + "_复制";
+                if (nowSelect == null) nowSelect = itemList[0];
                 if (nowSelect.tag == null)
                 {
                     data.fid = -1;
@@ -212,15 +214,33 @@ namespace GarneLix.Contrl
         }
         public void Del()
         {
-            if (nowSelect.tag != null)
+            if (nowSelect != null && nowSelect.tag != null)
             {
                 DMapARPG data = nowSelect.tag as DMapARPG;
                 if (MessageBox.Show(Window.GetWindow(this), Root.RF.T("确定要删除该地图吗？\n") + data.name + "\n", Root.RF.T("删除"), MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                 {
                     maps.Remove(data);
+                    removeChildren(data.id);
                     nowSelect.fTD.Children.Remove(nowSelect);
                 }
             }
+        }
+        private void removeChildren(short id)
+        {
+            List<DMapARPG> children = maps.FindAll(m => m.fid == id);
+            foreach (DMapARPG c in children)
+            {
+                maps.Remove(c);
+                removeChildren(c.id);
+            }
+        }
+        private bool isUnder(TTreeData node, TTreeData ancestor)
+        {
+            for (TTreeData p = node.fTD; p != null; p = p.fTD)
+            {
+                if (p == ancestor) return true;
+            }
+            return false;
         }
 
         private void CommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -287,7 +307,7 @@ namespace GarneLix.Contrl
                     MenuItem mi = cm.Items[i] as MenuItem;
                     if (mi.Name == "treeCopy" || mi.Name == "treeDel" || mi.Name == "treeCreatDir")
                     {
-                        mi.IsEnabled = nowSelect.tag != null;
+                        mi.IsEnabled = nowSelect != null && nowSelect.tag != null;
                     }
                     else if (mi.Name == "treePast")
                     {
@@ -328,7 +348,7 @@ namespace GarneLix.Contrl
                                 if (targetTd != null && targetTd != td)
                                 {
                                     DMapARPG tdData = td.tag as DMapARPG;
-                                    if (targetTd.tag != null && (targetTd.tag as DMapARPG).fid == tdData.id) return;
+                                    if (targetTd.tag != null && isUnder(targetTd, td)) return;
 
                                     int fid = 0;
                                     if (targetTd.tag == null)
