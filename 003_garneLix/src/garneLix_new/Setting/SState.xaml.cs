@@ -216,7 +216,7 @@ namespace GarneLix.Setting
             now.name = name.Text;
 
             ListBoxItem lb = list.SelectedItem as ListBoxItem;
-            lb.Content = now.id + "." + now.name;
+            if (lb != null) lb.Content = now.id + "." + now.name;
             win.edit();
 
             state.changeText(now.id, now.name);
