@@ -111,7 +111,7 @@ namespace GarneLix.window
                     if (isSelect)
                     {
                         blc.IsEnable = false;
-                        blc.tag2 = blc.IsSelected;
+                        blc.tag2 = blc.IsCheckSelect;
                         blc.IsCheckSelect = true;
                     }
                     else
@@ -472,7 +472,7 @@ namespace GarneLix.window
                     writeFile(Root.RV.WorkPath + "block/" + rs5.file, ref pos, list, res.fileList);
                 }
             }
-            string[] actorsubname = { "idle_left", "skill02_left", "skill02_right", "idle_right", "move_left", "skill03_left", "move_right", "skill03_right", "skill04_left", "hurt_right", "death_left", "hurt_left", "death_right", "attack01_left", "attack01_right", "attack02_left", "attack02_right", "attack03_left", "attack03_right", "skill01_left", "skill01_right" };
+            string[] actorsubname = { "idle_left", "idle_right", "move_left", "move_right", "hurt_left", "hurt_right", "death_left", "death_right", "attack01_left", "attack01_right", "attack02_left", "attack02_right", "attack03_left", "attack03_right", "skill01_left", "skill01_right" };
             ObservableCollection<TTreeData> rs2 = r4.getTreeData();
             res.actorDir = new DTreeBase(Root.RF.T("角色"));
             foreach (TTreeData td in eachTree(rs2[0], res.actorDir))
