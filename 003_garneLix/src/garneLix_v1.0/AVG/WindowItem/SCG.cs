@@ -117,6 +117,7 @@ namespace GarneLix.WindowAVG
 			DSetCG et=a.Tag as DSetCG;
 			data.Remove(et);
 			listInit(0);
+			if(data.Count==0) now=null;
 		}
 		//文本改变触发
 		private void name_TextChanged(object sender, TextChangedEventArgs e)
