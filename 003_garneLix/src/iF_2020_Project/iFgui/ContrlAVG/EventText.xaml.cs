@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -68,8 +69,8 @@ namespace GarneLix.ContrlAVG {
             face_pic.setText(data.args[8]);
             wr1.IsChecked = data.args[9].IndexOf(DEvent.po_right) >= 0;
             wr2.IsChecked = data.args[9].IndexOf(DEvent.po_left) >= 0;
-            fxNum.Value = int.Parse(data.args[9].Split('_')[1]);
-            fyNum.Value = int.Parse(data.args[10].Split('_')[1]);
+            fxNum.Value = decimal.Parse(data.args[9].Split('_')[1], CultureInfo.InvariantCulture);
+            fyNum.Value = decimal.Parse(data.args[10].Split('_')[1], CultureInfo.InvariantCulture);
             jj.Value = (decimal)(double.Parse(data.args[6]) / 100);
             hj.Value = (decimal)(double.Parse(data.args[7]) / 100);
             nxNum.Value = int.Parse(data.args[11]);
