@@ -102,7 +102,7 @@ namespace GarneLix.Contrl
             for (int i = 0; i < scene.decorates.Count; i++)
             {
                 var block = Root.RV.NowRes.FindResDecorate(scene.decorates[i]);
-                if (block.isBack)
+                if (block != null && block.isBack)
                 {
                     pb.Children.Add(MakerDecirare(x, y, block, 
                         block.name, 3, i));
@@ -126,7 +126,7 @@ namespace GarneLix.Contrl
             for (int i = 0; i < scene.decorates.Count; i++)
             {
                 var block = Root.RV.NowRes.FindResDecorate(scene.decorates[i]);
-                if (!block.isBack)
+                if (block != null && !block.isBack)
                 {
                     pdec.Children.Add(MakerDecirare(x, y, block,
                         block.name, 4, i));
