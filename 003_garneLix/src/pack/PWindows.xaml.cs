@@ -106,6 +106,8 @@ namespace GarneLix.pack
         private void packDo()
         {
             update ss = new update(updateText);
+            try
+            {
             if (packType == 0)
             {
                 this.Dispatcher.Invoke(ss, new object[] { Root.RF.T("正在创建目录"), 10 });
@@ -252,6 +254,12 @@ namespace GarneLix.pack
                 Root.RP.FileDel(endPath + "\\data\\.gitignore");
 
             }
+            }
+            catch (Exception ex)
+            {
+                this.Dispatcher.Invoke(new update(updateFail), new object[] { ex.Message, 0 });
+                return;
+            }
 
             update sz = new update(updateGo);
             this.Dispatcher.Invoke(sz, new object[] { "", 0 });
@@ -271,6 +279,17 @@ namespace GarneLix.pack
         {
             test.Text = text;
             bar.Value = num;
+        }
+
+        private void updateFail(String text, int num)
+        {
+            bar.Value = 0;
+            pathButton.IsEnabled = true;
+            path.IsEnabled = true;
+            cancelBtn.IsEnabled = true;
+            cancelBtn.Content = Root.RF.T("发布");
+            test.Text = Root.RF.T("填写导出路径，点击发布");
+            MessageBox.Show(this, text, Root.RF.T("错误"));
         }
 
         private void updateGo(String text, int num)
