@@ -565,6 +565,13 @@ namespace GarneLix.Contrl
                         string newPath1 = newPath.Replace(RV.WorkPath + nextPath[type], "");
                         db.file = db.file.Replace(oldPath1, newPath1);
                     }
+                    else if (td.tag is string)
+                    {
+                        string oldDir = oldPath.TrimEnd('/');
+                        string tagPath = td.tag as string;
+                        if (tagPath.StartsWith(oldDir))
+                            td.tag = newPath.TrimEnd('/') + tagPath.Substring(oldDir.Length);
+                    }
                 }
             }
         }
@@ -581,7 +588,7 @@ namespace GarneLix.Contrl
                 {
                     string oldPath = td.Name;
                     string newPath = oldPath.Substring(0, oldPath.LastIndexOf('/'));
-                    newPath = newPath.Substring(0, newPath.LastIndexOf('/'));
+                    newPath = newPath.Substring(0, newPath.LastIndexOfAny(new char[] { '/', '\\' }));
                     newPath = newPath + '/' + wtb.RText + '/';
                     if (RP.DirChangeName(oldPath, newPath))
                     {
@@ -669,7 +676,7 @@ namespace GarneLix.Contrl
                     delItems(ttd.Children[a], false);
                 }
             }
-            ttd.fTD.Children.Remove(ttd);
+            if (ttd.fTD != null) ttd.fTD.Children.Remove(ttd);
         }
         /// <summary>
         /// 删除指定文件树形菜单项
@@ -1058,20 +1065,35 @@ namespace GarneLix.Contrl
                                     DResActor db = td.tag as DResActor;
                                     string oldPath = RV.WorkPath + nextPath[1] + db.file;
                                     string newPath = targetTd.Name + db.file.Substring(db.file.LastIndexOf('/') + 1);
+                                    List<string> moved = new List<string>();
                                     try
                                     {
                                         string[] ss = db.getActorFiles();
                                         for (int a = 0; a < ss.Length; a++)
                                         {
                                             if (System.IO.File.Exists(oldPath + ss[a] + ".ifa"))
+                                            {
                                                 System.IO.File.Move(oldPath + ss[a] + ".ifa", newPath + ss[a] + ".ifa");
+                                                moved.Add(ss[a]);
+                                            }
                                         }
                                         db.file = newPath.Replace(RV.WorkPath + nextPath[1], "");
                                         td.fTD.Children.Remove(td);
                                         targetTd.add(td);
                                     }
-                                    catch
+                                    catch (Exception ex)
                                     {
+                                        for (int a = 0; a < moved.Count; a++)
+                                        {
+                                            try
+                                            {
+                                                System.IO.File.Move(newPath + moved[a] + ".ifa", oldPath + moved[a] + ".ifa");
+                                            }
+                                            catch
+                                            {
+                                            }
+                                        }
+                                        MessageBox.Show(Window.GetWindow(this), ex.Message);
                                     }
                                 }
                                 else if (type == 2)
@@ -1105,10 +1127,17 @@ namespace GarneLix.Contrl
                                     {
                                         if (System.IO.File.Exists(oldPath))
                                         {
-                                            System.IO.File.Move(oldPath, newPath);
-                                            db.file = newPath.Replace(RV.WorkPath + nextPath[5], "");
-                                            td.fTD.Children.Remove(td);
-                                            targetTd.add(td);
+                                            try
+                                            {
+                                                System.IO.File.Move(oldPath, newPath);
+                                                db.file = newPath.Replace(RV.WorkPath + nextPath[5], "");
+                                                td.fTD.Children.Remove(td);
+                                                targetTd.add(td);
+                                            }
+                                            catch (Exception ex)
+                                            {
+                                                MessageBox.Show(Window.GetWindow(this), ex.Message);
+                                            }
                                         }
                                     }
                                 }
@@ -1117,20 +1146,35 @@ namespace GarneLix.Contrl
                                     DResActorARPG db = td.tag as DResActorARPG;
                                     string oldPath = RV.WorkPath + nextPath[11] + db.file;
                                     string newPath = targetTd.Name + db.file.Substring(db.file.LastIndexOf('/') + 1);
+                                    List<string> moved = new List<string>();
                                     try
                                     {
                                         string[] ss = db.getActorFiles();
                                         for (int a = 0; a < ss.Length; a++)
                                         {
                                             if (System.IO.File.Exists(oldPath + ss[a] + ".ifa"))
+                                            {
                                                 System.IO.File.Move(oldPath + ss[a] + ".ifa", newPath + ss[a] + ".ifa");
+                                                moved.Add(ss[a]);
+                                            }
                                         }
                                         db.file = newPath.Replace(RV.WorkPath + nextPath[11], "");
                                         td.fTD.Children.Remove(td);
                                         targetTd.add(td);
                                     }
-                                    catch
+                                    catch (Exception ex)
                                     {
+                                        for (int a = 0; a < moved.Count; a++)
+                                        {
+                                            try
+                                            {
+                                                System.IO.File.Move(newPath + moved[a] + ".ifa", oldPath + moved[a] + ".ifa");
+                                            }
+                                            catch
+                                            {
+                                            }
+                                        }
+                                        MessageBox.Show(Window.GetWindow(this), ex.Message);
                                     }
                                 }
                             }
