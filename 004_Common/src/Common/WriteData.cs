@@ -129,7 +129,7 @@ namespace iFActorEditor
             {
                 IFormatter formatter = new BinaryFormatter();
                 formatter.Serialize(ms, obj);
-                return ms.GetBuffer();
+                return ms.ToArray();
 
             }
         }
