@@ -202,7 +202,7 @@ namespace GarneLix.Root
             {
                 IFormatter formatter = new BinaryFormatter();
                 formatter.Serialize(ms, obj);
-                return ms.GetBuffer();
+                return ms.ToArray();
             }
         }
 
