@@ -72,6 +72,7 @@ namespace GarneLix.SelfUI.ctrl
                     else if (c == 60003)
                     {
                         string[] tems = textTotemp(text, iChar.c_tem_start, iChar.e, iFont.S_ChildText);
+                        text = tems[1];
                     }
                     else
                     {
@@ -137,7 +138,8 @@ namespace GarneLix.SelfUI.ctrl
                 }
                 else if (className == 60003)
                 {
-                    continue;
+                    string[] tems = textTotemp(text, iChar.c_tem_start, iChar.e, iFont.S_ChildText);
+                    text = tems[1];
                 }
                 else
                 {
