@@ -16,13 +16,13 @@ namespace GarneLix.SelfUI.ctrl {
         int dy;
         public double Width {
             get {
-                double w = 0; for (int i = 0; i < list.Count; i++) { if (list[i].Visible && list[i].X + list[i].Width > w) w = list[i].X + list[i].Width - x; }
+                double w = 0; for (int i = 0; i < list.Count; i++) { if (list[i].Visible && list[i].X + list[i].Width - x > w) w = list[i].X + list[i].Width - x; }
                 return w;
             }
         }
         public double Height {
             get {
-                double h = 0; for (int i = 0; i < list.Count; i++) { if (list[i].Visible && list[i].Y + list[i].Height > h) h = list[i].Y + list[i].Height - y; }
+                double h = 0; for (int i = 0; i < list.Count; i++) { if (list[i].Visible && list[i].Y + list[i].Height - y > h) h = list[i].Y + list[i].Height - y; }
                 return h;
             }
         }
