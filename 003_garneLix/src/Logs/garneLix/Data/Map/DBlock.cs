@@ -107,7 +107,7 @@ namespace GarneLix.Data
             {
                 mapId = map.backgroundId;
                 DResScene resScene = RV.NowRes.FindResMap(map.backgroundId);
-                if (id < resScene.blocks.Count)
+                if (resScene != null && id < resScene.blocks.Count)
                 {
                     info1 = RV.NowRes.FindResBlock(resScene.blocks[id].id);
                 }
