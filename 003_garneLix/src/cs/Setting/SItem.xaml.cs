@@ -176,7 +176,7 @@ namespace GarneLix.Setting
                 return;
             this.now.name = this.name.Text;
             ListBoxItem item = this.list.SelectedItem as ListBoxItem;
-            item.Content = this.now.id.ToString("000") + ":" + this.now.name;
+            if (item != null) item.Content = this.now.id.ToString("000") + ":" + this.now.name;
             this.win.edit();
         }
 
