@@ -78,7 +78,7 @@ namespace GarneLix.window
                     if (isSelect)
                     {
                         ttd.IsEnable = false;
-                        ttd.tag2 = ttd.IsSelected;
+                        ttd.tag2 = ttd.IsCheckSelect;
                         ttd.IsCheckSelect = true;
                     }
                     else
@@ -96,7 +96,7 @@ namespace GarneLix.window
                     if (isSelect)
                     {
                         ttd.IsEnable = false;
-                        ttd.tag2 = ttd.IsSelected;
+                        ttd.tag2 = ttd.IsCheckSelect;
                         ttd.IsCheckSelect = true;
                     }
                     else
