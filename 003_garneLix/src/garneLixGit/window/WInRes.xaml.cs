@@ -122,7 +122,7 @@ namespace GarneLix.window
                     if (isSelect)
                     {
                         ttd.IsEnable = false;
-                        ttd.tag2 = ttd.IsSelected;
+                        ttd.tag2 = ttd.IsCheckSelect;
                         ttd.IsCheckSelect = true;
                     }
                     else
@@ -140,7 +140,7 @@ namespace GarneLix.window
                     if (isSelect)
                     {
                         ttd.IsEnable = false;
-                        ttd.tag2 = ttd.IsSelected;
+                        ttd.tag2 = ttd.IsCheckSelect;
                         ttd.IsCheckSelect = true;
                     }
                     else
