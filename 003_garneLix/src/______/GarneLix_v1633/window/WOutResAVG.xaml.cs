@@ -67,10 +67,10 @@ namespace GarneLix.window
                 {
                     DResAnimBase rs = tt.tag as DResAnimBase;
                     dr.res.resAnim.Add(rs);
-                    string dir = Root.RV.WorkPath + "./res/face/" + rs.file.Substring(0, rs.file.LastIndexOf('/') + 1);
+                    string dir = Root.RV.WorkPath + "res/animation/" + rs.file.Substring(0, rs.file.LastIndexOf('/') + 1);
                     if (rs is DResAnimFrame)
                     {
-                        WOutResARPG.writeFile(Root.RV.WorkPath + "./res/face/" + rs.file, ref pos, listByte, dr.fileList);
+                        WOutResARPG.writeFile(Root.RV.WorkPath + "res/animation/" + rs.file, ref pos, listByte, dr.fileList);
                     }
                     else if (rs is DResAnimParticle)
                     {
