@@ -212,7 +212,7 @@ namespace GarneLix.Setting
 			{
 				now.name = name.Text;
 				ListBoxItem listBoxItem = list.SelectedItem as ListBoxItem;
-				listBoxItem.Content = now.id + ":" + now.name;
+				if (listBoxItem != null) listBoxItem.Content = now.id + ":" + now.name;
 				win.edit();
 			}
 		}
