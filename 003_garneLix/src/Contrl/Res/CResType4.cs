@@ -36,6 +36,7 @@ namespace GarneLix.Contrl
             for (int i = 0; i < find.decorates.Count; i++)
             {
                 DResDecorate d = RV.NowRes.FindResDecorate(find.decorates[i]);
+                if (d == null) continue;
                 if (d.isBack)
                 {
                     p2.Children.Add(MakerDecirare(d, d.name, 3, i));
