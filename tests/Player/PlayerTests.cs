@@ -83,6 +83,33 @@ namespace GarneLix.Tests.Player
         }
 
         [Fact]
+        public void AnImageTagIsDrawnAfterTheTextAndNotMeasuredAsText()
+        {
+            string dir = GameFolder();
+            string dot = Path.Combine(dir, "dot.png");
+            using (var bmp = new Bitmap(8, 8))
+            {
+                using (var g = Graphics.FromImage(bmp)) g.Clear(Color.Blue);
+                bmp.Save(dot, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            string text = "ab\\i[" + dot + "]";
+            RunGame(dir, @"var s, frames = 0;
+                function start() {
+                    s = if2dJSprite.creatISpriteSize(200, 60, 0, 0, 0, 0);
+                    if2dJSprite.drawText(s, 'ab\\i[" + dot + @"]', 0, 0, 0, 0, 0, 0, 255, false, 200);
+                }
+                function draw() { if (++frames == 3) if2dIVal.mainGame.Exit(); }");
+
+            var sprites = (IDictionary)typeof(belroLor.js.JSprite).GetField("hashMap", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(((SMain)IVal.scene).jsprite);
+            Color c = ((ISprite)sprites[0L])._bitmap.GetPixel((int)IFont.getWidth("ab", IVal.FontSize) + 4, 4);
+            Assert.True(c.A > 128 && c.B > 200 && c.R < 60 && c.G < 60, "the image is drawn where the text has got to");
+            // the tag's path is not measured as characters
+            Assert.Equal(ISprite.getDrawTextSize("ab", false, 200).width, ISprite.getDrawTextSize(text, false, 200).width);
+            Assert.Equal(ISprite.getDrawTextSizeMin("ab", IVal.FontSize).width, ISprite.getDrawTextSizeMin(text, IVal.FontSize).width);
+        }
+
+        [Fact]
         public void AVideoPlaysToItsEndAndTheGameDrawsAgain()
         {
             string dir = GameFolder();
