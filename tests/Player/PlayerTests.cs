@@ -110,6 +110,13 @@ namespace GarneLix.Tests.Player
         }
 
         [Fact]
+        public void AQuotedPhraseStaysOneGroupWhenTextIsSplitForLineBreaks()
+        {
+            // drawText with automatic line breaks may break between groups; a comma inside quotes ends none
+            Assert.Equal(new[] { "他说 ", "\"你好,再见\"" }, IFont.toGroups("他说 \"你好,再见\""));
+        }
+
+        [Fact]
         public void AVideoPlaysToItsEndAndTheGameDrawsAgain()
         {
             string dir = GameFolder();
