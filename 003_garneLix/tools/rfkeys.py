@@ -31,7 +31,7 @@ for dp, dn, fn in sorted(os.walk(src)):
     dn.sort()
     files += [os.path.join(dp, f) for f in sorted(fn) if f.endswith(('.cs', '.xaml')) and f != 'zh-CN.xaml']
 text = {f: open(f, encoding='utf-8-sig', errors='replace').read() for f in files}
-# the obfuscator's blob (issue 7): {offset, "text"}; its readers ol99ukmDA/Strings.Get/StringPool.Get/EncodedText.Get/DV.GTT
+# the obfuscator's blob: {offset, "text"}; its readers ol99ukmDA/Strings.Get/StringPool.Get/EncodedText.Get/DV.GTT
 BLOB = {int(n): json.loads(v) for f, s in text.items() if f.endswith('kgbOBx7BanbFa22Hp9.cs')
         for n, v in re.findall(r'\{(\d+),\s*("(?:[^"\\]|\\.)*")\}', s)}
 CONST = {}
