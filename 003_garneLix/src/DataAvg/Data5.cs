@@ -109,7 +109,7 @@ namespace GarneLix.DataAvg
                 {
                     for (int i = 0; i < events.Count; i++)
                     {
-                        if (events[i].code == 110)
+                        if (events[i].code == DataEvent.code_110_avgMove)
                         {
                             return events[i].args[0];
                         }
@@ -164,7 +164,7 @@ namespace GarneLix.DataAvg
                 {
                     for (int i = 0; i < events.Count; i++)
                     {
-                        if (events[i].code == 110)
+                        if (events[i].code == DataEvent.code_110_avgMove)
                         {
                             return events[i].args[1];
                         }

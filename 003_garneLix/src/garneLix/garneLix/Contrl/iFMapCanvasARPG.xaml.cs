@@ -52,7 +52,7 @@ namespace GarneLix.Contrl
         {
             InitializeComponent();
 
-            lineColor = System.Windows.Media.Color.FromArgb((byte)125, 255, 255, 255);
+            lineColor = System.Windows.Media.Color.FromArgb(125, 255, 255, 255);
             lines = new List<Line>();
             lines2 = new List<Line>();
         }

@@ -523,8 +523,8 @@ namespace GarneLix.DataAvg
         /// </summary>
         public DSetAll()
         {
-            startActorID = (short)1;
-            actorDieAnimID = (short)1;
+            startActorID = 1;
+            actorDieAnimID = 1;
             actorLevelupAnimId = 0;
             life = 10;
             ctrlUpDown = 0;
