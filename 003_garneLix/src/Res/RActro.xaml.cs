@@ -442,7 +442,7 @@ namespace GarneLix.Res
             win.editor();
             if (path == "everyおてくてくId")
             {
-                win.alns();
+                win.application();
             }
 
         }
@@ -981,7 +981,7 @@ namespace GarneLix.Res
                 listSelf.SelectedIndex = -1;
                 listSelf.SelectedIndex = zzindex;
 
-                win.alns();
+                win.application();
 
             }
         }

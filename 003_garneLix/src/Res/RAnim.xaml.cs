@@ -84,7 +84,7 @@ namespace GarneLix.Res
 			this.editor();
 			if (path == "application")
 			{
-				alns();
+				application();
 			}
 		}
 
@@ -216,11 +216,11 @@ namespace GarneLix.Res
 			return NewAnimID;
 		}
 
-		public void alns()
+		public void application()
 		{
 			if (win != null)
 			{
-				this.win.alns();
+				this.win.application();
 			}
 			else if (this.winAVG != null)
 			{

@@ -337,7 +337,7 @@ namespace GarneLix.Res {
         private void Tree_onMenus(string path, TTreeData ttd) {
             win.editor();
             if (path == "add") {
-                win.alns();
+                win.application();
             }
         }
 
@@ -850,7 +850,7 @@ namespace GarneLix.Res {
                 int oldIndex = index;
                 this.listSelf.SelectedIndex = -1;
                 this.listSelf.SelectedIndex = oldIndex;
-                win.alns();
+                win.application();
             }
         }
 

@@ -22,7 +22,7 @@ namespace GarneLix.window
             t1ARPG.Visibility = t4ARPG.Visibility = isARPG ? Visibility.Visible : Visibility.Collapsed;
         }
 
-        public void alns()
+        public void application()
         {
             RV.NowRes = RP.Copy(ERes);
             RV.NowRes.write();
@@ -37,12 +37,12 @@ namespace GarneLix.window
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            alns();
+            application();
         }
 
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
-            alns();
+            application();
             Close();
         }
 
@@ -111,7 +111,7 @@ namespace GarneLix.window
             Window win = isARPG ? (Window)new WInResARPG(outRes, ERes) : new WInRes(outRes, ERes);
             win.Owner = GetWindow(this);
             win.ShowDialog();
-            alns();
+            application();
         }
 
         private void Button_Click_out(object sender, RoutedEventArgs e)

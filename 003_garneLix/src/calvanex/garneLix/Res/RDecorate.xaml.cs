@@ -111,7 +111,7 @@ namespace GarneLix.Res
             win.editor();
             if (path == "alns")
             {
-                win.alns();
+                win.application();
             }
         }
 

@@ -50,7 +50,7 @@ namespace GarneLix.Res
             win.editor();
             if (path == "alns")
             {
-                win.alns();
+                win.application();
             }
         }
 

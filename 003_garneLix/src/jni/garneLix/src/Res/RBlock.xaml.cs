@@ -90,7 +90,7 @@ namespace GarneLix.Res
         private void Tree_onMenus(string path, TTreeData ttd) {
             win.editor();
             if (path == "delAll") {
-                win.alns();
+                win.application();
             }
         }
 
