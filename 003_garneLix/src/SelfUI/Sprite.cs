@@ -1112,8 +1112,8 @@ namespace GarneLix.SelfUI.ctrl
                 text = RF.textAnalysis(tts[t]);
                 if (isAutoL)
                 {
-                    ISprite.JSize sssss = ISprite.getDrawTextSizeMin(text, f, lineHight);
-                    if ((tempX + sssss.width - x) >= size)
+                    ISprite.JSize textSize = ISprite.getDrawTextSizeMin(text, f, lineHight);
+                    if ((tempX + textSize.width - x) >= size)
                     {
                         tempX = x;
                         tempY += (int)(IFont.getHeight("", f) * lineHight);

@@ -54,18 +54,18 @@ namespace GarneLix.Trigger._2
             {
                 for (int k = 0; k < ss4.Length; k++)
                 {
-                    ComboBoxItem ccc11 = new ComboBoxItem();
-                    ccc11.Content = ss4[k];
-                    comb1.Items.Add(ccc11);
+                    ComboBoxItem item = new ComboBoxItem();
+                    item.Content = ss4[k];
+                    comb1.Items.Add(item);
                 }
             }
             else if (RV.NowProject.gameType == 1)
             {
                 for (int k = 0; k < ss3.Length; k++)
                 {
-                    ComboBoxItem ccc11 = new ComboBoxItem();
-                    ccc11.Content = ss3[k];
-                    comb1.Items.Add(ccc11);
+                    ComboBoxItem item = new ComboBoxItem();
+                    item.Content = ss3[k];
+                    comb1.Items.Add(item);
                 }
             }
         }

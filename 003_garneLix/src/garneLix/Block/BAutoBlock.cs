@@ -131,9 +131,9 @@ namespace GarneLix.Block
             Rectangle r = new Rectangle();
             ImageBrush s1 = new ImageBrush();
             s1.Viewbox = view;
-            double xxx = 1 / ((w * 1.0) / 48);
-            double yyy = 1 / ((h * 1.0) / 48);
-            s1.Viewport = new Rect(0, 0, xxx, yyy);
+            double tileW = 1 / ((w * 1.0) / 48);
+            double tileH = 1 / ((h * 1.0) / 48);
+            s1.Viewport = new Rect(0, 0, tileW, tileH);
             s1.TileMode = tm;
             s1.AlignmentX = AlignmentX.Left;
             s1.AlignmentY = AlignmentY.Top;

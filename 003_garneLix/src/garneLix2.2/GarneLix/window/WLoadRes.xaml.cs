@@ -126,26 +126,26 @@ namespace GarneLix.window
         {
             for (int ii = 0; ii < info.Length; ii++)
             {
-                List<DShowElement> sss = info[ii];
+                List<DShowElement> elements = info[ii];
                 string floder = bp + "Bitmaps/" + ii.ToString() + "/" + part + "/";
-                for (int i = 0; i < sss.Count; i++)
+                for (int i = 0; i < elements.Count; i++)
                 {
-                    foreach (DShow item in sss[i].data)
+                    foreach (DShow item in elements[i].data)
                     {
                         foreach (DShow.OneAction oneAction in item.actions)
                         {
-                            oneAction.setBitmap(floder + sss[i].id.ToString() + "/" + oneAction.file);
-                            yield return sss[i].id.ToString() + "/" + oneAction.file;
+                            oneAction.setBitmap(floder + elements[i].id.ToString() + "/" + oneAction.file);
+                            yield return elements[i].id.ToString() + "/" + oneAction.file;
                         }
                     }
-                    if (sss[i].s2 != null)
+                    if (elements[i].s2 != null)
                     {
-                        foreach (DShow item in sss[i].s2)
+                        foreach (DShow item in elements[i].s2)
                         {
                             foreach (DShow.OneAction oneAction in item.actions)
                             {
-                                oneAction.setBitmap(floder + sss[i].id.ToString() + "/" + oneAction.file);
-                                yield return sss[i].id.ToString() + "/" + oneAction.file;
+                                oneAction.setBitmap(floder + elements[i].id.ToString() + "/" + oneAction.file);
+                                yield return elements[i].id.ToString() + "/" + oneAction.file;
                             }
                         }
                     }
@@ -157,20 +157,20 @@ namespace GarneLix.window
             int back = 0;
             for (int ii = 0; ii < info.Length; ii++)
             {
-                List<DShowElement> sss = info[ii];
-                for (int i = 0; i < sss.Count; i++)
+                List<DShowElement> elements = info[ii];
+                for (int i = 0; i < elements.Count; i++)
                 {
-                    DShow[] aaaaa = sss[i].data;
-                    for (int j = 0; j < aaaaa.Length; j++)
+                    DShow[] shows = elements[i].data;
+                    for (int j = 0; j < shows.Length; j++)
                     {
-                        back += aaaaa.Length;
+                        back += shows.Length;
                     }
-                    if (sss[i].s2 != null)
+                    if (elements[i].s2 != null)
                     {
-                        DShow[] aaaaa2 = sss[i].s2;
-                        for (int j = 0; j < aaaaa2.Length; j++)
+                        DShow[] shows2 = elements[i].s2;
+                        for (int j = 0; j < shows2.Length; j++)
                         {
-                            back += aaaaa2.Length;
+                            back += shows2.Length;
                         }
                     }
                 }

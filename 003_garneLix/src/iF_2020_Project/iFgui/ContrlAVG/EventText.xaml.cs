@@ -241,12 +241,12 @@ namespace GarneLix.ContrlAVG {
             var template = name.Template;
             var myTextBox = (TextBox)template.FindName("PART_EditableTextBox", name);
             if(!isAdd) {
-                myTextBox.TextChanged += sj;
+                myTextBox.TextChanged += nameText_TextChanged;
                 isAdd = true;
             }
         }
 
-        private void sj(object sender, TextChangedEventArgs e) {
+        private void nameText_TextChanged(object sender, TextChangedEventArgs e) {
             name_TextChanged(this, null);
         }
 

@@ -417,8 +417,8 @@ namespace GarneLix.ContrlAVG
         private void Bgm_onDrop(int tag, DragEventArgs e)
         {
             Root.RV.MainWindow.mainPlaneAVG.RevokeSave(null);
-            ResPlane.DropAVGData ddd = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
-            string path = ddd.data as string;
+            ResPlane.DropAVGData drop = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
+            string path = drop.data as string;
             path = path.Replace(Root.RV.WorkPath + "\\", "");
             short id = -1;
             if (tag == 6)
@@ -481,8 +481,8 @@ namespace GarneLix.ContrlAVG
                     }
                 }
             }
-            ResPlane.DropAVGData ddd = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
-            DResAnimBase pic = ddd.data as DResAnimBase;
+            ResPlane.DropAVGData drop = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
+            DResAnimBase pic = drop.data as DResAnimBase;
             GarneLix.Data.DEvent nE = new GarneLix.Data.DEvent(null, false);
             nE.code = 314;
             nE.args = new string[] { id + "", pic.id + "", adx + "", ady + "", "false" };
@@ -493,8 +493,8 @@ namespace GarneLix.ContrlAVG
         {
             if (this.regionNow == null && this.eventNow == null) return;
             Root.RV.MainWindow.mainPlaneAVG.RevokeSave(null);
-            ResPlane.DropAVGData ddd = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
-            string path = ddd.data as string;
+            ResPlane.DropAVGData drop = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
+            string path = drop.data as string;
             path = path.Replace(Root.RV.WorkPath + "\\", "");
             int layer = 0;
             if (tag == 3)
@@ -592,8 +592,8 @@ namespace GarneLix.ContrlAVG
         {
             if (this.regionNow == null && this.eventNow == null) return;
             Root.RV.MainWindow.mainPlaneAVG.RevokeSave(null);
-            ResPlane.DropAVGData ddd = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
-            string path = ddd.data as string;
+            ResPlane.DropAVGData drop = e.Data.GetData(typeof(ResPlane.DropAVGData)) as ResPlane.DropAVGData;
+            string path = drop.data as string;
             Bitmap bit = Root.RF.CacheGetBitmap(path, true);
             path = path.Replace(Root.RV.WorkPath + "\\", "");
             int layer = 0;

@@ -61,18 +61,18 @@ namespace GarneLix.Contrl
             }
             for (int i=0;i<3;i++)
             {
-                DBlock[,] zzz = map.getLevel(i);
+                DBlock[,] blocks = map.getLevel(i);
                 for (int p=0;p<map.width;p++)
                 {
                     for (int z=0;z<map.height;z++)
                     {
-                        if (zzz[p, z] != null&&zzz[p,z].type==-1&&zzz[p, z].trigger!=null)
+                        if (blocks[p, z] != null&&blocks[p,z].type==-1&&blocks[p, z].trigger!=null)
                         {
-                            AddRT2(zzz[p, z].trigger, p, z, zzz[p, z]);
+                            AddRT2(blocks[p, z].trigger, p, z, blocks[p, z]);
                         }
-                        if (zzz[p, z] != null && zzz[p, z].inBlock != null && zzz[p, z].inBlock.trigger != null)
+                        if (blocks[p, z] != null && blocks[p, z].inBlock != null && blocks[p, z].inBlock.trigger != null)
                         {
-                            AddRT3(zzz[p, z].inBlock.trigger, p, z, zzz[p, z].inBlock);
+                            AddRT3(blocks[p, z].inBlock.trigger, p, z, blocks[p, z].inBlock);
                         }
                     }
                 }
@@ -108,8 +108,8 @@ namespace GarneLix.Contrl
         {
             if (dts.ContainsKey(trigger))
             {
-                string xxx = trigger.x.ToString() + "," + trigger.y.ToString();
-                dts[trigger].DisplayName = "坐标" + xxx + "  触发器：" + trigger.name;
+                string pos = trigger.x.ToString() + "," + trigger.y.ToString();
+                dts[trigger].DisplayName = "坐标" + pos + "  触发器：" + trigger.name;
                 dts[trigger].Name = RF.T("事件数量:") + trigger.pages.Count.ToString();
                 object[] mm = dts[trigger].tag as object[];
                 mm[1] = trigger.x;
@@ -124,17 +124,17 @@ namespace GarneLix.Contrl
 
         public void Remove(DTrigger trigger,int type)
         {
-            TTreeData ppp = null;
-            if (type == 0) ppp = rt1;
-            else if (type == 1) ppp = rt2;
-            else if (type == 2) ppp = rt3;
-            if (ppp == null) return;
-            for (int i=0;i<ppp.Children.Count;i++)
+            TTreeData root = null;
+            if (type == 0) root = rt1;
+            else if (type == 1) root = rt2;
+            else if (type == 2) root = rt3;
+            if (root == null) return;
+            for (int i=0;i<root.Children.Count;i++)
             {
-                object[] data = ppp.Children[i].tag as object[];
+                object[] data = root.Children[i].tag as object[];
                 if (data != null && data[0] == trigger)
                 {
-                    ppp.Children.Remove(ppp.Children[i]);
+                    root.Children.Remove(root.Children[i]);
                     i--;
                 }
             }
@@ -147,17 +147,17 @@ namespace GarneLix.Contrl
             nowSelect = SelectedItem as TTreeData;
             if (nowSelect.tag != null)
             {
-                object[] zzz = nowSelect.tag as object[];
-                DTrigger dt = zzz[0] as DTrigger;
-                DBlock ppp = null;
-                int x = (int)zzz[1];
-                int y = (int)zzz[2];
+                object[] entry = nowSelect.tag as object[];
+                DTrigger dt = entry[0] as DTrigger;
+                DBlock block = null;
+                int x = (int)entry[1];
+                int y = (int)entry[2];
                
                 TMain tm=null;
-                if (zzz[3] != null)
+                if (entry[3] != null)
                 {
-                    ppp = zzz[3] as DBlock;
-                    tm = new TMain(map,ppp);
+                    block = entry[3] as DBlock;
+                    tm = new TMain(map,block);
                 }
                 else
                 {
@@ -184,17 +184,17 @@ namespace GarneLix.Contrl
             }
             else
             {
-                object[] zzz = nowSelect.tag as object[];
-                DTrigger dt = zzz[0] as DTrigger;
-                int x = (int)zzz[1];
-                int y = (int)zzz[2];
-                DBlock ppp = null;
-                if (zzz[3] != null)
+                object[] entry = nowSelect.tag as object[];
+                DTrigger dt = entry[0] as DTrigger;
+                int x = (int)entry[1];
+                int y = (int)entry[2];
+                DBlock block = null;
+                if (entry[3] != null)
                 {
-                    ppp = zzz[3] as DBlock;
+                    block = entry[3] as DBlock;
                 }
                 if (my != null)
-                    my(dt, x, y, ppp);
+                    my(dt, x, y, block);
             }
         }
     }
