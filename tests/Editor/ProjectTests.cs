@@ -12,7 +12,7 @@ using Xunit;
 namespace GarneLix.Tests.Editor
 {
     // The project's data path from WNewProject.creatProject through RP.saveProject to RP.openProject, file by file.
-    // RV (Project/Root/RP.cs:540) holds WPF-typed fields, so nothing touching it loads under Mono: WNewProject, RP.openProject
+    // RV (garneLix/Root/RP.cs:540) holds WPF-typed fields, so nothing touching it loads under Mono: WNewProject, RP.openProject
     // (first use RP.cs:67) and RP.saveProject (RP.cs:154) cannot run; each save()/Save() is `WriteData.writeFile(write(), RV.WorkPath + name)`,
     // done here with the class's own write() and the same file name.
     internal static class ProjectKit
