@@ -66,9 +66,7 @@ namespace GarneLix.Tests.Player
                 function draw() { if (++frames == 3) if2dIVal.mainGame.Exit(); }";
             RunGame(dir, js);
 
-            var sprites = (IDictionary)typeof(belroLor.js.JSprite).GetField("hashMap", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(((SMain)IVal.scene).jsprite);
-            var sprite = (ISprite)sprites[0L];
+            var sprite = FirstSprite();
             Assert.Equal(12, sprite.x);
             Assert.Equal(34, sprite.y);
             Assert.Equal(IVal.Text["ISprite_Drawn"], sprite.getError());
@@ -80,6 +78,14 @@ namespace GarneLix.Tests.Player
                     red = c.A > 128 && c.R > 200 && c.G < 60 && c.B < 60;
                 }
             Assert.True(red, "the colour tag draws the text in red");
+        }
+
+        // the first sprite the game script made (JSprite keeps them by id)
+        static ISprite FirstSprite()
+        {
+            var sprites = (IDictionary)typeof(belroLor.js.JSprite).GetField("hashMap", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(((SMain)IVal.scene).jsprite);
+            return (ISprite)sprites[0L];
         }
 
         [Fact]
@@ -100,9 +106,7 @@ namespace GarneLix.Tests.Player
                 }
                 function draw() { if (++frames == 3) if2dIVal.mainGame.Exit(); }");
 
-            var sprites = (IDictionary)typeof(belroLor.js.JSprite).GetField("hashMap", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(((SMain)IVal.scene).jsprite);
-            Color c = ((ISprite)sprites[0L])._bitmap.GetPixel((int)IFont.getWidth("ab", IVal.FontSize) + 4, 4);
+            Color c = FirstSprite()._bitmap.GetPixel((int)IFont.getWidth("ab", IVal.FontSize) + 4, 4);
             Assert.True(c.A > 128 && c.B > 200 && c.R < 60 && c.G < 60, "the image is drawn where the text has got to");
             // the tag's path is not measured as characters
             Assert.Equal(ISprite.getDrawTextSize("ab", false, 200).width, ISprite.getDrawTextSize(text, false, 200).width);
