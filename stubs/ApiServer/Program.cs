@@ -75,7 +75,8 @@ namespace ApiServer
                 else
                 {
                     JObject r;
-                    lock (data) r = Call(path, c.Request.QueryString);
+                    var form = System.Web.HttpUtility.ParseQueryString(new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd()); // RN.Send posts its fields
+                    lock (data) r = Call(path, form);
                     c.Response.ContentType = "application/json; charset=utf-8";
                     body = Encoding.UTF8.GetBytes(r.ToString(Newtonsoft.Json.Formatting.None));
                 }

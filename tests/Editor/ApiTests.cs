@@ -13,8 +13,8 @@ using Xunit;
 
 namespace GarneLix.Tests.Editor
 {
-    // RN's calls all go through RN.Send, which Mono cannot compile: its catch shows WPF's MessageBox (RN.cs:44). The tests
-    // send the request RN.Send builds (RN.cs:17-24) to the API stand-in at RN.baseUrl and read the answer as RN.Send does (DJo).
+    // RN's calls all go through RN.Send, which Mono cannot compile: its catch shows WPF's MessageBox (RN.cs:46). The tests
+    // post the fields RN.Send posts (RN.cs:17-33) to the API stand-in at RN.baseUrl and read the answer as RN.Send does (DJo).
     // The stand-in runs as its own process: started inside the Mono test host, its answers (queued to the thread pool) never ran.
     public class ApiTests : IDisposable
     {
@@ -43,7 +43,10 @@ namespace GarneLix.Tests.Editor
         {
             string param = string.Concat(Enumerable.Range(0, map.Length / 2).Select(i => "&" + map[2 * i] + "=" + WebUtility.UrlEncode(map[2 * i + 1])));
             using (var web = new WebClient { Encoding = Encoding.UTF8 })
-                return new DJo((JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(web.DownloadString(RN.baseUrl + url + "?" + param.Substring(1))));
+            {
+                web.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                return new DJo((JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(web.UploadString(RN.baseUrl + url, param.Substring(1))));
+            }
         }
 
         // What WLogo.Login_Completed does with the answer of RN.Login (WLogo.xaml.cs:133-164): the user, then the token check.
@@ -78,7 +81,7 @@ namespace GarneLix.Tests.Editor
         [Fact]
         public void ShopListsAndShowsItemsButRefusesPurchaseAndActivationCodes()
         {
-            DJo index = Send("File/ShopIndex_p", "0", "0"); // RN.ShopIndex for an ACT/ARPG project reads RV.NowProject first (RN.cs:157)
+            DJo index = Send("File/ShopIndex_p", "0", "0"); // RN.ShopIndex for an ACT/ARPG project reads RV.NowProject first (RN.cs:159)
             Assert.Equal(new[] { "tiles" }, index.json.Value<JArray>("pis").Select(i => i.Value<string>("name")));
             DJo details = Send("File/ShopDetails", "id", "7");
             Assert.Equal(10f, details.json.Value<float>("price"));
@@ -87,7 +90,7 @@ namespace GarneLix.Tests.Editor
             string token = LoggedIn(Send("User/Login", "username", "demo", "password", "pw1")).token;
             Assert.Equal(-4, Send("File/BuyItem", "token", token, "id", "7").code); // SWDetails.xaml.cs:498: not enough F-coins
             Assert.Equal(-1, Send("File/BuyItem", "token", "", "id", "7").code);    // :486: not logged in
-            Assert.NotEqual(1, Send("User/CodeActivity", "token", token, "code", "A-B-C-D-E").code); // RN.CodeActivity reads RV.TUser (RN.cs:62)
+            Assert.NotEqual(1, Send("User/CodeActivity", "token", token, "code", "A-B-C-D-E").code); // RN.CodeActivity reads RV.TUser (RN.cs:64)
         }
 
         [Fact]

@@ -21,15 +21,17 @@ namespace GarneLix.Root
                 i++;
             }
             param = param.Substring(1);
-            param = "?" + param;
-            string resPath = baseUrl + url + param;
+            string resPath = baseUrl + url;
             RF.Log(baseUrl + url);
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(resPath);
             httpWebRequest.UserAgent = "VelveVia";
             httpWebRequest.KeepAlive = false;
-            httpWebRequest.Method = "GET";
+            httpWebRequest.Method = "POST";
+            httpWebRequest.ContentType = "application/x-www-form-urlencoded";
             try
             {
+                byte[] body = Encoding.UTF8.GetBytes(param);
+                using (Stream requestStream = httpWebRequest.GetRequestStream()) requestStream.Write(body, 0, body.Length);
                 HttpWebResponse response = (HttpWebResponse)httpWebRequest.GetResponse();
                 Stream responseStream = response.GetResponseStream();
                 StreamReader streamReader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"));
