@@ -973,7 +973,7 @@ namespace GarneLix.Trigger
             {
                 val = (short)self.tag;
             }
-            WResSelect w = new WResSelect(1, self.text.Text != "", val, "");
+            WResSelect w = new WResSelect(0, self.text.Text != "", val, "");
             w.Owner = this;
             var bR = w.ShowDialog();
             if (bR == true)
