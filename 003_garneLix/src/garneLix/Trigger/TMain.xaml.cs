@@ -371,6 +371,7 @@ namespace GarneLix
 
                         if (actor != null)
                         {
+                            filesARPG = actor.getActorFiles();
 
                             if (nowPage.image.actionIndex >= actor.getListAry().Length || nowPage.image.dir > actor.getListAry()[nowPage.image.actionIndex].Length - 1)
                             {
