@@ -389,7 +389,6 @@ public partial class PAndroid : GarneLix.window.WToolsBase
         }
         public static string startcmd(string command, string argument, string file)
         {
-            string result = "";
             try
             {
                 Process process = new Process();
@@ -407,14 +406,16 @@ public partial class PAndroid : GarneLix.window.WToolsBase
                 process.StandardInput.Close();
                 string text = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
+                int exitCode = process.ExitCode;
                 process.Close();
+                if (exitCode != 0) throw new Exception(argument + " (" + exitCode + ")");
                 return text;
             }
             catch (Exception value)
             {
                 Console.WriteLine(value);
+                throw;
             }
-            return result;
         }
         private void Grid_Drop(object sender, System.Windows.DragEventArgs e)
         {
